@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Same scene switch as the main bar: the name must parse as a SceneChanger.SCENE and the current
+/// scene is not reloaded.
+/// </summary>
+public class UIPopupMenu : MonoBehaviour
+{
+	public void OnClickSceneButton(string scene)
+	{
+		SceneChanger	changer = SceneChanger.Instance();
+		SceneChanger.SCENE	curScene = (SceneChanger.SCENE)System.Enum.Parse(typeof(SceneChanger.SCENE), scene);
+		if(SceneChanger._curScene != curScene)
+			changer.ChangeScene(curScene);
+	}
+}
