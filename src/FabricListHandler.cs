@@ -44,6 +44,6 @@ class FabricListHandler : ResponseHandler
 		}
 		
 		GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
-		canvas.GetComponentInChildren<UIPatternPanel>().MessageReceiver(200);
+		canvas.BroadcastMessage("MessageReceiver", 200, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -53,7 +53,6 @@ class ProductListHandler : ResponseHandler
 		}
 		
 		GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
-		UIBodyPanel uibp = canvas.GetComponentInChildren<UIBodyPanel>();
-		uibp.MessageReceiver(messageIndex);
+		canvas.BroadcastMessage("MessageReceiver", messageIndex, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -1,0 +1,20 @@
+// Stand-in for launching the app on a device (engine not available here): starts at the Loading scene and reads console commands from standard input.
+using System;
+using System.Text;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Console.OutputEncoding = Encoding.UTF8;
+		Console.InputEncoding = Encoding.UTF8;
+		HostConsole console = new HostConsole();
+		console.Boot();
+		string line;
+		while (!console.Quit && (line = Console.ReadLine()) != null)
+		{
+			console.Run(line);
+		}
+		return 0;
+	}
+}
