@@ -1,14 +1,17 @@
 // Stand-in for the Unity player loop and the device's screen, keys and pickers (engine not available here): runs frames and applies the typed commands.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -145,6 +148,11 @@ public class HostConsole
 			return;
 		}
 		SceneManager.LoadScene(index);
+		// the kept simulation screen shows only in its own scene, as SceneChanger arranges
+		if (UISimulation.control != null)
+		{
+			UISimulation.control.gameObject.SetActive(index == (int)SceneChanger.SCENE.SIMULATION);
+		}
 		if (index <= (int)SceneChanger.SCENE.CHOOSESERVER)
 		{
 			SceneChanger._curScene = (SceneChanger.SCENE)index;
@@ -153,15 +161,30 @@ public class HostConsole
 		Print("scene " + Scenes.Names[index] + " (" + index + ")");
 	}
 
-	/// <summary>Runs frames until no web request has been pending for five frames (at most WaitLimit).</summary>
-	void Wait()
+	/// <summary>
+	/// Runs frames until no web request has been pending for five frames (at most WaitLimit frames).
+	/// While requests are in flight, the next frame waits (up to 10 s) until one of them ends.
+	/// </summary>
+	public static int WaitFrames()
 	{
 		int n = 0;
 		for (int quiet = 0; n < WaitLimit && quiet < 5; n++)
 		{
+			int pending = WWW.PendingCount;
+			Stopwatch clock = Stopwatch.StartNew();
+			while (pending > 0 && WWW.PendingCount == pending && clock.ElapsedMilliseconds < 10000)
+			{
+				Thread.Sleep(1);
+			}
 			EngineHost.Frame();
 			quiet = WWW.PendingCount == 0 ? quiet + 1 : 0;
 		}
+		return n;
+	}
+
+	void Wait()
+	{
+		int n = WaitFrames();
 		Print("waited " + n + " frames" + (WWW.PendingCount > 0 ? ", " + WWW.PendingCount + " requests still pending" : ""));
 	}
 

@@ -91,6 +91,10 @@ public static class Prefabs
 	static GameObject Item(string name, string spinner)
 	{
 		GameObject go = Kit.Child(null, name, typeof(Button));
+		if (spinner != null)
+		{
+			Object.DestroyImmediate(go.transform.Find("Text").gameObject);
+		}
 		Kit.Rect(go, 0, 0, 280, 280);
 		GameObject thumb = Kit.Child(go, "Image", typeof(Image));
 		thumb.transform.SetAsFirstSibling();
@@ -105,6 +109,7 @@ public static class Prefabs
 	static GameObject FabricButton()
 	{
 		GameObject go = Kit.Child(null, "FabricButton", typeof(Button));
+		Object.DestroyImmediate(go.transform.Find("Text").gameObject);
 		Kit.Rect(go, 0, 0, 280, 280);
 		Kit.Child(go, "Image", typeof(Image)).transform.SetAsFirstSibling();
 		Kit.Child(go, "Delete", typeof(Button));

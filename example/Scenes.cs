@@ -65,6 +65,11 @@ public static class Scenes
 		{
 			Kit.Fill(w);
 		}
+		// tutorials show only when their screen asks (the first time)
+		foreach (UITutorial tutorial in root.GetComponentsInChildren<UITutorial>(true))
+		{
+			tutorial.gameObject.SetActive(false);
+		}
 		root.SetActive(true);
 		return root;
 	}

@@ -94,11 +94,6 @@ public class DataManager
 	public Vector3[] LastFlatGrabPoints = new Vector3[4];
 	public Vector3[] LastClipGrabPoints = new Vector3[4];
 
-	private Texture2D _clipedTexture;
-	private Texture2D _flatImage;
-	private Texture2D _flatedBefore;
-	private bool _clipPending = false;
-
 	private Dictionary<int, ResponseHandler> _handlers = new Dictionary<int, ResponseHandler>();
 	private WWWHelper _signedHelper;
 
@@ -133,50 +128,18 @@ public class DataManager
 		_textureShot = i_tex;
 	}
 
+	public Texture2D ClipedTexture;
 	/// <summary>
-	/// Every GrabView.TextureFlat result lands here: a flattened picture becomes FlatedTexture,
-	/// unless SetTempTexture announced a clip, which then becomes ClipedTexture.
+	/// The last GrabView.TextureFlat result.
 	/// </summary>
-	public Texture2D flatImage
-	{
-		get { return _flatImage; }
-		set
-		{
-			_flatImage = value;
-			if (_clipPending)
-			{
-				_clipPending = false;
-				ClipedTexture = value;
-			}
-			else
-			{
-				_flatedBefore = FlatedTexture;
-				FlatedTexture = value;
-			}
-		}
-	}
-
-	public Texture2D ClipedTexture
-	{
-		get { return _clipedTexture; }
-		set
-		{
-			// ClipPattern stores its clip here after TextureFlat handed it in as flatImage: the
-			// flattened picture it was cut from stays FlatedTexture.
-			if (value != null && value == _flatImage && FlatedTexture == value)
-				FlatedTexture = _flatedBefore;
-			_clipedTexture = value;
-		}
-	}
+	public Texture2D flatImage;
 
 	/// <summary>
-	/// The editor's clip on its way to Stretch: i_tex stands as ClipedTexture until the clip made
-	/// right after it arrives through flatImage.
+	/// The editor's clip on its way to Stretch.
 	/// </summary>
 	public void SetTempTexture(Texture2D i_tex)
 	{
 		ClipedTexture = i_tex;
-		_clipPending = true;
 	}
 
 	public bool getSettingValue(string i_name)
@@ -255,7 +218,6 @@ public class DataManager
 		if (_signedHelper != null)
 			_signedHelper.OnHttpRequest -= OnHttpRequest;
 		_signedHelper = null;
-		_clipPending = false;
 	}
 
 	void OnHttpRequest(int i_id, WWW i_www)

@@ -133,7 +133,7 @@ public class UIEditor : MonoBehaviour
                 
                 Tutorial_Clip.ActiveTutorialOnFirstAttempt();
                 // Trigger Texture Update
-                _grabViewFlat.TextureFlat();
+                DataManager.Instance().FlatedTexture = _grabViewFlat.TextureFlat();
                 ClipGuide.SetActive(true);
                 _objClipPattern.SetActive(true);
                 _objFlatPattern.SetActive(false);
@@ -142,7 +142,7 @@ public class UIEditor : MonoBehaviour
             case STATUS.STRETCH:
                 // Hands _texLast and the grab positions to DataManager for the STRETCH scene.
                 DataManager.Instance().SetTempTexture(_texLast);
-                _grabViewClip.TextureFlat();
+                DataManager.Instance().ClipedTexture = _grabViewClip.TextureFlat();
 
                 // Flat points are stored only when loadGrabState is false. LastFlatGrabPoints must
                 // be at least as long as _grabPoint.
