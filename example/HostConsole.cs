@@ -131,10 +131,20 @@ public class HostConsole
 
 	// ------------------------------------------------------------------ frames and scenes
 
+	/// <summary>
+	/// Runs n frames; while web requests are in flight they run at the device's pace (30 a second),
+	/// so that replies arrive in the frames they would on a phone.
+	/// </summary>
 	public static void Frames(int n)
 	{
+		Stopwatch clock = Stopwatch.StartNew();
 		for (int i = 0; i < n; i++)
 		{
+			while (WWW.PendingCount > 0 && clock.ElapsedMilliseconds < 1000 * Time.deltaTime)
+			{
+				Thread.Sleep(1);
+			}
+			clock.Restart();
 			EngineHost.Frame();
 		}
 	}
@@ -379,9 +389,11 @@ public class HostConsole
 			Print(go.name + " has no input field");
 			return;
 		}
-		EventSystem.current.SetSelectedGameObject(go);
-		input.text = text;
-		input.onEndEdit.Invoke(text);
+		if (!input.TypeText(text))
+		{
+			Print(go.name + " can't be edited");
+			return;
+		}
 		Print("typed \"" + text + "\" into " + go.name);
 		EngineHost.Frame();
 	}
@@ -624,6 +636,16 @@ public class HostConsole
 		if (slider != null)
 		{
 			sb.Append(" [slider " + slider.value.ToString(CultureInfo.InvariantCulture) + "]");
+		}
+		UnityEngine.UI.Extensions.UILineRenderer line = go.GetComponent<UnityEngine.UI.Extensions.UILineRenderer>();
+		if (line != null)
+		{
+			sb.Append(" [line " + (line.Points == null ? 0 : line.Points.Length) + " points]");
+		}
+		if (!(go.transform is RectTransform))
+		{
+			Vector3 p = go.transform.position;
+			sb.Append(string.Format(CultureInfo.InvariantCulture, " @({0:0.###}, {1:0.###}, {2:0.###})", p.x, p.y, p.z));
 		}
 		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
 		Renderer renderer = go.GetComponent<Renderer>();

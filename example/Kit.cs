@@ -26,7 +26,7 @@ public static class Kit
 	static readonly HashSet<string> nonUnique = new HashSet<string>
 	{
 		"UIPanelMove", "UIPanelCategory", "CategoryButtonManager", "CategoryPresentation", "GrabView",
-		"GrabPoint", "UITutorial", "UIImageClickHandle", "UIPatternStretch", "Memoable"
+		"GrabPoint", "UITutorial", "UIImageClickHandle", "UIPatternStretch"
 	};
 
 	// Fields that the scenes leave empty (their scripts check for null or set them at run time).
@@ -112,20 +112,17 @@ public static class Kit
 	/// <summary>Adds a component with what the scene always puts beside it (a button's image and label, ...).</summary>
 	public static Component Equip(GameObject go, Type t)
 	{
-		if (t.IsAbstract)
+		t = Concrete(t);
+		if (t == null)
 		{
-			t = t == typeof(Renderer) ? typeof(MeshRenderer) : t == typeof(Collider2D) ? typeof(BoxCollider2D) : typeof(Graphic).IsAssignableFrom(t) ? typeof(Image) : t == typeof(Selectable) ? typeof(Button) : null;
-			if (t == null)
-			{
-				return null;
-			}
+			return null;
 		}
 		Component c = go.GetComponent(t);
 		if (c != null)
 		{
 			return c;
 		}
-		if (typeof(Selectable).IsAssignableFrom(t) && !(go.GetComponent<Graphic>() != null) && t != typeof(Slider))
+		if (typeof(Selectable).IsAssignableFrom(t) && go.GetComponent<Graphic>() == null && t != typeof(Slider))
 		{
 			go.AddComponent<Image>();
 		}
@@ -165,6 +162,16 @@ public static class Kit
 			sr.sprite = BlankSprite();
 		}
 		return c;
+	}
+
+	/// <summary>The type a field of type t gets: t itself, or the usual concrete one for an abstract engine type.</summary>
+	static Type Concrete(Type t)
+	{
+		if (!t.IsAbstract)
+		{
+			return t;
+		}
+		return t == typeof(Renderer) ? typeof(MeshRenderer) : t == typeof(Collider2D) ? typeof(BoxCollider2D) : typeof(Graphic).IsAssignableFrom(t) ? typeof(Image) : t == typeof(Selectable) ? typeof(Button) : null;
 	}
 
 	/// <summary>A button (image, label) that calls method on target when clicked, as the scene's wiring would.</summary>
@@ -364,7 +371,7 @@ public static class Kit
 				return existing;
 			}
 		}
-		return Equip(Child(owner, name), ft);
+		return Concrete(ft) != null ? Equip(Child(owner, name), ft) : null;
 	}
 
 	// ------------------------------------------------------------------ art

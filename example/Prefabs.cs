@@ -134,7 +134,8 @@ public static class Prefabs
 	static GameObject MemoBox()
 	{
 		GameObject go = Kit.Child(null, "MemoBox", typeof(InputField));
-		Kit.Rect(go, 0, 0, 300, 100);
+		// pivot at the bottom left: DraggableInputField finds the right edge from the position
+		Kit.Rect(go, 0, 0, 300, 100).pivot = Vector2.zero;
 		Kit.Add(go, "DraggableInputField");
 		return EngineHost.AsPrefab(go);
 	}
@@ -143,11 +144,20 @@ public static class Prefabs
 	static GameObject SketchBox()
 	{
 		GameObject go = Kit.Child(null, "MemoTextBox", typeof(InputField));
-		Kit.Rect(go, 0, 0, 300, 100);
+		// pivot at the top left: the width handle measures the width from it
+		Kit.Rect(go, 0, 0, 300, 100).pivot = new Vector2(0, 1);
 		Component box = Kit.Add(go, "UIMemoTextBox");
 		GameObject resize = Kit.Child(go, "resizeButton", typeof(Image));
 		Kit.Set(Kit.Add(resize, "UIMemoWidthButton"), "memoText", go.transform);
 		Button close = Kit.Button(go, "closeButton", box, "RemoveMemoBox");
+		// both on the top-right corner, following the width: the handle below it, the close button above
+		foreach (RectTransform r in new[] { resize.transform, close.transform })
+		{
+			r.sizeDelta = new Vector2(40, 40);
+			r.anchorMin = r.anchorMax = Vector2.one;
+			r.anchoredPosition = new Vector2(0, r == close.transform ? 20 : -20);
+		}
+		((RectTransform)close.transform.Find("Text")).sizeDelta = new Vector2(40, 40);
 		Kit.Set(box, "resizeButton", resize);
 		Kit.Set(box, "closeButton", close.gameObject);
 		return EngineHost.AsPrefab(go);

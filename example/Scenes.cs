@@ -96,12 +96,16 @@ public static class Scenes
 		End(root);
 	}
 
-	/// <summary>The bottom bar: Title, Camera, Simulation, SmartCamera and Login buttons, each with its icon and its lit icon.</summary>
+	/// <summary>
+	/// The bottom bar: Title, Camera, Simulation, SmartCamera and Login buttons, each with its icon
+	/// and its lit icon; Escape (the phone's back key) asks to quit wherever the bar is.
+	/// </summary>
 	static GameObject MainBar(GameObject root)
 	{
 		GameObject bar = Kit.Child(root, "MainBar");
 		Kit.Rect(bar, 0, -900, 1080, 120);
 		Component main = Kit.Add(bar, "UIPanelMainBar");
+		Kit.Add(bar, "ExitScript");
 		string[] scenes = { "TITLE", "CAMERA", "SIMULATION", "SMARTCAMERA", "LOGIN" };
 		Button[] buttons = new Button[scenes.Length];
 		Texture[] lit = new Texture[scenes.Length];
@@ -147,7 +151,7 @@ public static class Scenes
 
 	static void Title()
 	{
-		GameObject root = Begin("Title", "UITitle", "ExitScript");
+		GameObject root = Begin("Title", "UITitle");
 		Component title = Script(root, "UITitle");
 		Button[] products = new Button[3];
 		for (int i = 0; i < products.Length; i++)
@@ -184,6 +188,7 @@ public static class Scenes
 		GameObject root = Kit.Root("Simulation");
 		SimulationBody(root, Kit.Add<UISimulation>(root));
 		Kit.Add(Kit.Child(root, "LayerMatching"), "UILayerMatching");
+		MainBar(root);
 		Prefabs.MessageBox(root);
 		End(root);
 	}
@@ -193,20 +198,48 @@ public static class Scenes
 		GameObject root = Kit.Root("SmartSimulation");
 		SmartSimulation sim = Kit.Add<SmartSimulation>(root);
 		GameObject mainView = SimulationBody(root, sim);
+		// the photo's box is the screen; Start fits it to the photo's aspect
 		GameObject background = Kit.Child(mainView, "BackgroundImage", typeof(RawImage));
-		Kit.Rect(background, 0, 0, 918, 1512).SetAsFirstSibling();
+		Kit.Rect(background, 0, 0, 1080, 1920).SetAsFirstSibling();
 		GameObject control = Kit.Child(root, "imageControl", typeof(Image));
-		Kit.Rect(control, 0, 0, 1080, 1512);
-		Component controler = Kit.Add(control, "ImageControler");
+		// over the picture, under the panels
+		Kit.Rect(control, 0, 0, 1080, 1512).SetSiblingIndex(1);
+		ImageControler controler = Kit.Add<ImageControler>(control);
 		sim.BackgroundImage = background.GetComponent<RawImage>();
-		Kit.Set(controler, "background", background.GetComponent<RawImage>());
-		Kit.Fill(root);
-		Component panel = (Component)Kit.Get(controler, "panelControl");
-		foreach (string b in new[] { "move", "rotate", "resize", "edgeedit" })
+		sim.imageControl = controler;
+		controler.background = background.GetComponent<RawImage>();
+		// the garment: the cut cloth is fitted into its 640x640 box
+		controler.imageUnit = Kit.Add<TwoImageWarpModule>(Kit.Child(control, "imageUnit"));
+		controler.imageUnit.cloth = Kit.Add<MakeTwoRawImageWarp>(Kit.Child(controler.imageUnit.gameObject, "cloth"));
+		Kit.Rect(controler.imageUnit.cloth.gameObject, 0, 0, 640, 640);
+		// the mode buttons in a row below the picture, then reset, mid-set and the control switch
+		PanelControl panel = Kit.Add<PanelControl>(Kit.Child(control, "panelControl"));
+		Kit.Rect(panel.gameObject, 0, -690, 1080, 120);
+		controler.panelControl = panel;
+		panel.imageControler = controler;
+		string[] names = { "move", "rotate", "resize", "edgeedit", "reset", "midSet", "onOff" };
+		string[] methods = { "OnClickMove", "OnClickRotate", "OnClickResize", "OnClickEdgeEdit", "OnClickResetMask", "GoToMidSet", "ToggleImageTransform" };
+		for (int i = 0; i < names.Length; i++)
 		{
-			Kit.Wire(((Button)Kit.Get(panel, b)).gameObject, panel, b == "edgeedit" ? "OnClickEdgeEdit" : "OnClick" + char.ToUpper(b[0]) + b.Substring(1), null);
+			Button b = Kit.Button(panel.gameObject, names[i], i < 5 ? (Component)panel : controler, methods[i]);
+			Kit.Rect(b.gameObject, -450 + i * 150, 0, 120, 120);
+			if (i < 4)
+			{
+				Kit.Set(panel, names[i], b);
+			}
 		}
-		((Component)Kit.Get(controler, "midset")).gameObject.SetActive(false);
+		// the mid-set screen: the garment below the guide line, whose drag runs from its top (y 0) to its bottom (y -1073)
+		MidSet midset = Kit.Add<MidSet>(Kit.Child(root, "midset"));
+		midset.transform.localPosition = new Vector3(0, 536, 0);
+		midset.clothUI = Kit.Child(midset.gameObject, "clothUI", typeof(RawImage)).GetComponent<RawImage>();
+		Kit.Rect(midset.clothUI.gameObject, 0, -536.5f, 1073, 1073);
+		midset.guideLine = Kit.Add<GuideLine>(Kit.Child(midset.gameObject, "guideLine", typeof(Image)));
+		Kit.Rect(midset.guideLine.gameObject, 0, 0, 1080, 40);
+		Kit.Button(midset.gameObject, "confirm", midset, "ConformClothMid").transform.localPosition = new Vector3(-200, -1150, 0);
+		Kit.Button(midset.gameObject, "cancel", midset, "Cancel").transform.localPosition = new Vector3(200, -1150, 0);
+		controler.midset = midset;
+		Kit.Fill(root);
+		midset.gameObject.SetActive(false);
 		End(MainBar(root));
 	}
 
@@ -284,6 +317,7 @@ public static class Scenes
 		GameObject list = Kit.Child(right, "_parentList");
 		Kit.Rect(list, 0, 0, 600, 1200);
 		Kit.Set(right.GetComponent(Kit.T("UIPatternPanel")), "_parentList", list);
+		Kit.Button(right, "AddFabric", right.GetComponent(Kit.T("UIPatternPanel")), "OnClickAddFabric");
 
 		// settings kept across runs, named after their keys
 		GameObject settings = Kit.Child(root, "Settings");
@@ -294,6 +328,10 @@ public static class Scenes
 		flip.SetActive(false);
 		GameObject tutorial = Kit.Child(root, "Tutorial_ImageSearch");
 		tutorial.SetActive(false);
+		// the upload notice animates away; its state machine behaviour removes it when its state ends
+		GameObject notify = Kit.Child(root, "UploadNotify", typeof(Animator));
+		notify.GetComponent<Animator>().AddBehaviour<UploadNotifyBehaviour>();
+		sim.UploadNotify = notify;
 
 		sim._panelLeft = left.GetComponent<UIPanelMove>();
 		sim._panelRight = right.GetComponent<UIPanelMove>();
@@ -309,11 +347,14 @@ public static class Scenes
 		sim.FlipButton = flip;
 		sim.Tutorial_ImageSearch = tutorial;
 		sim.categoryManager = (CategoryButtonManager)products;
+		sim.layermatchmodeBtn = Kit.Button(root, "layermatchmodeBtn", sim, "OnClickLayerMatchingMode");
+		sim.dpingsimulationBtn = Kit.Button(root, "dpingsimulationBtn", sim, "OnClickDPingSimulationMode");
 
 		// save / share / search popup; the panels it hides while capturing
 		GameObject popup = Kit.Child(root, "Popup");
 		Component popupSimul = Kit.Add(popup, "UIPopupSimul");
 		Kit.Set(popupSimul, "_imageProduct", front);
+		Kit.Set(popupSimul, "popupButton", Kit.Button(popup, "popupButton", popupSimul, "OnClickTogglePopup").gameObject);
 		Kit.Set(popupSimul, "disableList", new[] { left, right });
 		return mainView;
 	}
@@ -329,6 +370,7 @@ public static class Scenes
 		Kit.Set(move, "openButton", handle.GetComponent(Kit.T("UIImageClickHandle")));
 		Component category = Kit.Add(Kit.Child(panel, "Category"), "UIPanelCategory");
 		Kit.Set(category, "ScrollView", Kit.Add(Kit.Child(category.gameObject, "ScrollView"), "UIPanelMove"));
+		Kit.Set(move, "ChildPanels", new[] { (UIPanelMove)Kit.Get(category, "ScrollView") });
 		Kit.Set(category, "Label", Kit.Child(category.gameObject, "Label", typeof(Text)).GetComponent<Text>());
 		Kit.Set(panel.GetComponent(Kit.T(panel.name == "_panelLeft" ? "UIBodyPanel" : "UIPatternPanel")), "Category", category);
 	}
@@ -346,6 +388,9 @@ public static class Scenes
 		CategoryPresentation presentation = Kit.Add<CategoryPresentation>(Kit.Child(go, "presentation"));
 		presentation.categoryManager = manager;
 		manager.presentation = presentation;
+		// the title's on/off icon opens and shuts the tree
+		presentation.categoryOnOff = Kit.Child(presentation.gameObject, "categoryOnOff", typeof(RawImage), typeof(Button)).GetComponent<RawImage>();
+		Kit.Wire(presentation.categoryOnOff.gameObject, presentation, "OnClickCategoryToggle", null);
 		if (layerImages != null)
 		{
 			manager.layerImageContent = (RectTransform)layerImages.transform;
@@ -413,6 +458,8 @@ public static class Scenes
 		DoButtonControl undoRedo = buttons.GetComponent<DoButtonControl>();
 		undoRedo.undo = Kit.Button(buttons, "undo", memo, "OnClickUndo");
 		undoRedo.redo = Kit.Button(buttons, "redo", memo, "OnClickRedo");
+		// the feature bar's memo button switches the memo on and off
+		Kit.Rect(Kit.Button(root, "MemoButton", memo, "ToggleMemo").gameObject, 480, 700, 100, 100);
 		return memo;
 	}
 
@@ -448,16 +495,26 @@ public static class Scenes
 		End(root);
 	}
 
-	/// <summary>The repeat viewer's build slot: the pattern viewing helpers (quad, sprite, scissor, cursor).</summary>
+	/// <summary>The repeat viewer's build slot: the pattern viewing helpers (quad and its size sync, sprite, scissor, cursor) on the picked picture.</summary>
 	static void RepeatViewer()
 	{
 		GameObject root = Kit.Root("RepeatViewer");
+		Texture2D picture = Kit.TestPicture();
 		GameObject quad = Kit.Child(root, "PatternQuad", typeof(MeshRenderer));
+		quad.GetComponent<Renderer>().material.mainTexture = picture;
 		Kit.Add(quad, "UIPatternQuad");
+		TemplateFoundSizeSync sync = Kit.Add<TemplateFoundSizeSync>(quad);
+		sync.quad = quad.transform;
+		sync.templateFound = Kit.Child(root, "TemplateFound").transform;
 		GameObject sprite = Kit.Child(root, "PatternSprite", typeof(SpriteRenderer));
+		sprite.GetComponent<SpriteRenderer>().sprite = Sprite.Create(picture, new UnityEngine.Rect(0, 0, picture.width, picture.height), new Vector2(0.5f, 0.5f));
 		Kit.Set(Kit.Add(sprite, "UIPatternSprite"), "_rendSprite", sprite.GetComponent<SpriteRenderer>());
-		Component scissor = Kit.Add(Kit.Child(root, "Scissor"), "TexScissor");
+		// the scissor's copy is shown, so it can be saved
+		GameObject copy = Kit.Child(root, "Scissor", typeof(RawImage));
+		copy.GetComponent<RawImage>().texture = Kit.Blank(picture.width, picture.height);
+		Component scissor = Kit.Add(copy, "TexScissor");
 		Kit.Set(scissor, "_rend", quad.GetComponent<Renderer>());
+		Kit.Set(scissor, "_texWrite", copy.GetComponent<RawImage>().texture);
 		Kit.Set(Kit.Add(Kit.Child(root, "Cursor", typeof(Image)), "UICursor"), "_targetTrans", quad.transform);
 		End(root);
 	}
@@ -494,6 +551,12 @@ public static class Scenes
 		Component memo = Kit.Add(area, "UIMemo");
 		GameObject menu = Kit.Child(root, "ButtonMenu", typeof(Animator));
 		Kit.Set(memo, "ButtonMenu", menu);
+		// the menu's pen/eraser switch and text-box buttons
+		Kit.Toggle(menu, "Draw", null, true, memo, "OnChangeClearMemoAndDrawing");
+		foreach (string m in new[] { "CreateMemoBox", "SetMemoBoxMove", "SetMemoBoxEdit", "ClearMemoBox", "CloseMemo" })
+		{
+			Kit.Button(menu, m, memo, m);
+		}
 		Kit.Set(memo, "openButton", Kit.Button(root, "openButton", memo, "OpenMemo").gameObject);
 		Kit.Set(Kit.Add(Kit.Child(root, "MemoPanel"), "UIPanelMove"), "memo", memo);
 		End(root);
@@ -517,6 +580,8 @@ public static class Scenes
 		for (int i = 0; i < 4; i++)
 		{
 			points[i] = Kit.Node(rig, "GrabPoint" + i, typeof(SpriteRenderer));
+			// placed at the corners of the picture's area, as in the scene file
+			points[i].transform.position = new Vector3(i % 2 == 0 ? -2.39f : 2.39f, i < 2 ? 3.25f : -3.25f, -1f);
 		}
 		for (int i = 0; i < 4; i++)
 		{
@@ -540,8 +605,10 @@ public static class Scenes
 	/// <summary>The repeat finder on the clip step: its button object, the found-repeat overlay on the quad, the box slider.</summary>
 	static GameObject ClipGuide(GameObject root, GrabView clip)
 	{
-		GameObject guide = Kit.Child(root, "ClipGuide", typeof(Image));
+		GameObject guide = Kit.Child(root, "ClipGuide", typeof(Image), typeof(Button));
+		Kit.Rect(guide, 0, -800, 1080, 300);
 		MatchTemplateButton button = Kit.Add<MatchTemplateButton>(guide);
+		Kit.Wire(guide, button, "FindTemplate", null);
 		Kit.Add<MatchTemplate>(guide);
 		GameObject rig = clip.transform.parent.gameObject;
 		GameObject found = Kit.Node(rig, "TemplateFound", typeof(MeshRenderer));
@@ -552,6 +619,8 @@ public static class Scenes
 		button.result = found.GetComponent<Renderer>();
 		button.grabView = clip;
 		GameObject slider = Kit.Child(guide, "boxGuideSlider", typeof(Slider));
+		Kit.Rect(slider, 0, -100, 1000, 60);
+		slider.GetComponent<Slider>().wholeNumbers = true;
 		Kit.Wire(slider, button, "ChangeRepeatBox", null);
 		slider.SetActive(false);
 		button.boxGuideSlider = slider.GetComponent<Slider>();

@@ -92,9 +92,10 @@ public class Wire : MonoBehaviour
 
 /// <summary>
 /// An EventTrigger entry: pointer down and up on this object call the named methods (no
-/// arguments) on target, as the scene's EventTrigger would.
+/// arguments) on target, as the scene's EventTrigger would. Like EventTrigger it also takes the
+/// drags that start on it, so a press held and moved stays with this object.
 /// </summary>
-public class PointerWire : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+public class PointerWire : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
 {
 	public Component target;
 	public string down = "";
@@ -108,5 +109,9 @@ public class PointerWire : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	public void OnPointerUp(PointerEventData eventData)
 	{
 		Wire.Invoke(target, up, null, null, gameObject);
+	}
+
+	public void OnDrag(PointerEventData eventData)
+	{
 	}
 }

@@ -97,6 +97,8 @@ public class DraggableInputField : MonoBehaviour, IDragHandler,IPointerUpHandler
 		if (_memoBox.text == string.Empty) {
 			return;
 		} else {
+			// The drag ended editing, so the box must count as focused for its command to be recorded.
+			WasFocused = true;
 			post = new TextMemoBoxCommandInfo (this);
 			SetRecentCommand (new TextMemoCommand (this, prev,post));
 		}

@@ -261,8 +261,7 @@ public class GrabView : MonoBehaviour {
 		
 		Debug.LogFormat("{0}, {1}", width, height);
 	
-		// Replaces _texRead with the resized copy, so later calls work from this smaller texture.
-		_texRead = TextureAndMatUtil.ResizeTextureByPixel(_texRead,width,height);
+		Texture2D texRead = TextureAndMatUtil.ResizeTextureByPixel(_texRead,width,height);
 		
 		int type = OpenCVForUnity.CvType.CV_8UC4;
 		OpenCVForUnity.Mat src_mat = new OpenCVForUnity.Mat (height, width, type);  
@@ -293,7 +292,7 @@ public class GrabView : MonoBehaviour {
 		
 		OpenCVForUnity.Mat perspectiveTransform = OpenCVForUnity.Imgproc.getPerspectiveTransform (srcPts, dstPts);
 		
-		OpenCVForUnity.Utils.texture2DToMat(_texRead, src_mat);
+		OpenCVForUnity.Utils.texture2DToMat(texRead, src_mat);
 		OpenCVForUnity.Imgproc.warpPerspective (src_mat, out_mat, perspectiveTransform, new OpenCVForUnity.Size (width, height));
 
 		OpenCVForUnity.Utils.matToTexture2D (out_mat, _texWrite );

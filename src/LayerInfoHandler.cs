@@ -52,7 +52,8 @@ class LayerInfoHandler : ResponseHandler
 			string[] datas = layerList.Split(new char[] {','});
 
 			// Reset before requests go out, since each front reply counts toward ListFID.Count.
-			EtcsInfoHandler.LoadCountOfEcts = 0;
+			if (isFront)
+				EtcsInfoHandler.LoadCountOfEcts = 0;
 			for (int i=0; i<datas.Length; i++)
 			{
 				dataList.Add(int.Parse(datas[i]));

@@ -58,21 +58,12 @@ public class MakeTwoRawImageWarp : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows texture cut to the columns left..right and rows top..bottom (from the top, both
-	/// inclusive), split in the middle. Bounds that do not lie inside the texture (a picture
-	/// already cut to them) keep it whole. The pixels are copied, so the caller may destroy
-	/// texture afterwards.
+	/// Shows texture (the cloth alone in the simulation's frame) cut to the columns left..right
+	/// and rows top..bottom (from the top, both inclusive), split in the middle. The pixels are
+	/// copied, so the caller may destroy texture afterwards.
 	/// </summary>
 	public void Init(Texture2D texture, int left, int right, int top, int bottom)
 	{
-		if (left < 0 || top < 0 || right >= texture.width || bottom >= texture.height || right <= left || bottom <= top)
-		{
-			left = 0;
-			right = texture.width - 1;
-			top = 0;
-			bottom = texture.height - 1;
-		}
-
 		int w = right - left + 1;
 		int h = bottom - top + 1;
 		Color32[] source = texture.GetPixels32();

@@ -97,7 +97,7 @@ public class MatchTemplateButton : MonoBehaviour {
 		boxGuideSlider.value = -1;
 
 		// 사각 박스 찾기.
-		for (int i = 0; i < found.Count - 3; i++) {
+		for (int i = 0; i < found.Count - 3; i += 4) {
 			List<Vector2>  points = new List<Vector2>();
 			List<Vector2>  pointsCopy = new List<Vector2>();
 			float boxSimilarity = 0;

@@ -300,10 +300,10 @@ public class UIColorEditor : MonoBehaviour {
 				result.Hue = (color.g - color.b) / diff; 
 			}
             else if (color.g == max) {
-				result.Hue = (color.b - color.r) / diff; 
+				result.Hue = 2 + (color.b - color.r) / diff; 
 			}
             else if (color.b == max) {
-				result.Hue = (color.r - color.g) / diff; 
+				result.Hue = 4 + (color.r - color.g) / diff; 
 			}
 
 			result.Hue *= 60;

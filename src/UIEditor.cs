@@ -71,6 +71,7 @@ public class UIEditor : MonoBehaviour
         if(SceneChanger.Instance().GetPrevScene() == SceneChanger.SCENE.STRETCH)
         {
             _grabViewFlat.Initialize(true);
+            _grabViewClip._texRead = DataManager.Instance().FlatedTexture;
             _grabViewClip.Initialize(true);
             ChangeStatus(STATUS.CLIP, i_isNextStep: false);
         }
@@ -133,7 +134,7 @@ public class UIEditor : MonoBehaviour
                 
                 Tutorial_Clip.ActiveTutorialOnFirstAttempt();
                 // Trigger Texture Update
-                DataManager.Instance().FlatedTexture = _grabViewFlat.TextureFlat();
+                DataManager.Instance().FlatedTexture = _grabViewClip._texRead = _grabViewFlat.TextureFlat();
                 ClipGuide.SetActive(true);
                 _objClipPattern.SetActive(true);
                 _objFlatPattern.SetActive(false);

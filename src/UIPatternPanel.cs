@@ -393,7 +393,7 @@ public class UIPatternPanel : MonoBehaviour {
 
 	public void OnClickAddFabric()
 	{
-
+		FileUploader.Instance().OpenImage();
 	}
 
 	public void FlipImage()

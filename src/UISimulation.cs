@@ -394,7 +394,7 @@ public class UISimulation : MonoBehaviour
                 break;
 
             case 101:
-                if (DataManager.Instance().ListProductBack.Count > 0)
+                if (DataManager.Instance().ListProductBack.Count > 0 && !isLayerMatchingMode)
                 {
                     FlipButton.SetActive(true);
                 }

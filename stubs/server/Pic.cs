@@ -100,14 +100,6 @@ sealed class Pic
 		return p;
 	}
 
-	public Pic Crop(int x0, int y0, int w, int h)
-	{
-		Pic p = new Pic(w, h);
-		for (int y = 0; y < h; y++)
-			Buffer.BlockCopy(Px, ((y0 + y) * W + x0) * 4, p.Px, y * w * 4, w * 4);
-		return p;
-	}
-
 	/// <summary>
 	/// Paints tile, repeated from the top-left corner, over this picture where mask (same size) is
 	/// not transparent, weighted by the mask's alpha.

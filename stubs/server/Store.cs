@@ -164,8 +164,8 @@ sealed class Store
 
 	/// <summary>
 	/// Renders a simulation: the product picture with each layer's mask area filled by its tile
-	/// repeated, plus the cloth alone on a transparent ground cropped to its bounds. Returns the two
-	/// media paths and the bounds (inclusive pixel indices, y from the top).
+	/// repeated, plus the cloth alone on a transparent ground in the same frame. Returns the two
+	/// media paths and the cloth's bounds (inclusive pixel indices, y from the top).
 	/// </summary>
 	public Dictionary<string, object> Simulate(ProductDto p, int[] fids, int layer, Pic layerTile)
 	{
@@ -193,7 +193,7 @@ sealed class Store
 		}
 		string name = "/media/sim-" + NewId();
 		Put(name + ".png", full);
-		Put(name + "-cloth.png", cloth.Crop(x0, y0, x1 - x0 + 1, y1 - y0 + 1));
+		Put(name + "-cloth.png", cloth);
 		// Only the latest results are kept.
 		results.Enqueue(name);
 		while (results.Count > 40)

@@ -1,0 +1,53 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TitleTests : AppTest
+{
+	const string Start = "scene Loading|wait|frames 150|wait";
+
+	string Title(string more)
+	{
+		return Run((Start + "|" + more).Split('|'));
+	}
+
+	[Fact]
+	public void FirstStartShowsThreeProductsAndFourFabricsWithPictures()
+	{
+		string shown = Title("dump Title").Replace("\r", "");
+		foreach (string item in new[] { "Product (1) [image 102x168] [button]\n    Text \"라운드 블라우스\"", "Product (3) [image 102x168] [button]\n    Text \"리본 블라우스\"",
+			"Fabric (1) [image 64x64] [button]\n    Text \"화이트 코튼\"", "Fabric (4) [image 64x64] [button]\n    Text \"데님\"" })
+			Assert.Contains(item, shown);
+		Assert.DoesNotContain("Loading", shown.Substring(shown.IndexOf("Title\n")));
+	}
+
+	[Fact]
+	public void AdTurnsEveryTenSeconds()
+	{
+		Run("scene Title");
+		Image ad = Object.FindObjectOfType<UITitle>()._buttonAds.GetComponent<Image>();
+		string first = ad.sprite.name;
+		Run("frames 295");
+		Assert.Equal(first, ad.sprite.name);
+		Run("frames 10");
+		Assert.Equal("ad" + (first[2] - '0' + 1), ad.sprite.name);
+	}
+
+	[Fact]
+	public void ProductPressAsksAndNoStaysYesOpensSimulation()
+	{
+		Assert.Contains("message: \"시뮬레이션 하시겠습니까?\" [yes no cancel]", Title("click Product (2)|dump"));
+		Run("click MessageBox/messageBoxObject/noButton");
+		Assert.Equal("", SceneChanger.Instance()._exString);
+		Run("click Product (1)", "click MessageBox/messageBoxObject/yesButton", "wait", "frames 30", "wait");
+		Assert.Equal("Simulation", GameObject.FindGameObjectWithTag("Canvas").name);
+		Assert.Equal(1111, DataManager.Instance()._curProductID);
+	}
+
+	[Fact]
+	public void FabricPressAsksWithItsPictureAndSimulatesThatFabric()
+	{
+		Assert.Contains("imageContent [image 64x64]", Title("click Fabric (2)|dump MessageBox"));
+		Assert.Contains("-> True", Run("click MessageBox/messageBoxObject/yesButton", "wait", "frames 30", "wait", "call UILayerPanel.IsSimulatedFabricAt 3102"));
+	}
+}
