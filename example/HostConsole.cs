@@ -70,7 +70,7 @@ public class HostConsole
 
 	void Execute(string line)
 	{
-		if (line.Length == 0 || line.StartsWith("#"))
+		if (line.Length == 0)
 		{
 			return;
 		}
@@ -91,8 +91,7 @@ public class HostConsole
 			case "pick": Pick(rest); break;
 			case "dump": Dump(rest); break;
 			case "save": Save(Resolve(args[0]), args[1]); break;
-			case "quit":
-			case "exit": Quit = true; break;
+			case "quit": Quit = true; break;
 			default: Print("unknown command: " + parts[0]); break;
 		}
 	}
@@ -294,31 +293,9 @@ public class HostConsole
 
 	object Parse(Type t, string s)
 	{
-		if (t == typeof(string))
-		{
-			return s;
-		}
-		if (t.IsEnum)
-		{
-			return Enum.Parse(t, s, true);
-		}
 		if (t == typeof(bool))
 		{
 			return bool.Parse(s);
-		}
-		if (t == typeof(GameObject))
-		{
-			return Resolve(s);
-		}
-		if (typeof(Component).IsAssignableFrom(t))
-		{
-			return Resolve(s).GetComponent(t) ?? throw new ArgumentException(s);
-		}
-		if (t == typeof(Texture2D) || t == typeof(Texture))
-		{
-			Texture2D tex = new Texture2D(2, 2);
-			tex.LoadImage(File.ReadAllBytes(s));
-			return tex;
 		}
 		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
@@ -355,23 +332,12 @@ public class HostConsole
 			Print(go.name + " is not interactable");
 			return;
 		}
-		if (ExecuteEvents.CanHandleEvent<IPointerClickHandler>(go))
-		{
-			EventSystem.current.Click(go);
-		}
-		else if (go.GetComponent<Button>() != null)
-		{
-			go.GetComponent<Button>().onClick.Invoke();
-		}
-		else if (go.GetComponent<Toggle>() != null)
-		{
-			go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
-		}
-		else
+		if (!ExecuteEvents.CanHandleEvent<IPointerClickHandler>(go))
 		{
 			Print(go.name + " has no button or toggle");
 			return;
 		}
+		EventSystem.current.Click(go);
 		Print("clicked " + go.name + (go.GetComponent<Toggle>() != null ? (go.GetComponent<Toggle>().isOn ? " [on]" : " [off]") : ""));
 		EngineHost.Frame();
 	}
@@ -410,7 +376,6 @@ public class HostConsole
 				es.PointerDown(at, target);
 				break;
 			case "drag":
-			case "move":
 				Input.SetMouse(at, true);
 				es.PointerDrag(at);
 				break;
@@ -660,7 +625,7 @@ public class HostConsole
 		return sb.ToString();
 	}
 
-	/// <summary>Writes the texture shown at go (Image sprite, RawImage, sprite or mesh renderer) to a PNG file.</summary>
+	/// <summary>Writes the texture shown at go (Image sprite, RawImage, renderer) to a PNG file.</summary>
 	void Save(GameObject go, string file)
 	{
 		Texture tex = null;
@@ -671,10 +636,6 @@ public class HostConsole
 		else if (go.GetComponent<RawImage>() != null)
 		{
 			tex = go.GetComponent<RawImage>().texture;
-		}
-		else if (go.GetComponent<SpriteRenderer>() != null && go.GetComponent<SpriteRenderer>().sprite != null)
-		{
-			tex = go.GetComponent<SpriteRenderer>().sprite.texture;
 		}
 		else if (go.GetComponent<Renderer>() != null)
 		{

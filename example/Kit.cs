@@ -112,26 +112,11 @@ public static class Kit
 	/// <summary>Adds a component with what the scene always puts beside it (a button's image and label, ...).</summary>
 	public static Component Equip(GameObject go, Type t)
 	{
-		t = Concrete(t);
-		if (t == null)
-		{
-			return null;
-		}
-		Component c = go.GetComponent(t);
-		if (c != null)
-		{
-			return c;
-		}
 		if (typeof(Selectable).IsAssignableFrom(t) && go.GetComponent<Graphic>() == null && t != typeof(Slider))
 		{
 			go.AddComponent<Image>();
 		}
-		if (typeof(Graphic).IsAssignableFrom(t) && go.GetComponent<Graphic>() != null)
-		{
-			// one Graphic per object, as Unity allows; the asked one goes on a child
-			return Child(go, t.Name, t).GetComponent(t);
-		}
-		c = go.AddComponent(t);
+		Component c = go.AddComponent(t);
 		if (c is Selectable sel && go.GetComponent<Graphic>() != null)
 		{
 			sel.targetGraphic = go.GetComponent<Graphic>();
@@ -162,16 +147,6 @@ public static class Kit
 			sr.sprite = BlankSprite();
 		}
 		return c;
-	}
-
-	/// <summary>The type a field of type t gets: t itself, or the usual concrete one for an abstract engine type.</summary>
-	static Type Concrete(Type t)
-	{
-		if (!t.IsAbstract)
-		{
-			return t;
-		}
-		return t == typeof(Renderer) ? typeof(MeshRenderer) : t == typeof(Collider2D) ? typeof(BoxCollider2D) : typeof(Graphic).IsAssignableFrom(t) ? typeof(Image) : t == typeof(Selectable) ? typeof(Button) : null;
 	}
 
 	/// <summary>A button (image, label) that calls method on target when clicked, as the scene's wiring would.</summary>
@@ -275,7 +250,7 @@ public static class Kit
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly)
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
 				{
 					yield return f;
 				}
@@ -316,7 +291,7 @@ public static class Kit
 			{
 				f.SetValue(target, Activator.CreateInstance(ft));
 			}
-			else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+			else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object record = Activator.CreateInstance(ft);
 				FillFields(record, null, root);
@@ -359,10 +334,6 @@ public static class Kit
 		{
 			return Child(owner, name).transform;
 		}
-		if (!typeof(Component).IsAssignableFrom(ft))
-		{
-			return null;
-		}
 		if (ft.Assembly == Scripts && !nonUnique.Contains(ft.Name))
 		{
 			Component existing = root.GetComponentInChildren(ft, true);
@@ -371,7 +342,7 @@ public static class Kit
 				return existing;
 			}
 		}
-		return Concrete(ft) != null ? Equip(Child(owner, name), ft) : null;
+		return Equip(Child(owner, name), ft);
 	}
 
 	// ------------------------------------------------------------------ art

@@ -6,9 +6,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// A persistent call: when the Button, Toggle, Slider or InputField on this object fires, calls
+/// A persistent call: when the Button, Toggle or Slider on this object fires, calls
 /// method on target. The method gets arg (int, float, string, "self" for this object) or the
-/// event's value (a toggle's bool, a slider's float, an input's text) when it takes one. The target
+/// event's value (a toggle's bool, a slider's float) when it takes one. The target
 /// is a serialized reference, so a clone of a prefab calls its own copy.
 /// </summary>
 public class Wire : MonoBehaviour
@@ -22,7 +22,6 @@ public class Wire : MonoBehaviour
 		Button button = GetComponent<Button>();
 		Toggle toggle = GetComponent<Toggle>();
 		Slider slider = GetComponent<Slider>();
-		InputField input = GetComponent<InputField>();
 		if (button != null)
 		{
 			button.onClick.AddListener(() => Call(null));
@@ -34,10 +33,6 @@ public class Wire : MonoBehaviour
 		else if (slider != null)
 		{
 			slider.onValueChanged.AddListener(v => Call(v));
-		}
-		else if (input != null)
-		{
-			input.onEndEdit.AddListener(v => Call(v));
 		}
 	}
 

@@ -120,11 +120,6 @@ public class MakeTwoRawImageWarp : MonoBehaviour
 		}
 		set
 		{
-			if (_cloth == null)
-			{
-				_clothMiddle = value;
-				return;
-			}
 			_clothMiddle = Mathf.Clamp(value, 1, _cloth.height - 1);
 			float t = (float)_clothMiddle / _cloth.height;
 			SetPoint(2, Vector2.Lerp(PointAt(0), PointAt(4), t));
@@ -194,10 +189,6 @@ public class MakeTwoRawImageWarp : MonoBehaviour
 
 	void ShowPoints()
 	{
-		if (edgePoints == null)
-		{
-			return;
-		}
 		foreach (Transform point in edgePoints)
 		{
 			point.gameObject.SetActive(_interact && _isImageWarpActive);
@@ -205,18 +196,10 @@ public class MakeTwoRawImageWarp : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Creates the part pictures and edge handles that were not given.
+	/// Creates the edge handles when they were not given.
 	/// </summary>
 	void MakeParts()
 	{
-		if (upperImage == null)
-		{
-			upperImage = MakeChild("Upper").AddComponent<RawImage>();
-		}
-		if (lowerImage == null)
-		{
-			lowerImage = MakeChild("Lower").AddComponent<RawImage>();
-		}
 		// Drags pass through the pictures to the garment's controller.
 		upperImage.raycastTarget = false;
 		lowerImage.raycastTarget = false;

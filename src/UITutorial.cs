@@ -21,12 +21,4 @@ public class UITutorial : MonoBehaviour
 			gameObject.SetActive(false);
 		}
 	}
-
-	/// <summary>
-	/// Wired to the overlay's own button: a tap closes it.
-	/// </summary>
-	public void Close()
-	{
-		gameObject.SetActive(false);
-	}
 }

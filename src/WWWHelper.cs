@@ -31,10 +31,10 @@ public class WWWHelper : MonoBehaviour
 	/// <summary>
 	/// GET; the headers (the session cookie) go with it when there are any.
 	/// </summary>
-	public void getHeader(int i_id, string i_url, Dictionary<string, string> i_headers = null)
+	public void getHeader(int i_id, string i_url, Dictionary<string, string> i_headers)
 	{
 		WWW www;
-		if (i_headers == null || i_headers.Count == 0)
+		if (i_headers.Count == 0)
 			www = new WWW(i_url);
 		else
 			www = new WWW(i_url, null, new Dictionary<string, string>(i_headers));
@@ -48,21 +48,15 @@ public class WWWHelper : MonoBehaviour
 	public void postHeader(int i_id, string i_url, Dictionary<string, string> i_fields, Dictionary<string, string> i_headers, byte[] i_file = null, string i_fileName = null)
 	{
 		WWWForm form = new WWWForm();
-		if (i_fields != null)
-		{
-			foreach (KeyValuePair<string, string> pair in i_fields)
-				form.AddField(pair.Key, pair.Value);
-		}
+		foreach (KeyValuePair<string, string> pair in i_fields)
+			form.AddField(pair.Key, pair.Value);
 		if (i_file != null)
-			form.AddBinaryData("file", i_file, i_fileName ?? "image.png", "image/png");
+			form.AddBinaryData("file", i_file, i_fileName, "image/png");
 
 		// The form's own headers carry its content type; the caller's are added to them.
 		Dictionary<string, string> headers = form.headers;
-		if (i_headers != null)
-		{
-			foreach (KeyValuePair<string, string> pair in i_headers)
-				headers[pair.Key] = pair.Value;
-		}
+		foreach (KeyValuePair<string, string> pair in i_headers)
+			headers[pair.Key] = pair.Value;
 		StartCoroutine(WaitForReply(i_id, new WWW(i_url, form.data, headers)));
 	}
 

@@ -8,17 +8,15 @@ namespace NatCamU.Core
 {
 	public delegate void PreviewCallback();
 
-	public enum ResolutionPreset { HighestResolution, FullHD, HD, MediumResolution, LowestResolution }
+	public enum ResolutionPreset { FullHD, HD }
 
-	public enum Orientation : byte { Rotation_0 = 0, Rotation_90 = 1, Rotation_180 = 2, Rotation_270 = 3 }
+	public enum Orientation : byte { Rotation_0 = 0 }
 
 	public sealed class DeviceCamera
 	{
-		static DeviceCamera rear, front;
-		public static DeviceCamera RearCamera => rear ?? (rear = new DeviceCamera(false));
-		public static DeviceCamera FrontCamera => front ?? (front = new DeviceCamera(true));
+		static DeviceCamera rear;
+		public static DeviceCamera RearCamera => rear ?? (rear = new DeviceCamera());
 
-		public bool IsFrontFacing { get; private set; }
 		/// <summary>Preview size in pixels (landscape, as the sensor delivers it).</summary>
 		public Vector2 PreviewResolution { get; private set; } = new Vector2(1280, 720);
 		public Vector2 PhotoResolution { get; private set; } = new Vector2(1280, 720);
@@ -26,24 +24,12 @@ namespace NatCamU.Core
 		/// <summary>The last focus point, normalised to 0..1 of the screen.</summary>
 		public Vector2 FocusPoint { get; private set; } = new Vector2(0.5f, 0.5f);
 
-		DeviceCamera(bool front) { IsFrontFacing = front; }
-
 		public void SetPreviewResolution(ResolutionPreset preset) => PreviewResolution = Size(preset);
 		public void SetPhotoResolution(ResolutionPreset preset) => PhotoResolution = Size(preset);
 		public void SetFramerate(float framerate) => Framerate = framerate;
 		public void SetFocus(Vector2 viewportPoint) => FocusPoint = viewportPoint;
 
-		static Vector2 Size(ResolutionPreset preset)
-		{
-			switch (preset)
-			{
-				case ResolutionPreset.HighestResolution:
-				case ResolutionPreset.FullHD: return new Vector2(1920, 1080);
-				case ResolutionPreset.HD: return new Vector2(1280, 720);
-				case ResolutionPreset.MediumResolution: return new Vector2(640, 480);
-				default: return new Vector2(352, 288);
-			}
-		}
+		static Vector2 Size(ResolutionPreset preset) => preset == ResolutionPreset.FullHD ? new Vector2(1920, 1080) : new Vector2(1280, 720);
 	}
 
 	public static class NatCam
@@ -54,24 +40,10 @@ namespace NatCamU.Core
 		public static DeviceCamera Camera { get; set; }
 		/// <summary>The preview frame (blank black, the camera's preview size) while the camera is running.</summary>
 		public static Texture2D Preview { get; private set; }
-		public static bool IsPlaying { get; private set; }
-
-		static NatCamDriver driver;
-		static bool started;
-
-		public static void Play(DeviceCamera camera)
-		{
-			Camera = camera;
-			Play();
-		}
+		static bool playing, started;
 
 		public static void Play()
 		{
-			if (Camera == null)
-			{
-				Debug.LogError("NatCam Error: Cannot play preview because no camera is set");
-				return;
-			}
 			int w = (int)Camera.PreviewResolution.x, h = (int)Camera.PreviewResolution.y;
 			if (Preview == null || Preview.width != w || Preview.height != h)
 			{
@@ -83,16 +55,14 @@ namespace NatCamU.Core
 				Preview.Apply();
 			}
 			started = false;
-			IsPlaying = true;
+			playing = true;
 			NatCamDriver.Ensure();
 		}
-
-		public static void Pause() => IsPlaying = false;
 
 		/// <summary>Stops the camera, drops the preview and clears the OnStart/OnFrame subscribers.</summary>
 		public static void Release()
 		{
-			IsPlaying = false;
+			playing = false;
 			started = false;
 			Preview = null;
 			OnStart = null;
@@ -102,14 +72,14 @@ namespace NatCamU.Core
 		// Called by the driver every frame while playing: OnStart on the first frame after Play, then OnFrame.
 		internal static void Tick()
 		{
-			if (!IsPlaying)
+			if (!playing)
 				return;
 			if (!started)
 			{
 				started = true;
 				OnStart?.Invoke();
 			}
-			if (IsPlaying)
+			if (playing)
 				OnFrame?.Invoke();
 		}
 	}
@@ -151,8 +121,7 @@ namespace NatCamU.Core.Utilities
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
 	public sealed class CoreDocAttribute : Attribute
 	{
-		public readonly string Description;
-		public CoreDocAttribute(string description) { Description = description; }
+		public CoreDocAttribute(string description) { }
 	}
 
 	public static class Doc
@@ -193,16 +162,6 @@ namespace NatCamU.Dispatch
 				return;
 			lock (once)
 				(repeat ? repeating : once).Add(action);
-		}
-
-		public virtual void Release()
-		{
-			NatCamU.Core.NatCamDriver.Dispatchers.Remove(this);
-			lock (once)
-			{
-				once.Clear();
-				repeating.Clear();
-			}
 		}
 
 		internal void Run()

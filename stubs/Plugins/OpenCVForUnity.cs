@@ -1,6 +1,5 @@
 // Stand-in for the OpenCVForUnity plug-in (native OpenCV not available here): Mat with real pixel data and the Core/Imgproc/Utils operations src calls, in plain C#.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace OpenCVForUnity
@@ -9,7 +8,6 @@ namespace OpenCVForUnity
 	{
 		public double x, y;
 
-		public Point() { }
 		public Point(double x, double y) { this.x = x; this.y = y; }
 
 		public override string ToString() => "{" + x + ", " + y + "}";
@@ -19,43 +17,31 @@ namespace OpenCVForUnity
 	{
 		public double width, height;
 
-		public Size() { }
 		public Size(double width, double height) { this.width = width; this.height = height; }
-
-		public override string ToString() => width + "x" + height;
 	}
 
 	public class Scalar
 	{
 		public double[] val = new double[4];
 
-		public Scalar(double v0, double v1 = 0, double v2 = 0, double v3 = 0)
+		public Scalar(double v0, double v1, double v2, double v3)
 		{
 			val[0] = v0; val[1] = v1; val[2] = v2; val[3] = v3;
 		}
-
-		public override string ToString() => "[" + string.Join(", ", val) + "]";
 	}
 
 	public static class CvType
 	{
-		public const int CV_8U = 0, CV_8S = 1, CV_16U = 2, CV_16S = 3, CV_32S = 4, CV_32F = 5, CV_64F = 6;
-		public const int CV_8UC1 = 0, CV_8UC2 = 8, CV_8UC3 = 16, CV_8UC4 = 24;
-		public const int CV_32SC1 = 4, CV_32FC1 = 5, CV_32FC2 = 13, CV_64FC1 = 6, CV_64FC2 = 14;
+		public const int CV_8U = 0, CV_32F = 5;
+		public const int CV_8UC3 = 16, CV_8UC4 = 24;
+		public const int CV_32FC2 = 13, CV_64FC1 = 6;
 
-		public static int makeType(int depth, int channels) => (depth & 7) + ((channels - 1) << 3);
 		public static int channels(int type) => (type >> 3) + 1;
 		public static int depth(int type) => type & 7;
-
-		public static string typeToString(int type)
-		{
-			string[] names = { "CV_8U", "CV_8S", "CV_16U", "CV_16S", "CV_32S", "CV_32F", "CV_64F", "CV_USRTYPE1" };
-			return names[depth(type)] + "C" + channels(type);
-		}
 	}
 
-	/// <summary>A dense matrix: rows x cols elements of channels() values, row 0 at the top. 8-bit data is kept in bytes, other depths in doubles saturated to their depth.</summary>
-	public class Mat : IDisposable
+	/// <summary>A dense matrix: rows x cols elements of channels() values, row 0 at the top. 8-bit data is kept in bytes, float and double data in doubles.</summary>
+	public class Mat
 	{
 		int _rows, _cols, _type;
 		internal byte[] bytes;
@@ -63,17 +49,13 @@ namespace OpenCVForUnity
 
 		public Mat() { }
 		public Mat(int rows, int cols, int type) { create(rows, cols, type); }
-		public Mat(int rows, int cols, int type, Scalar s) { create(rows, cols, type); setTo(s); }
 
 		public void create(int rows, int cols, int type)
 		{
 			if (rows < 0 || cols < 0)
 				throw new ArgumentException("Mat size must not be negative");
-			if (rows == _rows && cols == _cols && type == _type && (bytes != null || doubles != null))
-				return;
 			_rows = rows; _cols = cols; _type = type;
 			int n = rows * cols * CvType.channels(type);
-			bytes = null; doubles = null;
 			if (CvType.depth(type) == CvType.CV_8U)
 				bytes = new byte[n];
 			else
@@ -82,14 +64,11 @@ namespace OpenCVForUnity
 
 		public int rows() => _rows;
 		public int cols() => _cols;
-		public int width() => _cols;
-		public int height() => _rows;
 		public int type() => _type;
 		public int channels() => CvType.channels(_type);
 		public int depth() => CvType.depth(_type);
 		public long total() => (long)_rows * _cols;
 		public bool empty() => total() == 0;
-		public Size size() => new Size(_cols, _rows);
 		internal int Length => bytes != null ? bytes.Length : doubles != null ? doubles.Length : 0;
 
 		internal double At(int i) => bytes != null ? bytes[i] : doubles[i];
@@ -101,15 +80,7 @@ namespace OpenCVForUnity
 				bytes[i] = (byte)Math.Clamp(Math.Round(v, MidpointRounding.ToEven), 0, 255);
 				return;
 			}
-			switch (depth())
-			{
-				case CvType.CV_8S: v = Math.Clamp(Math.Round(v, MidpointRounding.ToEven), sbyte.MinValue, sbyte.MaxValue); break;
-				case CvType.CV_16U: v = Math.Clamp(Math.Round(v, MidpointRounding.ToEven), 0, ushort.MaxValue); break;
-				case CvType.CV_16S: v = Math.Clamp(Math.Round(v, MidpointRounding.ToEven), short.MinValue, short.MaxValue); break;
-				case CvType.CV_32S: v = Math.Clamp(Math.Round(v, MidpointRounding.ToEven), int.MinValue, int.MaxValue); break;
-				case CvType.CV_32F: v = (float)v; break;
-			}
-			doubles[i] = v;
+			doubles[i] = depth() == CvType.CV_32F ? (float)v : v;
 		}
 
 		int Index(int row, int col)
@@ -117,16 +88,6 @@ namespace OpenCVForUnity
 			if (row < 0 || row >= _rows || col < 0 || col >= _cols)
 				throw new ArgumentOutOfRangeException("(" + row + ", " + col + ") is outside the " + _rows + "x" + _cols + " Mat");
 			return (row * _cols + col) * channels();
-		}
-
-		/// <summary>The channel values of element (row, col).</summary>
-		public double[] get(int row, int col)
-		{
-			int i = Index(row, col), cn = channels();
-			double[] result = new double[cn];
-			for (int c = 0; c < cn; c++)
-				result[c] = At(i + c);
-			return result;
 		}
 
 		/// <summary>Writes values from element (row, col) on, row by row; returns how many were written.</summary>
@@ -139,69 +100,22 @@ namespace OpenCVForUnity
 			return n;
 		}
 
-		public Mat setTo(Scalar s)
-		{
-			int cn = channels(), n = Length;
-			for (int i = 0; i < n; i++)
-				Set(i, cn <= 4 ? s.val[i % cn] : 0);
-			return this;
-		}
-
-		public void copyTo(Mat dst)
-		{
-			if (dst == this)
-				return;
-			dst.create(_rows, _cols, _type);
-			if (bytes != null)
-				Array.Copy(bytes, dst.bytes, bytes.Length);
-			else if (doubles != null)
-				Array.Copy(doubles, dst.doubles, doubles.Length);
-		}
-
-		public Mat clone()
-		{
-			Mat m = new Mat();
-			copyTo(m);
-			return m;
-		}
-
 		/// <summary>Makes this Mat hold m's data (m is a fresh result not used afterwards); lets operations write in place.</summary>
 		internal void Take(Mat m)
 		{
 			_rows = m._rows; _cols = m._cols; _type = m._type;
 			bytes = m.bytes; doubles = m.doubles;
 		}
-
-		public void release()
-		{
-			_rows = _cols = 0;
-			bytes = null; doubles = null;
-		}
-
-		public void Dispose() => release();
-
-		public override string ToString() => "Mat [ " + _rows + "*" + _cols + "*" + CvType.typeToString(_type) + " ]";
 	}
 
 	/// <summary>A column of 2D float points (CV_32FC2, one point per row).</summary>
 	public class MatOfPoint2f : Mat
 	{
-		public MatOfPoint2f() { }
-		public MatOfPoint2f(params Point[] points) { fromArray(points); }
-
-		public void fromArray(params Point[] points)
+		public MatOfPoint2f(params Point[] points)
 		{
 			create(points.Length, 1, CvType.CV_32FC2);
 			for (int i = 0; i < points.Length; i++)
 				put(i, 0, points[i].x, points[i].y);
-		}
-
-		public Point[] toArray()
-		{
-			Point[] points = new Point[rows()];
-			for (int i = 0; i < points.Length; i++)
-				points[i] = new Point(At(i * 2), At(i * 2 + 1));
-			return points;
 		}
 	}
 
@@ -239,114 +153,37 @@ namespace OpenCVForUnity
 
 	public static class Imgproc
 	{
-		public const int INTER_NEAREST = 0, INTER_LINEAR = 1, INTER_CUBIC = 2, INTER_AREA = 3;
-		public const int WARP_INVERSE_MAP = 16;
-		public const int LINE_4 = 4, LINE_8 = 8, LINE_AA = 16;
+		public const int INTER_NEAREST = 0;
 
-		public static void resize(Mat src, Mat dst, Size dsize) => resize(src, dst, dsize, 0, 0, INTER_LINEAR);
-
-		/// <summary>Resizes to dsize (or, when dsize is empty, by fx, fy) with separable per-axis taps as OpenCV computes them.</summary>
+		/// <summary>Resizes to dsize; only nearest-neighbour interpolation (what src asks for) is supported.</summary>
 		public static void resize(Mat src, Mat dst, Size dsize, double fx, double fy, int interpolation)
 		{
 			int dw = (int)dsize.width, dh = (int)dsize.height;
-			if (dw <= 0 || dh <= 0)
-			{
-				dw = (int)Math.Round(src.cols() * fx);
-				dh = (int)Math.Round(src.rows() * fy);
-			}
 			if (dw <= 0 || dh <= 0 || src.empty())
 				throw new ArgumentException("resize: empty source or destination size");
-			if (interpolation != INTER_NEAREST && interpolation != INTER_LINEAR && interpolation != INTER_AREA)
+			if (interpolation != INTER_NEAREST)
 				throw new NotSupportedException("resize: interpolation " + interpolation + " is not supported by this stand-in");
 
-			List<(int, double)>[] tx = Taps(src.cols(), dw, interpolation), ty = Taps(src.rows(), dh, interpolation);
-			int cn = src.channels(), sc = src.cols();
+			int cn = src.channels(), sc = src.cols(), sr = src.rows();
 			Mat r = new Mat(dh, dw, src.type());
-			double[] acc = new double[cn];
 			for (int y = 0; y < dh; y++)
+			{
+				int sy = Math.Min((int)Math.Floor(y * (double)sr / dh), sr - 1);
 				for (int x = 0; x < dw; x++)
 				{
-					Array.Clear(acc);
-					foreach ((int sy, double wy) in ty[y])
-						foreach ((int sx, double wx) in tx[x])
-							for (int c = 0; c < cn; c++)
-								acc[c] += wy * wx * src.At((sy * sc + sx) * cn + c);
+					int sx = Math.Min((int)Math.Floor(x * (double)sc / dw), sc - 1);
 					for (int c = 0; c < cn; c++)
-						r.Set((y * dw + x) * cn + c, acc[c]);
+						r.Set((y * dw + x) * cn + c, src.At((sy * sc + sx) * cn + c));
 				}
+			}
 			dst.Take(r);
 		}
 
-		static List<(int, double)>[] Taps(int ssize, int dsize, int interpolation)
-		{
-			double scale = (double)ssize / dsize;
-			var taps = new List<(int, double)>[dsize];
-			for (int d = 0; d < dsize; d++)
-			{
-				var t = taps[d] = new List<(int, double)>();
-				if (interpolation == INTER_NEAREST)
-				{
-					t.Add((Math.Min((int)Math.Floor(d * scale), ssize - 1), 1));
-				}
-				else if (interpolation == INTER_AREA && scale > 1)
-				{
-					// Each destination pixel averages the source span it covers, partial pixels weighted by coverage.
-					double a = d * scale, b = Math.Min((d + 1) * scale, ssize);
-					for (int s = (int)Math.Floor(a); s < b; s++)
-					{
-						double w = Math.Min(b, s + 1) - Math.Max(a, s);
-						if (w > 1e-9)
-							t.Add((s, w / (b - a)));
-					}
-				}
-				else
-				{
-					int s;
-					double f;
-					if (interpolation == INTER_AREA)
-					{
-						// OpenCV's area enlargement: nearest, blended only where a source pixel boundary falls inside.
-						s = (int)Math.Floor(d * scale);
-						f = (d + 1) - (s + 1) / scale;
-						f = f <= 0 ? 0 : f - Math.Floor(f);
-					}
-					else
-					{
-						double sx = (d + 0.5) * scale - 0.5;
-						s = (int)Math.Floor(sx);
-						f = sx - s;
-					}
-					if (s < 0) { s = 0; f = 0; }
-					if (s >= ssize - 1) { s = ssize - 1; f = 0; }
-					t.Add((s, 1 - f));
-					if (f > 0)
-						t.Add((s + 1, f));
-				}
-			}
-			return taps;
-		}
-
-		public static void line(Mat img, Point pt1, Point pt2, Scalar color) => line(img, pt1, pt2, color, 1, LINE_8, 0);
-		public static void line(Mat img, Point pt1, Point pt2, Scalar color, int thickness) => line(img, pt1, pt2, color, thickness, LINE_8, 0);
-		public static void line(Mat img, Point pt1, Point pt2, Scalar color, int thickness, int lineType) => line(img, pt1, pt2, color, thickness, lineType, 0);
-
-		/// <summary>Draws a segment in color: one pixel wide (8-connected) for thickness 1, else every pixel within thickness/2 of the segment (round ends). Points are truncated to integers, then scaled down by shift bits.</summary>
+		/// <summary>Draws a segment in color: every pixel within thickness/2 of the segment (round ends). Points are truncated to integers, then scaled down by shift bits.</summary>
 		public static void line(Mat img, Point pt1, Point pt2, Scalar color, int thickness, int lineType, int shift)
 		{
-			if (thickness <= 0)
-				throw new ArgumentException("line: thickness must be positive");
 			double k = 1 << shift;
 			double x1 = (int)pt1.x / k, y1 = (int)pt1.y / k, x2 = (int)pt2.x / k, y2 = (int)pt2.y / k;
-			if (thickness == 1)
-			{
-				int n = (int)Math.Max(Math.Abs(Math.Round(x2) - Math.Round(x1)), Math.Abs(Math.Round(y2) - Math.Round(y1)));
-				for (int i = 0; i <= n; i++)
-				{
-					double t = n == 0 ? 0 : (double)i / n;
-					Plot(img, (int)Math.Round(x1 + (x2 - x1) * t), (int)Math.Round(y1 + (y2 - y1) * t), color);
-				}
-				return;
-			}
 			double r = thickness / 2.0, dx = x2 - x1, dy = y2 - y1, len2 = dx * dx + dy * dy;
 			int minX = (int)Math.Floor(Math.Min(x1, x2) - r), maxX = (int)Math.Ceiling(Math.Max(x1, x2) + r);
 			int minY = (int)Math.Floor(Math.Min(y1, y2) - r), maxY = (int)Math.Ceiling(Math.Max(y1, y2) + r);
@@ -422,18 +259,14 @@ namespace OpenCVForUnity
 			return x;
 		}
 
-		public static void warpPerspective(Mat src, Mat dst, Mat M, Size dsize) => warpPerspective(src, dst, M, dsize, INTER_LINEAR);
-
-		/// <summary>dst(x, y) = src(M^-1 (x, y)) (M itself with WARP_INVERSE_MAP), sampled bilinearly or nearest; outside the source is 0.</summary>
-		public static void warpPerspective(Mat src, Mat dst, Mat M, Size dsize, int flags)
+		/// <summary>dst(x, y) = src(M^-1 (x, y)), sampled bilinearly; outside the source is 0.</summary>
+		public static void warpPerspective(Mat src, Mat dst, Mat M, Size dsize)
 		{
 			double[] m = new double[9];
 			for (int i = 0; i < 9; i++)
 				m[i] = M.At(i);
-			if ((flags & WARP_INVERSE_MAP) == 0)
-				m = Invert3x3(m);
+			m = Invert3x3(m);
 			int dw = (int)dsize.width, dh = (int)dsize.height, sw = src.cols(), sh = src.rows(), cn = src.channels();
-			bool nearest = (flags & 7) == INTER_NEAREST;
 			Mat r = new Mat(dh, dw, src.type());
 			for (int y = 0; y < dh; y++)
 				for (int x = 0; x < dw; x++)
@@ -443,14 +276,6 @@ namespace OpenCVForUnity
 						continue;
 					double sx = (m[0] * x + m[1] * y + m[2]) / w, sy = (m[3] * x + m[4] * y + m[5]) / w;
 					int o = (y * dw + x) * cn;
-					if (nearest)
-					{
-						int ix = (int)Math.Round(sx), iy = (int)Math.Round(sy);
-						if (ix >= 0 && iy >= 0 && ix < sw && iy < sh)
-							for (int c = 0; c < cn; c++)
-								r.Set(o + c, src.At((iy * sw + ix) * cn + c));
-						continue;
-					}
 					if (sx <= -1 || sy <= -1 || sx >= sw || sy >= sh)
 						continue;
 					int x0 = (int)Math.Floor(sx), y0 = (int)Math.Floor(sy);
@@ -487,47 +312,41 @@ namespace OpenCVForUnity
 		}
 	}
 
-	/// <summary>Copies between Texture2D (rows bottom-up, RGBA) and 8-bit Mats of 1, 3 or 4 channels (rows top-down: flipped by default as the plug-in does).</summary>
+	/// <summary>Copies between Texture2D (rows bottom-up, RGBA) and 8-bit Mats of 3 or 4 channels (rows top-down: flipped as the plug-in does by default).</summary>
 	public static class Utils
 	{
-		public static void texture2DToMat(Texture2D texture2D, Mat mat, bool flip = true)
+		public static void texture2DToMat(Texture2D texture2D, Mat mat)
 		{
 			CheckSizes(texture2D, mat);
 			Color32[] px = texture2D.GetPixels32();
 			int w = texture2D.width, h = texture2D.height, cn = mat.channels();
 			for (int y = 0; y < h; y++)
 			{
-				int row = flip ? h - 1 - y : y;
+				int row = h - 1 - y;
 				for (int x = 0; x < w; x++)
 				{
 					Color32 p = px[y * w + x];
 					int i = (row * w + x) * cn;
-					if (cn == 1)
-						mat.bytes[i] = (byte)Math.Round(0.299 * p.r + 0.587 * p.g + 0.114 * p.b, MidpointRounding.ToEven);
-					else
-					{
-						mat.bytes[i] = p.r; mat.bytes[i + 1] = p.g; mat.bytes[i + 2] = p.b;
-						if (cn == 4)
-							mat.bytes[i + 3] = p.a;
-					}
+					mat.bytes[i] = p.r; mat.bytes[i + 1] = p.g; mat.bytes[i + 2] = p.b;
+					if (cn == 4)
+						mat.bytes[i + 3] = p.a;
 				}
 			}
 		}
 
-		public static void matToTexture2D(Mat mat, Texture2D texture2D, bool flip = true)
+		public static void matToTexture2D(Mat mat, Texture2D texture2D)
 		{
 			CheckSizes(texture2D, mat);
 			int w = texture2D.width, h = texture2D.height, cn = mat.channels();
 			Color32[] px = new Color32[w * h];
 			for (int y = 0; y < h; y++)
 			{
-				int row = flip ? h - 1 - y : y;
+				int row = h - 1 - y;
 				for (int x = 0; x < w; x++)
 				{
 					int i = (row * w + x) * cn;
 					byte[] b = mat.bytes;
-					px[y * w + x] = cn == 1 ? new Color32(b[i], b[i], b[i], 255)
-						: new Color32(b[i], b[i + 1], b[i + 2], cn == 4 ? b[i + 3] : (byte)255);
+					px[y * w + x] = new Color32(b[i], b[i + 1], b[i + 2], cn == 4 ? b[i + 3] : (byte)255);
 				}
 			}
 			texture2D.SetPixels32(px);
@@ -541,8 +360,8 @@ namespace OpenCVForUnity
 			if (mat.cols() != texture2D.width || mat.rows() != texture2D.height)
 				throw new ArgumentException("The Mat object has to be of the same size as the Texture2D (" + mat.cols() + "x" + mat.rows() + " vs " + texture2D.width + "x" + texture2D.height + ")");
 			int t = mat.type();
-			if (t != CvType.CV_8UC1 && t != CvType.CV_8UC3 && t != CvType.CV_8UC4)
-				throw new ArgumentException("The Mat object has to be of the types 'CV_8UC4' (RGBA) , 'CV_8UC3' (RGB) or 'CV_8UC1' (GRAY)");
+			if (t != CvType.CV_8UC3 && t != CvType.CV_8UC4)
+				throw new ArgumentException("The Mat object has to be of the types 'CV_8UC4' (RGBA) or 'CV_8UC3' (RGB)");
 		}
 	}
 }

@@ -5,6 +5,5 @@ namespace UnityEngine.UI.Extensions
 	{
 		public Vector2[] Points { get; set; }
 		public float LineThickness { get; set; } = 2;
-		public bool RelativeSize { get; set; }
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-	Action<string> onJS, onError, onLoaded;
+	Action<string> onLoaded;
 	readonly List<string> history = new List<string>();
 	int current = -1;
 	bool visible;
@@ -18,8 +18,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void Init(Action<string> cb = null, bool transparent = false, string ua = "", Action<string> err = null, Action<string> ld = null, bool enableWKWebView = false)
 	{
-		onJS = cb;
-		onError = err;
 		onLoaded = ld;
 	}
 
@@ -29,7 +27,6 @@ public class WebViewObject : MonoBehaviour
 	}
 
 	public void SetVisibility(bool v) => visible = v;
-	public bool GetVisibility() => visible;
 
 	/// <summary>Opens url: forward history is dropped, the page counts as loaded at once.</summary>
 	public void LoadURL(string url)
@@ -40,12 +37,9 @@ public class WebViewObject : MonoBehaviour
 		Show();
 	}
 
-	public bool CanGoBack() => current > 0;
-	public bool CanGoForward() => current < history.Count - 1;
-
 	public void GoBack()
 	{
-		if (!CanGoBack())
+		if (current <= 0)
 			return;
 		current--;
 		Show();
@@ -53,13 +47,11 @@ public class WebViewObject : MonoBehaviour
 
 	public void GoForward()
 	{
-		if (!CanGoForward())
+		if (current >= history.Count - 1)
 			return;
 		current++;
 		Show();
 	}
-
-	public void EvaluateJS(string js) { }
 
 	void Show()
 	{

@@ -4,7 +4,7 @@
 // in-process: `WebApplication app = StandInServer.Start("http://127.0.0.1:PORT"); ... app.StopAsync()`.
 // Every endpoint takes GET or POST; arguments come from the query string or the form
 // (application/x-www-form-urlencoded or multipart/form-data). The session is the `sessionid` cookie
-// (a `Cookie: sessionid=...` header; any header carrying `sessionid=...` is read as well).
+// (a `Cookie: sessionid=...` header).
 // Form fields:
 //   POST /login                  username, password
 //   POST /logout                 (session cookie)
@@ -15,9 +15,9 @@
 //   GET  /product/picture cid; /product/list cid; /product/layer pid; /ects id; /fabric/picture cid, n
 //   POST /simulation/run         pid, fids (fabric id per layer, comma-separated, in layer order), key
 //   POST /simulation/resize      pid, layer (index), mode (s|o|l), fids (as above, the resized layer's
-//                                original fabric id at its index), key (optional)
+//                                original fabric id at its index)
 //   GET  /search                 fid | url
-//   POST /search/temp            file (any file field name; or a raw image/png body)
+//   POST /search/temp            file (any file field name)
 //   GET  /server code; /layermatching/models; /product/category[/tree]; /layermatching/category/tree
 // URLs in replies are server paths (/media/...) that the app prefixes with BaseURL, except the
 // search URLs (absolute: the app opens them as they are).
@@ -29,8 +29,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -50,7 +48,6 @@ sealed class Args
 {
 	public HttpRequest Req;
 	public IFormCollection Form;
-	public byte[] Body;
 
 	public string this[string key]
 	{
@@ -112,12 +109,6 @@ public static class StandInServer
 				Args a = new Args { Req = c.Request, Form = FormCollection.Empty };
 				if (c.Request.HasFormContentType)
 					a.Form = await c.Request.ReadFormAsync();
-				else
-				{
-					MemoryStream ms = new MemoryStream();
-					await c.Request.Body.CopyToAsync(ms);
-					a.Body = ms.ToArray();
-				}
 				object r;
 				lock (s.Lock)
 					r = handler(a);
@@ -138,12 +129,12 @@ public static class StandInServer
 		// Accounts and sessions.
 		On("/manager/user/create", a =>
 		{
-			string name = a["username"], pw = a["passwd"] ?? a["password"];
+			string name = a["username"], pw = a["passwd"];
 			if (name == null || pw == null)
 				return Fail("InsufficientParameter");
 			if (s.Users.ContainsKey(name))
 				return Fail("NameAlreadyExists");
-			s.Users[name] = new User { Name = name, Password = pw, Permission = "일반회원", Email = a["email"], ProfileName = a["profileName"] };
+			s.Users[name] = new User { Password = pw, Permission = "일반회원" };
 			return new { success = true };
 		});
 		On("/login", a =>
@@ -233,7 +224,7 @@ public static class StandInServer
 			string user = User(s, a.Req);
 			if (user == null)
 				return Fail("NotLoggedIn");
-			IFormFile file = a.Form.Files["qqfile"] ?? a.Form.Files.FirstOrDefault();
+			IFormFile file = a.Form.Files["qqfile"];
 			if (file == null)
 				return Fail("InsufficientParameter");
 			Pic pic = Pic.Decode(ReadAll(file.OpenReadStream()));
@@ -243,8 +234,8 @@ public static class StandInServer
 				return Fail("UploadMax3");
 			int id = s.NewId();
 			string name = Path.GetFileNameWithoutExtension(file.FileName ?? "");
-			Fabric fab = s.AddFabric(id, name == "" ? "내 원단 " + id : name, a.Int("CID") ?? 0, user, pic, 0, false);
-			return new { success = true, id = fab.Id, path = fab.Path };
+			s.AddFabric(id, name == "" ? "내 원단 " + id : name, a.Int("CID") ?? 0, user, pic, false);
+			return new { success = true };
 		});
 		On("/manager/fabric/delete", a =>
 		{
@@ -281,10 +272,8 @@ public static class StandInServer
 				return Fail("InvalidMode");
 			int[] fids = Ids(a["fids"]);
 			int fid = layer < fids.Length ? fids[layer] : 0;
-			// A resized fabric is scaled again from the fabric it was made from.
+			// The app sends the layer's catalogue fabric (or 0 for the layer's own look).
 			Fabric source = s.Fabrics.GetValueOrDefault(fid);
-			if (source != null && source.SourceId != 0 && s.Fabrics.ContainsKey(source.SourceId))
-				source = s.Fabrics[source.SourceId];
 			Pic tile = source != null ? source.Tile : s.TileFor(p, layer, 0);
 			int newFid = source != null ? source.Id : 0;
 			if (mode != "o" || source == null)
@@ -292,13 +281,12 @@ public static class StandInServer
 				double k = mode == "s" ? 0.5 : mode == "l" ? 2 : 1;
 				tile = tile.Scale(Math.Min(2048, (int)Math.Round(tile.W * k)), Math.Min(2048, (int)Math.Round(tile.H * k)));
 				newFid = s.NewId();
-				s.AddFabric(newFid, (source != null ? source.Name : "기본") + " (" + mode + ")", source?.CategoryId ?? 0, source?.Owner, tile, source?.Id ?? 0, true);
+				// Kept hidden: only simulations use it.
+				s.AddFabric(newFid, null, 0, null, tile, true);
 			}
 			Dictionary<string, object> r = s.Simulate(p, fids, layer, tile);
 			r["belongIndex"] = layer;
 			r["newFid"] = newFid;
-			if (a["key"] != null)
-				r["key"] = a["key"];
 			return r;
 		});
 
@@ -307,7 +295,7 @@ public static class StandInServer
 		{
 			string url = a["url"];
 			if (url == null && a.Int("fid") is int fid)
-				url = s.Fabrics.TryGetValue(fid, out Fabric f) ? f.Path : s.EctsById.ContainsKey(fid) ? Store.EctsPath(fid, "") : null;
+				url = s.Fabrics.TryGetValue(fid, out Fabric f) ? f.Path : null;
 			if (url == null)
 				return Fail(a["fid"] == null ? "InsufficientParameter" : "NoSuchFabric");
 			return new { url = SearchUrl(a.Absolute(url)) };
@@ -315,14 +303,13 @@ public static class StandInServer
 		On("/search/temp", a =>
 		{
 			IFormFile file = a.Form.Files.FirstOrDefault();
-			byte[] bytes = file != null ? ReadAll(file.OpenReadStream()) : a.Body?.Length > 0 ? a.Body : null;
-			Pic pic = bytes == null ? null : Pic.Decode(bytes);
+			Pic pic = file == null ? null : Pic.Decode(ReadAll(file.OpenReadStream()));
 			if (pic == null)
-				return Fail(bytes == null ? "InsufficientParameter" : "InvalidImage");
+				return Fail(file == null ? "InsufficientParameter" : "InvalidImage");
 			string path = "/media/temp-" + s.NewId() + ".png";
 			s.Put(path, pic);
 			// SaveTempImageHandler opens "url" as it is, so it is the search URL for the kept picture.
-			return new { success = true, url = SearchUrl(a.Absolute(path)), image_url = a.Absolute(path), path };
+			return new { success = true, url = SearchUrl(a.Absolute(path)) };
 		});
 
 		// Servers and layer-matching models.
@@ -390,18 +377,7 @@ public static class StandInServer
 
 	static string SessionId(HttpRequest r)
 	{
-		string sid = r.Cookies["sessionid"];
-		if (sid != null)
-			return sid;
-		foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> h in r.Headers)
-		{
-			if (h.Key.Equals("sessionid", StringComparison.OrdinalIgnoreCase))
-				return h.Value.ToString();
-			Match m = Regex.Match(h.Value.ToString(), @"sessionid=([^;,\s]+)");
-			if (m.Success)
-				return m.Groups[1].Value;
-		}
-		return null;
+		return r.Cookies["sessionid"];
 	}
 
 	static string User(Store s, HttpRequest r)

@@ -35,7 +35,7 @@ class CatalogFile
 /// </summary>
 class Fabric
 {
-	public int Id, CategoryId, SourceId;
+	public int Id, CategoryId;
 	public string Name, Path, Owner;
 	public bool Hidden;
 	public Pic Tile;
@@ -46,13 +46,12 @@ class Fabric
 /// </summary>
 class Ects
 {
-	public int Id, Index;
+	public int Id;
 	public ShapeDto Shape;
-	public ProductDto Product;
 	public Pic Mask, Tile;
 }
 
-class User { public string Name, Password, Permission, Email, ProfileName; }
+class User { public string Password, Permission; }
 
 sealed class Store
 {
@@ -71,15 +70,12 @@ sealed class Store
 
 	public Store()
 	{
-		string dir = Path.GetDirectoryName(typeof(Store).Assembly.Location);
-		string file = Path.Combine(string.IsNullOrEmpty(dir) ? AppContext.BaseDirectory : dir, "catalog.json");
-		if (!File.Exists(file))
-			file = Path.Combine(AppContext.BaseDirectory, "catalog.json");
+		string file = Path.Combine(Path.GetDirectoryName(typeof(Store).Assembly.Location), "catalog.json");
 		Cat = JsonSerializer.Deserialize<CatalogFile>(File.ReadAllText(file), new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip });
 		W = Cat.pictureSize[0];
 		H = Cat.pictureSize[1];
 		foreach (UserDto u in Cat.users)
-			Users[u.username] = new User { Name = u.username, Password = u.password, Permission = u.permission };
+			Users[u.username] = new User { Password = u.password, Permission = u.permission };
 
 		Dictionary<ShapeDto, Pic> masks = new Dictionary<ShapeDto, Pic>();
 		foreach (SideDto side in Cat.productTree.SelectMany(g => g.children).SelectMany(l => new[] { l.front, l.back }))
@@ -101,7 +97,7 @@ sealed class Store
 							m.Fill(box, s.shape == "ellipse", new byte[] { 255, 255, 255, 255 });
 						masks[s] = m;
 					}
-					Ects e = new Ects { Id = p.layers[i], Index = i, Shape = s, Product = p, Mask = masks[s] };
+					Ects e = new Ects { Id = p.layers[i], Shape = s, Mask = masks[s] };
 					byte[] c = Pic.Colour(e.Id, 0.35, 0.85);
 					e.Tile = Pic.Plain(64, 64, c);
 					EctsById[e.Id] = e;
@@ -113,7 +109,7 @@ sealed class Store
 		}
 		foreach (FabricCatDto fc in Cat.fabricCategories)
 			foreach (Named f in fc.fabrics)
-				AddFabric(f.id, f.name, fc.id, null, Pic.Tile(64, Pic.Colour(f.id, 0.55, 0.85)), 0, false);
+				AddFabric(f.id, f.name, fc.id, null, Pic.Tile(64, Pic.Colour(f.id, 0.55, 0.85)), false);
 		foreach (ModelDto m in Cat.models)
 			Put(ModelPath(m.id), Pic.Plain(W, H, Pic.Colour(m.id * 7919, 0.1, 0.9)));
 	}
@@ -136,13 +132,12 @@ sealed class Store
 		return nextId++;
 	}
 
-	public Fabric AddFabric(int id, string name, int cid, string owner, Pic tile, int source, bool hidden)
+	public void AddFabric(int id, string name, int cid, string owner, Pic tile, bool hidden)
 	{
-		Fabric f = new Fabric { Id = id, Name = name, CategoryId = cid, Owner = owner, Tile = tile, SourceId = source, Hidden = hidden };
+		Fabric f = new Fabric { Id = id, Name = name, CategoryId = cid, Owner = owner, Tile = tile, Hidden = hidden };
 		f.Path = "/media/fabric-" + id + ".png";
 		Put(f.Path, tile);
 		Fabrics[id] = f;
-		return f;
 	}
 
 	public void RemoveFabric(Fabric f)

@@ -6,10 +6,10 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	// A stand-in type that needs its own copy logic for Instantiate (remap maps references into the copy).
+	// A stand-in type that needs its own copy logic for Instantiate.
 	internal interface IEngineCloneable
 	{
-		object CloneFor(Func<object, object> remap);
+		object InstantiateCopy();
 	}
 
 	internal static class Cloner
@@ -17,33 +17,26 @@ namespace UnityEngine
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 		static readonly HashSet<string> engineAssemblies = new HashSet<string> { "UnityEngine", "Plugins" };
 
-		internal static GameObject CloneHierarchy(GameObject src, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+		internal static GameObject CloneHierarchy(GameObject src, Vector3? position, Quaternion? rotation)
 		{
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			List<GameObject> made = new List<GameObject>();
 			GameObject root = Shell(src, map, made);
 			root.SetName(src.name + "(Clone)");
-			Func<object, object> remap = null;
-			remap = v => Remap(v, map, remap, 0);
-			foreach (KeyValuePair<object, object> e in map)
+			foreach (KeyValuePair<object, object> e in new List<KeyValuePair<object, object>>(map))
 			{
 				if (e.Key is Component c)
 				{
-					CopyFields(c, (Component)e.Value, remap);
+					CopyFields(c, (Component)e.Value, map);
 				}
 			}
 			Transform rt = root.tr;
-			if (parent != null)
-			{
-				rt.parentTr = parent;
-				parent.children.Add(rt);
-			}
 			if (position.HasValue)
 			{
 				rt.position = position.Value;
 				rt.rotation = rotation.Value;
 			}
-			else if (parent == null || worldStays)
+			else
 			{
 				rt.position = src.tr.position;
 				rt.rotation = src.tr.rotation;
@@ -68,9 +61,7 @@ namespace UnityEngine
 			map[src] = go;
 			go.SetName(src.name);
 			go.tag = src.tag;
-			go.layer = src.layer;
 			go.active = src.active;
-			go.isStatic = src.isStatic;
 			foreach (Component c in src.components)
 			{
 				if (c.destroyed)
@@ -132,7 +123,7 @@ namespace UnityEngine
 			return fields;
 		}
 
-		static void CopyFields(object from, object to, Func<object, object> remap)
+		static void CopyFields(object from, object to, Dictionary<object, object> map)
 		{
 			foreach (FieldInfo f in Fields(from.GetType()))
 			{
@@ -143,7 +134,7 @@ namespace UnityEngine
 				}
 				else
 				{
-					f.SetValue(to, remap(v));
+					f.SetValue(to, Remap(v, map, 0));
 				}
 			}
 		}
@@ -153,7 +144,7 @@ namespace UnityEngine
 			return !t.IsPrimitive && !t.IsEnum && t.Namespace != "UnityEngine";
 		}
 
-		static object Remap(object v, Dictionary<object, object> map, Func<object, object> remap, int depth)
+		static object Remap(object v, Dictionary<object, object> map, int depth)
 		{
 			if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum)
 			{
@@ -183,7 +174,7 @@ namespace UnityEngine
 			}
 			if (v is IEngineCloneable ec)
 			{
-				return ec.CloneFor(remap);
+				return ec.InstantiateCopy();
 			}
 			Type type = v.GetType();
 			if (v is Array arr)
@@ -193,7 +184,7 @@ namespace UnityEngine
 				{
 					for (int i = 0; i < copy.Length; i++)
 					{
-						copy.SetValue(Remap(arr.GetValue(i), map, remap, depth + 1), i);
+						copy.SetValue(Remap(arr.GetValue(i), map, depth + 1), i);
 					}
 				}
 				return copy;
@@ -203,7 +194,7 @@ namespace UnityEngine
 				IList list = (IList)Activator.CreateInstance(type);
 				foreach (object item in (IList)v)
 				{
-					list.Add(Remap(item, map, remap, depth + 1));
+					list.Add(Remap(item, map, depth + 1));
 				}
 				return list;
 			}
@@ -212,7 +203,7 @@ namespace UnityEngine
 				IDictionary dict = (IDictionary)Activator.CreateInstance(type);
 				foreach (DictionaryEntry e in (IDictionary)v)
 				{
-					dict[Remap(e.Key, map, remap, depth + 1)] = Remap(e.Value, map, remap, depth + 1);
+					dict[Remap(e.Key, map, depth + 1)] = Remap(e.Value, map, depth + 1);
 				}
 				return dict;
 			}
@@ -221,7 +212,7 @@ namespace UnityEngine
 				object boxed = v;
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					f.SetValue(boxed, Remap(f.GetValue(boxed), map, remap, depth + 1));
+					f.SetValue(boxed, Remap(f.GetValue(boxed), map, depth + 1));
 				}
 				return boxed;
 			}
@@ -233,7 +224,7 @@ namespace UnityEngine
 				{
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						f.SetValue(copy, Remap(f.GetValue(v), map, remap, depth + 1));
+						f.SetValue(copy, Remap(f.GetValue(v), map, depth + 1));
 					}
 				}
 				return copy;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine scheduler and yield instructions (engine not available here), plus Invoke timers.
+// Stand-in for Unity's coroutine scheduler and yield instructions (engine not available here).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
-		internal string methodName;
 		internal object waitFor;
 		internal int yieldFrame;
 		internal double resumeAt;
@@ -55,36 +54,13 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !predicate(); } }
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-
-		public override bool keepWaiting { get { return predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool finished;
-
-		public bool isDone { get { return finished; } }
-		public float progress { get { return finished ? 1f : 0f; } }
 	}
 
 	internal static class Coroutines
 	{
 		static readonly List<Coroutine> running = new List<Coroutine>();
-
-		sealed class Timer
-		{
-			internal MonoBehaviour owner;
-			internal string method;
-			internal double due;
-			internal float repeat;
-		}
-
-		static readonly List<Timer> timers = new List<Timer>();
 
 		// Runs the routine up to its first yield, then schedules it.
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
@@ -163,11 +139,11 @@ namespace UnityEngine
 			c.waiters.Clear();
 		}
 
-		internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> which)
+		internal static void Stop(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in running.ToArray())
 			{
-				if (c.owner == (object)owner && which(c))
+				if (c.owner == (object)owner)
 				{
 					c.done = true;
 					running.Remove(c);
@@ -202,14 +178,10 @@ namespace UnityEngine
 					return true;
 				}
 			}
-			if (y is AsyncOperation op)
-			{
-				return op.isDone;
-			}
 			return true;
 		}
 
-		// After Update: coroutines waiting on null, seconds, custom instructions (WWW) resume; then Invoke timers.
+		// After Update: coroutines waiting on null, seconds, custom instructions (WWW) resume.
 		internal static void ResumePhase()
 		{
 			foreach (Coroutine c in running.ToArray())
@@ -217,30 +189,6 @@ namespace UnityEngine
 				if (!c.done && Ready(c))
 				{
 					Step(c);
-				}
-			}
-			foreach (Timer t in timers.ToArray())
-			{
-				if (!timers.Contains(t) || Time.timeD + 1e-6 < t.due)
-				{
-					continue;
-				}
-				if (!Object.Alive(t.owner))
-				{
-					timers.Remove(t);
-					continue;
-				}
-				if (t.repeat > 0f)
-				{
-					t.due += t.repeat;
-				}
-				else
-				{
-					timers.Remove(t);
-				}
-				if (t.owner.gameObject.activeInHierarchy)
-				{
-					Engine.Call(t.owner, t.method);
 				}
 			}
 		}
@@ -256,18 +204,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			timers.Add(new Timer { owner = owner, method = method, due = Time.timeD + Math.Max(0f, time), repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
-		}
-
-		internal static int Count { get { return running.Count; } }
-
 		internal static void Clear()
 		{
 			foreach (Coroutine c in running)
@@ -275,7 +211,6 @@ namespace UnityEngine
 				c.done = true;
 			}
 			running.Clear();
-			timers.Clear();
 		}
 	}
 }

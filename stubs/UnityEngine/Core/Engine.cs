@@ -11,7 +11,7 @@ namespace UnityEngine
 		// scene objects and components, in creation order (prefab assets are taken out)
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Component> components = new List<Component>();
-		static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
+		static readonly List<Object> destroyQueue = new List<Object>();
 		internal static int buildDepth;
 		internal static bool needsCommit;
 		internal static bool inFrame;
@@ -164,7 +164,7 @@ namespace UnityEngine
 				}
 				if (c is MonoBehaviour mb)
 				{
-					Coroutines.Stop(mb, x => true);
+					Coroutines.Stop(mb);
 				}
 			}
 			foreach (Transform child in go.tr.children.ToArray())
@@ -196,22 +196,18 @@ namespace UnityEngine
 
 		// Calls a lifecycle or message method found by reflection (any access level); exceptions are
 		// logged like Unity's console and do not stop the caller.
-		internal static object Call(Component c, string method, object arg = null, bool withArg = false)
+		internal static object Call(Component c, string method)
 		{
 			if (!(c is MonoBehaviour))
 			{
 				return null;
 			}
-			MethodInfo m = Messages.Find(c.GetType(), method, withArg ? 1 : 0);
-			if (m == null && withArg)
-			{
-				m = Messages.Find(c.GetType(), method, 0);
-			}
+			MethodInfo m = Messages.Find(c.GetType(), method, 0);
 			if (m == null)
 			{
 				return null;
 			}
-			return Invoke(c, m, m.GetParameters().Length == 1 ? new[] { arg } : null);
+			return Invoke(c, m, null);
 		}
 
 		internal static object Invoke(object target, MethodInfo m, object[] args)
@@ -231,22 +227,19 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static void ScheduleDestroy(Object obj, float t)
+		internal static void ScheduleDestroy(Object obj)
 		{
-			destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.timeD + Math.Max(0f, t)));
+			destroyQueue.Add(obj);
 		}
 
 		internal static void ProcessDestroys()
 		{
-			foreach (KeyValuePair<Object, double> e in destroyQueue.ToArray())
+			foreach (Object obj in destroyQueue.ToArray())
 			{
-				if (e.Value <= Time.timeD + 1e-6)
+				destroyQueue.Remove(obj);
+				if (Object.Alive(obj))
 				{
-					destroyQueue.Remove(e);
-					if (Object.Alive(e.Key))
-					{
-						DestroyObject(e.Key);
-					}
+					DestroyObject(obj);
 				}
 			}
 		}
@@ -302,8 +295,7 @@ namespace UnityEngine
 		{
 			if (c is MonoBehaviour mb)
 			{
-				Coroutines.Stop(mb, x => true);
-				Coroutines.CancelInvoke(mb, null);
+				Coroutines.Stop(mb);
 				if (mb.awoken && !mb.destroyed)
 				{
 					Call(mb, "OnDestroy");

@@ -32,8 +32,6 @@ namespace UnityEngine
 			scenes.Clear();
 		}
 
-		public static int SceneCount { get { return scenes.Count; } }
-
 		public static void AddResource(string path, Object asset)
 		{
 			if (asset is GameObject go)
@@ -50,7 +48,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		// One frame: input, Start, Update, coroutines and Invoke, LateUpdate, triggers, end of frame,
+		// One frame: input, Start, Update, coroutines, LateUpdate, triggers, end of frame,
 		// destroys, scene load, time step.
 		public static void Frame()
 		{
@@ -64,7 +62,6 @@ namespace UnityEngine
 				Engine.Commit();
 				SceneManagement.SceneManager.ProcessPending();
 				Input.BeginFrame();
-				MouseEvents.Step();
 				foreach (Component c in Engine.components.ToArray())
 				{
 					if (c is MonoBehaviour mb && mb.awoken && !mb.started && mb.isActiveAndEnabled)
@@ -128,7 +125,6 @@ namespace UnityEngine
 			Engine.Clear();
 			Coroutines.Clear();
 			Physics2D.Clear();
-			MouseEvents.Clear();
 			scenes.Clear();
 			Resources.assets.Clear();
 			SceneManagement.SceneManager.Clear();

@@ -17,12 +17,6 @@ namespace UnityEngine
 		string tagName = "Untagged";
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public GameObject()
-		{
-			Init("New Game Object", Assembly.GetCallingAssembly(), null);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public GameObject(string name)
 		{
 			Init(name, Assembly.GetCallingAssembly(), null);
@@ -90,21 +84,10 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isStatic { get; set; }
-
-		public int layer { get; set; }
-
 		public string tag
 		{
 			get { return tagName; }
 			set { tagName = value ?? "Untagged"; }
-		}
-
-		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
-
-		public bool CompareTag(string t)
-		{
-			return tagName == t;
 		}
 
 		public void SetActive(bool value)
@@ -135,12 +118,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				if (GetComponent(req.m_Type0) == null)
 				{
-					if (need != null && GetComponent(need) == null)
-					{
-						AddComponent(need);
-					}
+					AddComponent(req.m_Type0);
 				}
 			}
 			if (typeof(Transform).IsAssignableFrom(type))
@@ -177,32 +157,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-			{
-				if (c.GetType().Name == type && !c.destroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return Collect<T>(false, false, false).ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return Collect(type, false, false, false).ToArray();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			results.AddRange(Collect<T>(false, false, false));
 		}
 
 		public T GetComponentInChildren<T>()
@@ -213,11 +170,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
 		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -236,42 +188,10 @@ namespace UnityEngine
 			return Collect<T>(true, false, includeInactive).ToArray();
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			results.AddRange(Collect<T>(true, false, includeInactive));
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return Collect(type, true, false, includeInactive).ToArray();
-		}
-
 		public T GetComponentInParent<T>()
 		{
-			return GetComponentInParent<T>(false);
-		}
-
-		public T GetComponentInParent<T>(bool includeInactive)
-		{
-			List<T> list = Collect<T>(false, true, includeInactive);
+			List<T> list = Collect<T>(false, true, false);
 			return list.Count > 0 ? list[0] : default(T);
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			List<Component> list = Collect(type, false, true, false);
-			return list.Count > 0 ? list[0] : null;
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return Collect<T>(false, true, includeInactive).ToArray();
 		}
 
 		List<T> Collect<T>(bool children, bool parents, bool includeInactive)
@@ -334,41 +254,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static GameObject Find(string name)
-		{
-			if (string.IsNullOrEmpty(name))
-			{
-				return null;
-			}
-			bool rooted = name.StartsWith("/");
-			string path = rooted ? name.Substring(1) : name;
-			string[] parts = path.Split('/');
-			foreach (GameObject go in Engine.LiveObjects())
-			{
-				if (go.name != parts[parts.Length - 1] || !go.activeInHierarchy)
-				{
-					continue;
-				}
-				Transform t = go.tr;
-				bool match = true;
-				for (int i = parts.Length - 2; i >= 0 && match; i--)
-				{
-					t = t.parentTr;
-					match = t != null && t.go.name == parts[i];
-				}
-				if (match && (!rooted || t.parentTr == null))
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in Engine.LiveObjects())
@@ -394,19 +279,9 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -416,21 +291,6 @@ namespace UnityEngine
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
 		}
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)

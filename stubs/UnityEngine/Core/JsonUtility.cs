@@ -1,4 +1,4 @@
-// Stand-in for Unity's JsonUtility (engine not available here): public and [SerializeField] fields, nested [Serializable] classes, arrays and lists, via System.Text.Json.
+// Stand-in for Unity's JsonUtility (engine not available here): reads public and [SerializeField] fields, nested [Serializable] classes and lists, via System.Text.Json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,43 +11,14 @@ namespace UnityEngine
 {
 	public static class JsonUtility
 	{
-		public static string ToJson(object obj)
-		{
-			return ToJson(obj, false);
-		}
-
-		public static string ToJson(object obj, bool prettyPrint)
-		{
-			if (obj == null)
-			{
-				return "";
-			}
-			JsonNode node = Write(obj, obj.GetType()) ?? new JsonObject();
-			return node.ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
-		}
-
 		public static T FromJson<T>(string json)
-		{
-			return (T)FromJson(json, typeof(T));
-		}
-
-		public static object FromJson(string json, Type type)
 		{
 			if (string.IsNullOrEmpty(json))
 			{
-				return null;
+				return default(T);
 			}
-			if (typeof(Object).IsAssignableFrom(type))
-			{
-				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			}
-			object obj = Activator.CreateInstance(type, true);
-			return Fill(obj, Parse(json));
-		}
-
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			Fill(objectToOverwrite, Parse(json));
+			object obj = Activator.CreateInstance(typeof(T), true);
+			return (T)Fill(obj, Parse(json));
 		}
 
 		static JsonObject Parse(string json)
@@ -62,12 +33,7 @@ namespace UnityEngine
 
 		static IEnumerable<FieldInfo> Fields(Type type)
 		{
-			List<Type> chain = new List<Type>();
-			for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(MonoBehaviour) && t != typeof(ValueType); t = t.BaseType)
-			{
-				chain.Insert(0, t);
-			}
-			foreach (Type t in chain)
+			for (Type t = type; t != typeof(object); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
@@ -81,13 +47,9 @@ namespace UnityEngine
 
 		static bool Serializable(Type t)
 		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal))
+			if (t.IsPrimitive || t == typeof(string))
 			{
 				return true;
-			}
-			if (t.IsArray)
-			{
-				return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
@@ -97,53 +59,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			return t.Namespace == "UnityEngine" && t.IsValueType || t.IsSerializable;
-		}
-
-		static JsonNode Write(object v, Type type)
-		{
-			if (v == null)
-			{
-				if (type == typeof(string))
-				{
-					return JsonValue.Create("");
-				}
-				if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
-				{
-					return new JsonArray();
-				}
-				return type.IsClass ? Write(Activator.CreateInstance(type, true), type) : null;
-			}
-			switch (v)
-			{
-				case string s: return JsonValue.Create(s);
-				case bool b: return JsonValue.Create(b);
-				case float f: return JsonValue.Create(f);
-				case double d: return JsonValue.Create(d);
-				case decimal m: return JsonValue.Create(m);
-				case char c: return JsonValue.Create((int)c);
-				case Enum e: return JsonValue.Create(Convert.ToInt64(e, CultureInfo.InvariantCulture));
-			}
-			if (type.IsPrimitive)
-			{
-				return JsonValue.Create(Convert.ToInt64(v, CultureInfo.InvariantCulture));
-			}
-			if (v is IList list)
-			{
-				Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-				JsonArray arr = new JsonArray();
-				foreach (object x in list)
-				{
-					arr.Add(Write(x, item));
-				}
-				return arr;
-			}
-			JsonObject o = new JsonObject();
-			foreach (FieldInfo f in Fields(v.GetType()))
-			{
-				o[f.Name] = Write(f.GetValue(v), f.FieldType);
-			}
-			return o;
+			return t.IsSerializable;
 		}
 
 		static object Fill(object obj, JsonObject node)
@@ -168,28 +84,19 @@ namespace UnityEngine
 			{
 				return node is JsonValue sv && sv.TryGetValue(out string s) ? s : node.ToJsonString();
 			}
-			if (type == typeof(bool))
-			{
-				JsonValue bv = node.AsValue();
-				return bv.TryGetValue(out bool b) ? b : Number(bv) != 0;
-			}
-			if (type.IsEnum)
-			{
-				return Enum.ToObject(type, (long)Number(node.AsValue()));
-			}
-			if (type.IsPrimitive || type == typeof(decimal))
+			if (type.IsPrimitive)
 			{
 				double d = Number(node.AsValue());
-				if (type == typeof(float) || type == typeof(double) || type == typeof(decimal))
+				if (type == typeof(float) || type == typeof(double))
 				{
 					return Convert.ChangeType(d, type, CultureInfo.InvariantCulture);
 				}
 				return Convert.ChangeType(Math.Truncate(d), type, CultureInfo.InvariantCulture);
 			}
-			if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-				IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+				Type item = type.GetGenericArguments()[0];
+				IList items = (IList)Activator.CreateInstance(type);
 				if (node is JsonArray arr)
 				{
 					foreach (JsonNode x in arr)
@@ -197,13 +104,7 @@ namespace UnityEngine
 						items.Add(Read(x, item, null));
 					}
 				}
-				if (!type.IsArray)
-				{
-					return items;
-				}
-				Array result = Array.CreateInstance(item, items.Count);
-				items.CopyTo(result, 0);
-				return result;
+				return items;
 			}
 			if (node is JsonObject o)
 			{

@@ -87,26 +87,17 @@ namespace UnityEngine
 			return name + " (" + GetType().FullName + ")";
 		}
 
+		// Destroyed at the end of the frame.
 		public static void Destroy(Object obj)
-		{
-			Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
 		{
 			if (!Alive(obj))
 			{
 				return;
 			}
-			Engine.ScheduleDestroy(obj, t);
+			Engine.ScheduleDestroy(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)
-		{
-			DestroyImmediate(obj, false);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
 		{
 			if (!Alive(obj))
 			{
@@ -133,52 +124,17 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, false);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
+			return (T)Clone(original, position, rotation);
 		}
 
 		public static Object Instantiate(Object original)
 		{
-			return Clone(original, null, false, null, null);
+			return Clone(original, null, null);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Clone(original, parent, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Clone(original, parent, instantiateInWorldSpace, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, null, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Clone(original, parent, true, position, rotation);
-		}
-
-		static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (!Alive(original))
 			{
@@ -195,7 +151,7 @@ namespace UnityEngine
 				copy.SetName(original.name + "(Clone)");
 				return copy;
 			}
-			GameObject clone = Cloner.CloneHierarchy(srcGo, parent, worldStays, position, rotation);
+			GameObject clone = Cloner.CloneHierarchy(srcGo, position, rotation);
 			if (original is Component)
 			{
 				int index = srcGo.components.IndexOf((Component)original);

@@ -1,54 +1,20 @@
 // Stand-in for Unity's UnityEngine.SceneManagement (engine not available here): scenes come from EngineHost's table and load at the end of the frame.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode
-	{
-		Single = 0,
-		Additive = 1
-	}
-
 	public struct Scene
 	{
 		internal int index;
-		internal int handle;
 
 		public string name { get { return index >= 0 && index < EngineHost.scenes.Count ? EngineHost.scenes[index].Key : ""; } }
 		public int buildIndex { get { return index; } }
-		public bool isLoaded { get { return index >= 0 && SceneManager.active.handle == handle; } }
-		public bool IsValid() { return index >= 0; }
-
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> roots = new List<GameObject>();
-			foreach (GameObject go in Engine.LiveObjects())
-			{
-				if (go.transform.parent == null)
-				{
-					roots.Add(go);
-				}
-			}
-			return roots.ToArray();
-		}
-
-		public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
-		public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
-		public override int GetHashCode() { return handle; }
 	}
 
 	public static class SceneManager
 	{
 		internal static Scene active = new Scene { index = -1 };
-		static int loads;
 		static int pending = -1;
-
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-		public static int sceneCount { get { return active.index >= 0 ? 1 : 0; } }
-		public static int sceneCountInBuildSettings { get { return EngineHost.scenes.Count; } }
 
 		public static Scene GetActiveScene()
 		{
@@ -72,19 +38,9 @@ namespace UnityEngine.SceneManagement
 			LoadScene(IndexOf(sceneName), sceneName);
 		}
 
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			LoadScene(sceneName);
-		}
-
 		public static void LoadScene(int sceneBuildIndex)
 		{
 			LoadScene(sceneBuildIndex, "#" + sceneBuildIndex);
-		}
-
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			LoadScene(sceneBuildIndex);
 		}
 
 		static void LoadScene(int index, string asked)
@@ -114,7 +70,7 @@ namespace UnityEngine.SceneManagement
 					Engine.DestroyObject(go);
 				}
 			}
-			active = new Scene { index = index, handle = ++loads };
+			active = new Scene { index = index };
 			Engine.buildDepth++;
 			try
 			{
@@ -130,14 +86,12 @@ namespace UnityEngine.SceneManagement
 			}
 			Engine.needsCommit = true;
 			Engine.Commit();
-			sceneLoaded?.Invoke(active, LoadSceneMode.Single);
 		}
 
 		internal static void Clear()
 		{
 			active = new Scene { index = -1 };
 			pending = -1;
-			sceneLoaded = null;
 		}
 	}
 }

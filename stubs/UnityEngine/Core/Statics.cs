@@ -11,71 +11,35 @@ namespace UnityEngine
 	{
 		internal const float Step = 1f / 30f;
 		internal static double timeD;
-		internal static double unscaledD;
-		static float scale = 1f;
 
 		public static float time { get { return (float)timeD; } }
-		public static float unscaledTime { get { return (float)unscaledD; } }
-		public static float deltaTime { get { return Step * scale; } }
-		public static float unscaledDeltaTime { get { return Step; } }
-		public static float timeScale
-		{
-			get { return scale; }
-			set { scale = Math.Max(0f, value); }
-		}
-		public static float realtimeSinceStartup { get { return (float)unscaledD; } }
+		public static float deltaTime { get { return Step; } }
 		public static int frameCount { get; internal set; }
 
 		internal static void Advance()
 		{
 			timeD += deltaTime;
-			unscaledD += Step;
 			frameCount++;
 		}
 
 		internal static void Clear()
 		{
-			timeD = unscaledD = 0;
-			scale = 1f;
+			timeD = 0;
 			frameCount = 0;
 		}
-	}
-
-	public enum ScreenOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5,
-		Landscape = 3
 	}
 
 	public static class Screen
 	{
 		public static int width { get { return 1080; } }
 		public static int height { get { return 1920; } }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; }
-		public static bool autorotateToLandscapeRight { get; set; }
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
 	}
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
-		WebGLPlayer = 17
+		LinuxPlayer = 13
 	}
 
 	public static class Application
@@ -89,15 +53,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static string dataPath { get { return Path.Combine(EngineHost.DataPath, "Data"); } }
 		public static string streamingAssetsPath { get { return Path.Combine(EngineHost.DataPath, "StreamingAssets"); } }
-		public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "garment-app-cache"); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static void OpenURL(string url)
 		{
@@ -111,43 +69,16 @@ namespace UnityEngine
 		}
 	}
 
-	public enum LogType
-	{
-		Error = 0,
-		Assert = 1,
-		Warning = 2,
-		Log = 3,
-		Exception = 4
-	}
-
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message) { EngineHost.Write(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { EngineHost.Write("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { EngineHost.Write("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(CultureInfo.InvariantCulture, format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(CultureInfo.InvariantCulture, format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(CultureInfo.InvariantCulture, format, args)); }
 
 		public static void LogException(Exception exception)
 		{
 			string where = Engine.Where(exception);
 			EngineHost.Write("Exception: " + exception.GetType().Name + ": " + exception.Message + (where == null ? "" : " (at " + where + ")"));
-		}
-
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-			{
-				EngineHost.Write("Assertion failed");
-			}
 		}
 
 		public static void Assert(bool condition, object message)
@@ -157,12 +88,6 @@ namespace UnityEngine
 				EngineHost.Write("Assertion failed: " + Text(message));
 			}
 		}
-
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-		public static void Break() { }
 
 		static string Text(object message)
 		{
@@ -219,10 +144,6 @@ namespace UnityEngine
 				{
 					values[key] = int.Parse(v, CultureInfo.InvariantCulture);
 				}
-				else if (parts[1] == "f")
-				{
-					values[key] = float.Parse(v, CultureInfo.InvariantCulture);
-				}
 				else
 				{
 					values[key] = v;
@@ -255,8 +176,8 @@ namespace UnityEngine
 			StringBuilder b = new StringBuilder();
 			foreach (KeyValuePair<string, object> e in Values)
 			{
-				string type = e.Value is int ? "i" : e.Value is float ? "f" : "s";
-				string v = e.Value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : (string)e.Value;
+				string type = e.Value is int ? "i" : "s";
+				string v = e.Value is int i ? i.ToString(CultureInfo.InvariantCulture) : (string)e.Value;
 				b.Append(Escape(e.Key)).Append('\t').Append(type).Append('\t').Append(Escape(v)).Append('\n');
 			}
 			Directory.CreateDirectory(EngineHost.DataPath);
@@ -270,31 +191,11 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key))
-			{
-				Save();
-			}
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
 	}
 
 	public static class Resources
@@ -320,12 +221,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object o = Load(path);
-			return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-		}
-
 		public static T GetBuiltinResource<T>(string path) where T : Object
 		{
 			Object o = Load(path);
@@ -341,7 +236,7 @@ namespace UnityEngine
 
 		public static AsyncOperation UnloadUnusedAssets()
 		{
-			return new AsyncOperation { finished = true };
+			return new AsyncOperation();
 		}
 
 		internal static string Normalize(string path)

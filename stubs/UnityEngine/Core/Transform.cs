@@ -55,7 +55,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles
 		{
 			get { return lr.eulerAngles; }
-			set { lr = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale
@@ -69,44 +68,31 @@ namespace UnityEngine
 			return parentTr == null ? local : parentTr.TransformPoint(local);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 inParent = parentTr == null ? p : parentTr.InverseTransformPoint(p);
 			return Unscale(Quaternion.Inverse(lr) * (inParent - localPosition), ls);
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
 		static Vector3 Unscale(Vector3 v, Vector3 s)
 		{
 			return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
 		}
 
-		// Space.Self moves along the object's own axes (rotation only), as Unity does.
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+		// Moves along the object's own axes (rotation only), as Unity's Space.Self does.
+		public void Translate(Vector3 translation)
 		{
-			position += relativeTo == Space.World ? translation : rotation * translation;
+			position += rotation * translation;
 		}
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+		public void Rotate(Vector3 axis, float angle)
 		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self)
-			{
-				lr = lr * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
+			lr = lr * Quaternion.AngleAxis(angle, axis);
 		}
 
 		public Transform parent
 		{
 			get { return parentTr; }
-			set { SetParent(value, true); }
 		}
 
 		public void SetParent(Transform p)
@@ -273,8 +259,6 @@ namespace UnityEngine
 		internal Vector2 anchoredPos = Vector2.zero;
 		internal Vector2 size = new Vector2(100f, 100f);
 
-		public enum Axis { Horizontal = 0, Vertical = 1 }
-
 		public Vector2 anchorMin { get { return anchorMinField; } set { anchorMinField = value; } }
 		public Vector2 anchorMax { get { return anchorMaxField; } set { anchorMaxField = value; } }
 		public Vector2 pivot { get { return pivotField; } set { pivotField = value; } }
@@ -344,34 +328,14 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float value)
-		{
-			int i = (int)axis;
-			float parentSize = i == 0 ? ParentRect.width : ParentRect.height;
-			float anchorSpan = i == 0 ? anchorMaxField.x - anchorMinField.x : anchorMaxField.y - anchorMinField.y;
-			if (i == 0)
-			{
-				size.x = value - parentSize * anchorSpan;
-			}
-			else
-			{
-				size.y = value - parentSize * anchorSpan;
-			}
-		}
-
-		// bottom-left, top-left, top-right, bottom-right, in local space
-		public void GetLocalCorners(Vector3[] fourCornersArray)
+		// bottom-left, top-left, top-right, bottom-right
+		public void GetWorldCorners(Vector3[] fourCornersArray)
 		{
 			Rect r = rect;
 			fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
 			fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
 			fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
 			fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-		}
-
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			GetLocalCorners(fourCornersArray);
 			for (int i = 0; i < 4; i++)
 			{
 				fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
@@ -380,15 +344,8 @@ namespace UnityEngine
 
 	}
 
-	public enum Space
-	{
-		World = 0,
-		Self = 1
-	}
-
 	public class UnityException : Exception
 	{
-		public UnityException() { }
 		public UnityException(string message) : base(message) { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture, Texture2D (real RGBA pixels, PNG/JPG via StbImageSharp/StbImageWriteSharp), Sprite and their enums (engine not available here). Nothing is drawn.
+// Stand-in for Unity's Texture, Texture2D (real RGBA pixels, PNG/JPG read via StbImageSharp, PNG written via StbImageWriteSharp), Sprite and their enums (engine not available here). Nothing is drawn.
 using System;
 using System.IO;
 using StbImageSharp;
@@ -6,20 +6,16 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
 
 	public class Texture : Object
 	{
 		protected Texture() { }
 
-		public virtual int width { get { return 0; } set { throw new NotSupportedException(); } }
-		public virtual int height { get { return 0; } set { throw new NotSupportedException(); } }
+		public virtual int width { get { return 0; } }
+		public virtual int height { get { return 0; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
@@ -29,7 +25,6 @@ namespace UnityEngine
 
 		int w, h;
 		TextureFormat fmt;
-		bool mipChain;
 		// RGBA, 4 bytes a pixel, rows from the bottom up as Unity orders them.
 		byte[] px;
 
@@ -40,27 +35,23 @@ namespace UnityEngine
 		{
 			if (width <= 0 || height <= 0)
 				throw new ArgumentException("Texture2D: width and height must be greater than 0, got " + width + "x" + height);
-			Init(width, height, textureFormat, mipChain);
+			Init(width, height, textureFormat);
 		}
 
-		void Init(int width, int height, TextureFormat textureFormat, bool mips)
+		void Init(int width, int height, TextureFormat textureFormat)
 		{
 			w = width;
 			h = height;
 			fmt = textureFormat;
-			mipChain = mips;
 			px = new byte[checked(width * height * 4)];
 			if (!HasAlpha)
 				for (int i = 3; i < px.Length; i += 4) px[i] = 255;
 		}
 
-		bool HasAlpha => fmt != TextureFormat.RGB24 && fmt != TextureFormat.RGB565 && fmt != TextureFormat.DXT1;
+		bool HasAlpha => fmt != TextureFormat.RGB24;
 
 		public override int width { get { return w; } }
 		public override int height { get { return h; } }
-		public TextureFormat format => fmt;
-		public int mipmapCount => mipChain ? (int)Math.Floor(Math.Log(Math.Max(w, h), 2)) + 1 : 1;
-		public bool isReadable => true;
 
 		internal override Object InstantiateCopy()
 		{
@@ -81,20 +72,8 @@ namespace UnityEngine
 			px[i + 3] = HasAlpha ? c.a : (byte)255;
 		}
 
-		int Wrap(int v, int size)
-		{
-			switch (wrapMode)
-			{
-				case TextureWrapMode.Clamp: return Math.Clamp(v, 0, size - 1);
-				case TextureWrapMode.Mirror:
-				{
-					int p = ((v % (2 * size)) + 2 * size) % (2 * size);
-					return p < size ? p : 2 * size - 1 - p;
-				}
-				case TextureWrapMode.MirrorOnce: v = Math.Abs(v < 0 ? v + 1 : v); return Math.Min(v, size - 1);
-				default: return ((v % size) + size) % size;
-			}
-		}
+		// Unity's default wrap mode: repeat.
+		static int Wrap(int v, int size) => ((v % size) + size) % size;
 
 		void CheckBlock(int x, int y, int bw, int bh)
 		{
@@ -104,16 +83,6 @@ namespace UnityEngine
 
 		public Color GetPixel(int x, int y) => Read((Wrap(y, h) * w + Wrap(x, w)) * 4);
 
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float fx = u * w - 0.5f, fy = v * h - 0.5f;
-			int x0 = (int)Math.Floor(fx), y0 = (int)Math.Floor(fy);
-			float tx = fx - x0, ty = fy - y0;
-			Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-			Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-			return Color.Lerp(a, b, ty);
-		}
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x < 0 || y < 0 || x >= w || y >= h) return;
@@ -121,7 +90,6 @@ namespace UnityEngine
 		}
 
 		public Color[] GetPixels() => GetPixels(0, 0, w, h);
-		public Color[] GetPixels(int miplevel) => GetPixels();
 
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
@@ -133,61 +101,44 @@ namespace UnityEngine
 			return result;
 		}
 
-		public Color32[] GetPixels32() => GetPixels32(0);
-
-		public Color32[] GetPixels32(int miplevel)
+		public Color32[] GetPixels32()
 		{
 			Color32[] result = new Color32[w * h];
 			for (int i = 0; i < result.Length; i++) result[i] = Read(i * 4);
 			return result;
 		}
 
-		public void SetPixels(Color[] colors) => SetPixels(0, 0, w, h, colors);
-		public void SetPixels(Color[] colors, int miplevel) => SetPixels(colors);
-
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		public void SetPixels(Color[] colors)
 		{
-			CheckBlock(x, y, blockWidth, blockHeight);
-			if (colors == null || colors.Length < blockWidth * blockHeight)
-				throw new ArgumentException("SetPixels called with invalid number of pixels in the array (" + (colors == null ? 0 : colors.Length) + " < " + blockWidth * blockHeight + ")");
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					Write(((y + j) * w + x + i) * 4, colors[j * blockWidth + i]);
+			if (colors == null || colors.Length < w * h)
+				throw new ArgumentException("SetPixels called with invalid number of pixels in the array (" + (colors == null ? 0 : colors.Length) + " < " + w * h + ")");
+			for (int i = 0; i < w * h; i++)
+				Write(i * 4, colors[i]);
 		}
 
-		public void SetPixels32(Color32[] colors) => SetPixels32(0, 0, w, h, colors);
-		public void SetPixels32(Color32[] colors, int miplevel) => SetPixels32(colors);
-
-		public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
+		public void SetPixels32(Color32[] colors)
 		{
-			CheckBlock(x, y, blockWidth, blockHeight);
-			if (colors == null || colors.Length < blockWidth * blockHeight)
-				throw new ArgumentException("SetPixels32 called with invalid number of pixels in the array (" + (colors == null ? 0 : colors.Length) + " < " + blockWidth * blockHeight + ")");
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					Write(((y + j) * w + x + i) * 4, colors[j * blockWidth + i]);
+			if (colors == null || colors.Length < w * h)
+				throw new ArgumentException("SetPixels32 called with invalid number of pixels in the array (" + (colors == null ? 0 : colors.Length) + " < " + w * h + ")");
+			for (int i = 0; i < w * h; i++)
+				Write(i * 4, colors[i]);
 		}
 
 		// Uploads to the GPU in Unity; nothing is drawn here, so the pixels are already final.
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// As Unity's: the texture is reinitialised at the new size; its pixels are undefined (here blank).
-		public bool Resize(int width, int height) => Resize(width, height, fmt, mipChain);
-
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
+		public bool Resize(int width, int height)
 		{
 			if (width <= 0 || height <= 0) return false;
-			Init(width, height, format, hasMipMap);
+			Init(width, height, fmt);
 			return true;
 		}
 
 		// Copies the rectangle of the (grey) stand-in screen into this texture at destX, destY; both
 		// measured from the bottom left. The part outside the screen or the texture is skipped.
-		public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, false);
-
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+		public void ReadPixels(Rect source, int destX, int destY)
 		{
 			int sx = (int)source.x, sy = (int)source.y, sw = (int)source.width, sh = (int)source.height;
 			for (int j = 0; j < sh; j++)
@@ -203,7 +154,7 @@ namespace UnityEngine
 			}
 		}
 
-		// The bytes in the texture's own format (RGB24: RGB, ARGB32: ARGB, BGRA32: BGRA, else RGBA).
+		// The bytes in the texture's own format (RGB24: RGB, ARGB32: ARGB, RGBA32: RGBA).
 		public byte[] GetRawTextureData()
 		{
 			int n = w * h;
@@ -221,17 +172,15 @@ namespace UnityEngine
 					return rgb;
 				}
 				case TextureFormat.ARGB32:
-				case TextureFormat.BGRA32:
 				{
-					bool argb = fmt == TextureFormat.ARGB32;
 					byte[] raw = new byte[n * 4];
 					for (int i = 0; i < n; i++)
 					{
 						int o = i * 4;
-						raw[o] = argb ? px[o + 3] : px[o + 2];
-						raw[o + 1] = argb ? px[o] : px[o + 1];
-						raw[o + 2] = argb ? px[o + 1] : px[o];
-						raw[o + 3] = argb ? px[o + 2] : px[o + 3];
+						raw[o] = px[o + 3];
+						raw[o + 1] = px[o];
+						raw[o + 2] = px[o + 1];
+						raw[o + 3] = px[o + 2];
 					}
 					return raw;
 				}
@@ -244,14 +193,12 @@ namespace UnityEngine
 
 		// Replaces size and pixels with the decoded PNG or JPG (PNG becomes ARGB32, JPG RGB24, as
 		// Unity loads them). Returns false, leaving the texture as it was, for data that is no image.
-		public bool LoadImage(byte[] data) => LoadImage(data, false);
-
-		public bool LoadImage(byte[] data, bool markNonReadable)
+		public bool LoadImage(byte[] data)
 		{
 			ImageResult img = Decode(data);
 			if (img == null) return false;
 			bool jpg = data[0] == 0xFF && data[1] == 0xD8;
-			Init(img.Width, img.Height, jpg ? TextureFormat.RGB24 : TextureFormat.ARGB32, mipChain);
+			Init(img.Width, img.Height, jpg ? TextureFormat.RGB24 : TextureFormat.ARGB32);
 			CopyFlipped(img.Data, px, w, h);
 			return true;
 		}
@@ -307,55 +254,27 @@ namespace UnityEngine
 				return ms.ToArray();
 			}
 		}
-
-		public byte[] EncodeToJPG() => EncodeToJPG(75);
-
-		public byte[] EncodeToJPG(int quality)
-		{
-			byte[] data = TopDown(out StbImageWriteSharp.ColorComponents comps);
-			using (MemoryStream ms = new MemoryStream())
-			{
-				new ImageWriter().WriteJpg(data, w, h, comps, ms, Math.Clamp(quality, 1, 100));
-				return ms.ToArray();
-			}
-		}
 	}
 
 	public sealed class Sprite : Object
 	{
 		Texture2D tex;
 		Rect m_rect;
-		Vector2 m_pivot;
-		float ppu;
 
 		Sprite() { }
 
-		// pivot is given normalized (0..1 of the rect), as in Unity.
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0);
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude)
+		// The pivot only places the sprite when drawn; nothing is drawn here.
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			if (texture == null)
 				throw new ArgumentNullException(nameof(texture), "Sprite.Create: texture is null");
 			if (rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
 				throw new ArgumentException("Could not create sprite (" + rect + ") outside the texture (" + texture.width + "x" + texture.height + ")");
-			return new Sprite { tex = texture, m_rect = rect, m_pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), ppu = pixelsPerUnit };
+			return new Sprite { tex = texture, m_rect = rect };
 		}
 
 		public Texture2D texture => tex;
 		public Rect rect => m_rect;
 		public Rect textureRect => m_rect;
-		public Vector2 pivot => m_pivot;
-		public float pixelsPerUnit => ppu;
-
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 size = m_rect.size / ppu;
-				return new Bounds((Vector3)(size / 2f - m_pivot / ppu), new Vector3(size.x, size.y, 0f));
-			}
-		}
 	}
 }

@@ -29,8 +29,6 @@ namespace UnityEngine
 		Dictionary<string, string> m_headers = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		// postData null: GET; else POST (application/x-www-form-urlencoded unless the headers say otherwise).
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -130,13 +128,9 @@ namespace UnityEngine
 		}
 
 		public override bool keepWaiting => !done;
-		public bool isDone => done;
-		public float progress => done ? 1f : 0f;
-		public float uploadProgress => done ? 1f : 0f;
 		public string url => m_url;
 		public string error { get { Finish(); return err; } }
 		public byte[] bytes { get { Finish(); return data; } }
-		public int bytesDownloaded => done ? data.Length : 0;
 		public Dictionary<string, string> responseHeaders { get { Finish(); return m_headers; } }
 
 		public string text
@@ -173,9 +167,6 @@ namespace UnityEngine
 				Debug.LogError("WWW.LoadImageIntoTexture: the data at " + m_url + " is no PNG/JPG image");
 		}
 
-		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
-
 		public void Dispose()
 		{
 			if (!done)
@@ -201,10 +192,6 @@ namespace UnityEngine
 		}
 
 		public void AddField(string fieldName, string value) => Add(fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, "text/plain; charset=\"utf-8\"");
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-
-		public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, null, null);
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, null);
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
 		{

@@ -9,9 +9,7 @@ namespace UnityEngine.EventSystems
 	{
 		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 
 		public virtual bool IsActive()
 		{
@@ -21,54 +19,33 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		protected readonly EventSystem m_EventSystem;
-		public bool used { get; private set; }
-
 		public BaseEventData(EventSystem eventSystem)
 		{
-			m_EventSystem = eventSystem;
 		}
-
-		public void Use() { used = true; }
 	}
 
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public int depth;
-		public int sortingOrder;
-		public Vector2 screenPosition;
 	}
 
+	// Only the left button (or a touch) is ever pressed here.
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-		public GameObject pointerEnter;
 		public GameObject pointerPress;
-		public GameObject rawPointerPress;
 		public GameObject pointerDrag;
 		public RaycastResult pointerCurrentRaycast;
-		public RaycastResult pointerPressRaycast;
-		public List<GameObject> hovered = new List<GameObject>();
 		public bool eligibleForClick;
-		public int pointerId;
 		public Vector2 position;
 		public Vector2 delta;
 		public Vector2 pressPosition;
-		public int clickCount;
 		public bool useDragThreshold = true;
 		public bool dragging;
-		public InputButton button;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-		public Camera pressEventCamera { get { return pointerPressRaycast.gameObject != null ? RectTransformUtility.EventCameraOf(pointerPressRaycast.gameObject) : null; } }
 	}
 
 	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
@@ -83,8 +60,6 @@ namespace UnityEngine.EventSystems
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter((PointerEventData)d);
-		public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit((PointerEventData)d);
 		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown((PointerEventData)d);
 		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp((PointerEventData)d);
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick((PointerEventData)d);
@@ -163,9 +138,6 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		/// <summary>Stand-in only: what IsPointerOverGameObject answers (no input module here).</summary>
-		public static bool PointerOverGameObject;
-
 		/// <summary>The last enabled EventSystem; one is created when there is none, as every scene has one.</summary>
 		public static EventSystem current
 		{
@@ -174,13 +146,6 @@ namespace UnityEngine.EventSystems
 				if (Existing == null)
 					new GameObject("EventSystem").AddComponent<EventSystem>();
 				return Existing;
-			}
-			set
-			{
-				if (value == null)
-					return;
-				s_Enabled.Remove(value);
-				s_Enabled.Add(value);
 			}
 		}
 
@@ -230,16 +195,6 @@ namespace UnityEngine.EventSystems
 			m_SelectionGuard = false;
 		}
 
-		public bool IsPointerOverGameObject() { return PointerOverGameObject; }
-		public bool IsPointerOverGameObject(int pointerId) { return PointerOverGameObject; }
-
-		/// <summary>Graphic raycast over every enabled Graphic with raycastTarget, topmost first.</summary>
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-		{
-			raycastResults.Clear();
-			raycastResults.AddRange(Graphic.RaycastAt(eventData.position));
-		}
-
 		/// <summary>Stand-in only: topmost raycast-target object at a screen point, or null.</summary>
 		public GameObject ObjectAt(Vector2 screenPosition)
 		{
@@ -251,7 +206,7 @@ namespace UnityEngine.EventSystems
 
 		/// <summary>
 		/// Pointer pressed at a screen point over target (or over the topmost raycast target there):
-		/// enter, deselect if another object is pressed, OnPointerDown up the hierarchy (a Selectable
+		/// deselect if another object is pressed, OnPointerDown up the hierarchy (a Selectable
 		/// selects itself), potential drag. The host sets Input's mouse state itself.
 		/// </summary>
 		public PointerEventData PointerDown(Vector2 screenPosition, GameObject target = null)
@@ -261,24 +216,18 @@ namespace UnityEngine.EventSystems
 			if (target == null)
 				target = ObjectAt(screenPosition);
 			PointerEventData data = new PointerEventData(this);
-			data.pointerId = -1;
-			data.button = PointerEventData.InputButton.Left;
 			data.position = screenPosition;
 			data.pressPosition = screenPosition;
 			data.eligibleForClick = true;
-			data.clickCount = 1;
-			data.pointerCurrentRaycast = Hit(target, screenPosition);
-			data.pointerPressRaycast = data.pointerCurrentRaycast;
+			data.pointerCurrentRaycast = Hit(target);
 			m_Pointer = data;
 
-			EnterExit(data, target);
 			if (ExecuteEvents.GetEventHandler<ISelectHandler>(target) != m_CurrentSelected)
 				SetSelectedGameObject(null, data);
 			GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
 			if (pressed == null)
 				pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
 			data.pointerPress = pressed;
-			data.rawPointerPress = target;
 			data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
 			if (data.pointerDrag != null)
 				ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
@@ -307,7 +256,6 @@ namespace UnityEngine.EventSystems
 					ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
 					data.eligibleForClick = false;
 					data.pointerPress = null;
-					data.rawPointerPress = null;
 				}
 				ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
 			}
@@ -324,7 +272,7 @@ namespace UnityEngine.EventSystems
 			data.position = screenPosition;
 			if (over == null)
 				over = data.delta == Vector2.zero && data.pointerCurrentRaycast.gameObject != null ? data.pointerCurrentRaycast.gameObject : ObjectAt(screenPosition);
-			data.pointerCurrentRaycast = Hit(over, screenPosition);
+			data.pointerCurrentRaycast = Hit(over);
 
 			ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
 			GameObject upHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
@@ -332,12 +280,10 @@ namespace UnityEngine.EventSystems
 				ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
 			data.eligibleForClick = false;
 			data.pointerPress = null;
-			data.rawPointerPress = null;
 			if (data.pointerDrag != null && data.dragging)
 				ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
 			data.dragging = false;
 			data.pointerDrag = null;
-			EnterExit(data, null);
 		}
 
 		/// <summary>Stand-in only: a tap on target at the centre of its rectangle (down then up).</summary>
@@ -348,27 +294,9 @@ namespace UnityEngine.EventSystems
 			PointerUp(at, target);
 		}
 
-		/// <summary>Stand-in only: the pointer currently held, or null.</summary>
-		public PointerEventData currentPointer { get { return m_Pointer; } }
-
-		static RaycastResult Hit(GameObject go, Vector2 screenPosition)
+		static RaycastResult Hit(GameObject go)
 		{
-			return new RaycastResult { gameObject = go, screenPosition = screenPosition };
-		}
-
-		static void EnterExit(PointerEventData data, GameObject target)
-		{
-			if (data.pointerEnter == target)
-				return;
-			foreach (GameObject h in data.hovered)
-				ExecuteEvents.Execute(h, data, ExecuteEvents.pointerExitHandler);
-			data.hovered.Clear();
-			data.pointerEnter = target;
-			for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
-			{
-				ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
-				data.hovered.Add(t.gameObject);
-			}
+			return new RaycastResult { gameObject = go };
 		}
 	}
 }

@@ -5,20 +5,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleLeft = 3 }
 
 	public class Font : Object
 	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
 	}
 
 	public struct UILineInfo
 	{
-		public int startCharIdx;
-		public int height;
-		public float topY;
-		public float leading;
 	}
 
 	/// <summary>Lines of a Text laid out plainly: each character fontSize/2 wide, wrapped at spaces within the rect width.</summary>
@@ -43,7 +37,6 @@ namespace UnityEngine.UI
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 
 		protected override void OnEnable()
 		{
@@ -56,24 +49,7 @@ namespace UnityEngine.UI
 			s_Enabled.Remove(this);
 		}
 
-		/// <summary>True unless a CanvasGroup above blocks raycasts (Unity's Graphic.Raycast without filters).</summary>
-		public virtual bool Raycast(Vector2 sp, Camera eventCamera)
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				CanvasGroup g = t.GetComponent<CanvasGroup>();
-				if (g != null && g.enabled)
-				{
-					if (!g.blocksRaycasts)
-						return false;
-					if (g.ignoreParentGroups)
-						break;
-				}
-			}
-			return true;
-		}
-
-		/// <summary>The raycast-target graphics under a screen point, topmost (highest sorting order, then drawn last) first.</summary>
+		/// <summary>The raycast-target graphics under a screen point, topmost (drawn last) first.</summary>
 		internal static List<RaycastResult> RaycastAt(Vector2 position)
 		{
 			s_Enabled.RemoveAll(g => g == null);
@@ -82,16 +58,14 @@ namespace UnityEngine.UI
 			{
 				if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null)
 					continue;
-				Camera cam = RectTransformUtility.EventCameraOf(g.gameObject);
-				if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, position, cam) || !g.Raycast(position, cam))
+				if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, position))
 					continue;
-				Canvas root = g.canvas != null ? g.canvas.rootCanvas : null;
-				List<int> key = new List<int> { root != null ? root.sortingOrder : 0, Engine.RootIndex(g.transform.root.gameObject) };
+				List<int> key = new List<int> { Engine.RootIndex(g.transform.root.gameObject) };
 				List<int> path = new List<int>();
 				for (Transform t = g.transform; t.parent != null; t = t.parent)
 					path.Insert(0, t.GetSiblingIndex());
 				key.AddRange(path);
-				hits.Add(new KeyValuePair<List<int>, RaycastResult>(key, new RaycastResult { gameObject = g.gameObject, screenPosition = position, sortingOrder = key[0], depth = path.Count }));
+				hits.Add(new KeyValuePair<List<int>, RaycastResult>(key, new RaycastResult { gameObject = g.gameObject }));
 			}
 			hits.Sort((a, b) => Compare(b.Key, a.Key));
 			return hits.ConvertAll(h => h.Value);
@@ -114,7 +88,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum Type { Simple }
 
 		[SerializeField] Sprite m_Sprite;
 
@@ -138,7 +112,7 @@ namespace UnityEngine.UI
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public float lineSpacing { get; set; } = 1f;
+		public float lineSpacing { get; } = 1f;
 		public TextAnchor alignment { get; set; }
 
 		public TextGenerator cachedTextGenerator
@@ -151,50 +125,30 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public float preferredWidth
-		{
-			get
-			{
-				int longest = 0;
-				foreach (string line in (m_Text ?? "").Split('\n'))
-					longest = Math.Max(longest, line.Length);
-				return longest * fontSize * 0.5f;
-			}
-		}
-
-		public float preferredHeight { get { return PreferredHeightOf(m_Text); } }
-
 		internal float PreferredHeightOf(string value)
 		{
 			return Layout(value, rectTransform.rect.width).Count * fontSize * 1.2f * lineSpacing;
 		}
 
-		/// <summary>Line starts of value wrapped at spaces to width (no wrapping when the width is not positive); lines past the rect are kept.</summary>
+		/// <summary>Lines of value wrapped at spaces to width (no wrapping when the width is not positive); lines past the rect are kept.</summary>
 		internal List<UILineInfo> Layout(string value, float width)
 		{
 			List<UILineInfo> lines = new List<UILineInfo>();
 			value = value ?? "";
 			float charWidth = Math.Max(1, fontSize) * 0.5f;
 			int maxChars = width > 0f ? Math.Max(1, (int)(width / charWidth)) : int.MaxValue;
-			int offset = 0;
 			foreach (string paragraph in value.Split('\n'))
 			{
 				int start = 0;
 				while (paragraph.Length - start > maxChars)
 				{
-					lines.Add(Line(offset + start, lines.Count));
+					lines.Add(new UILineInfo());
 					int space = paragraph.LastIndexOf(' ', start + maxChars, maxChars + 1);
 					start = space > start ? space + 1 : start + maxChars;
 				}
-				lines.Add(Line(offset + start, lines.Count));
-				offset += paragraph.Length + 1;
+				lines.Add(new UILineInfo());
 			}
 			return lines;
-		}
-
-		UILineInfo Line(int start, int index)
-		{
-			return new UILineInfo { startCharIdx = start, height = fontSize, topY = -index * fontSize * 1.2f * lineSpacing, leading = fontSize * 0.2f };
 		}
 	}
 }

@@ -7,10 +7,6 @@ namespace UnityEngine.UI
 {
 	public class InputField : Selectable, IPointerClickHandler
 	{
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum InputType { Standard, AutoCorrect, Password }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-
 		[Serializable]
 		public class SubmitEvent : UnityEvent<string> { }
 		[Serializable]
@@ -18,37 +14,25 @@ namespace UnityEngine.UI
 
 		[SerializeField] string m_Text = "";
 		[SerializeField] Text m_TextComponent;
-		[SerializeField] Graphic m_Placeholder;
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
 		[NonSerialized] bool m_AllowInput;
 		[NonSerialized] bool m_ShouldActivateNextUpdate;
 
-		public int characterLimit;
-		public ContentType contentType;
-		public LineType lineType;
-		public InputType inputType;
-		public bool readOnly;
-
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
-		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
+		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		public bool isFocused { get { return m_AllowInput; } }
 
-		/// <summary>Setting it applies the line type and character limit, shows it in the label and fires onValueChanged when it changed.</summary>
+		/// <summary>Setting it applies the (single) line type, shows it in the label and fires onValueChanged when it changed.</summary>
 		public string text
 		{
 			get { return m_Text; }
 			set
 			{
-				value = value ?? "";
-				if (lineType == LineType.SingleLine)
-					value = value.Replace("\0", string.Empty).Replace("\n", string.Empty).Replace("\t", string.Empty);
-				if (characterLimit > 0 && value.Length > characterLimit)
-					value = value.Substring(0, characterLimit);
+				value = (value ?? "").Replace("\0", string.Empty).Replace("\n", string.Empty).Replace("\t", string.Empty);
 				if (m_Text == value)
 					return;
 				m_Text = value;
@@ -57,7 +41,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public float preferredWidth { get { return m_TextComponent == null ? 0f : m_TextComponent.preferredWidth; } }
 		public float preferredHeight { get { return m_TextComponent == null ? 0f : m_TextComponent.PreferredHeightOf(m_Text); } }
 
 		protected override void Awake()
@@ -80,9 +63,7 @@ namespace UnityEngine.UI
 		void UpdateLabel()
 		{
 			if (m_TextComponent != null)
-				m_TextComponent.text = contentType == ContentType.Password || inputType == InputType.Password ? new string('*', m_Text.Length) : m_Text;
-			if (m_Placeholder != null)
-				m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
+				m_TextComponent.text = m_Text;
 		}
 
 		/// <summary>Editing starts at the next LateUpdate (selecting the field if it is not selected).</summary>
@@ -131,11 +112,11 @@ namespace UnityEngine.UI
 		/// <summary>
 		/// Stand-in only, what a user does with the phone keyboard: focuses the field, enters value
 		/// (onValueChanged) and presses Done (onEndEdit). Nothing happens when the field cannot be
-		/// edited (inactive, not interactable or read-only). Returns whether the text was entered.
+		/// edited (inactive or not interactable). Returns whether the text was entered.
 		/// </summary>
 		public bool TypeText(string value)
 		{
-			if (!IsActive() || !IsInteractable() || readOnly)
+			if (!IsActive() || !IsInteractable())
 				return false;
 			if (!m_AllowInput)
 				ActivateInputFieldInternal();
@@ -159,7 +140,7 @@ namespace UnityEngine.UI
 
 		public override void OnPointerDown(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+			if (!IsActive() || !IsInteractable())
 				return;
 			base.OnPointerDown(eventData);
 			ActivateInputField();
@@ -167,8 +148,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				ActivateInputField();
+			ActivateInputField();
 		}
 	}
 }

@@ -1,34 +1,18 @@
-// Stand-in for Unity's UnityEngine.UI.ScrollRect: normalized positions computed from the content's and viewport's rectangles, dragging moves the content (clamped), onValueChanged fired in LateUpdate when the content moved.
+// Stand-in for Unity's UnityEngine.UI.ScrollRect: normalized positions computed from the content's and the view's rectangles, dragging moves the content (clamped).
 using System;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
-	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
-
-		[Serializable]
-		public class ScrollRectEvent : UnityEvent<Vector2> { }
-
 		public RectTransform content;
-		public RectTransform viewport;
-		public bool horizontal = true;
-		public bool vertical = true;
-		public MovementType movementType = MovementType.Elastic;
-		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
-		[NonSerialized] Vector2 m_Velocity;
 		[NonSerialized] bool m_Dragging;
-		[NonSerialized] Vector2? m_PrevPosition;
 
-		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-
-		RectTransform ViewRect { get { return viewport != null ? viewport : transform as RectTransform; } }
-
-		public void StopMovement() { m_Velocity = Vector2.zero; }
+		// No viewport is set: the scroll view's own rectangle is the view.
+		RectTransform ViewRect { get { return transform as RectTransform; } }
 
 		// ILayoutElement: the bounds are measured on every access here, so there is nothing to recalculate.
 		public virtual void CalculateLayoutInputHorizontal() { }
@@ -69,31 +53,18 @@ namespace UnityEngine.UI
 			Vector3 p = content.position;
 			p[axis] += shift;
 			content.position = p;
-			m_Velocity[axis] = 0f;
 		}
 
 		public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
 		public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
 
-		public Vector2 normalizedPosition
-		{
-			get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-			set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
-		}
-
-		/// <summary>Moves the content by a world-space offset on the enabled axes, kept inside the view unless unrestricted.</summary>
+		/// <summary>Moves the content by a world-space offset, kept inside the view.</summary>
 		void MoveContent(Vector2 offset)
 		{
 			if (content == null)
 				return;
-			if (!horizontal)
-				offset.x = 0f;
-			if (!vertical)
-				offset.y = 0f;
 			Vector3 p = content.position;
 			content.position = new Vector3(p.x + offset.x, p.y + offset.y, p.z);
-			if (movementType == MovementType.Unrestricted)
-				return;
 			for (int axis = 0; axis < 2; axis++)
 			{
 				float n = GetNormalized(axis);
@@ -102,53 +73,29 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { m_Velocity = Vector2.zero; }
-
 		public virtual void OnBeginDrag(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left && IsActive())
+			if (IsActive())
 				m_Dragging = true;
 		}
 
+		// Screen pixels are world units on the overlay canvas.
 		public virtual void OnDrag(PointerEventData eventData)
 		{
-			if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !IsActive())
+			if (!m_Dragging || !IsActive())
 				return;
-			Camera cam = eventData.pressEventCamera;
-			Vector2 d = eventData.delta;
-			if (cam != null)
-			{
-				Vector3 a = cam.ScreenToWorldPoint(new Vector3(0f, 0f, 10f)), b = cam.ScreenToWorldPoint(new Vector3(d.x, d.y, 10f));
-				d = new Vector2(b.x - a.x, b.y - a.y);
-			}
-			MoveContent(d);
+			MoveContent(eventData.delta);
 		}
 
 		public virtual void OnEndDrag(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				m_Dragging = false;
+			m_Dragging = false;
 		}
-
-		void LateUpdate()
-		{
-			if (content == null)
-				return;
-			Vector2 now = new Vector2(content.position.x, content.position.y);
-			if (m_PrevPosition.HasValue && m_PrevPosition.Value != now)
-				onValueChanged.Invoke(normalizedPosition);
-			m_PrevPosition = now;
-		}
-	}
-
-	public abstract class LayoutGroup : UIBehaviour
-	{
 	}
 
 	/// <summary>Values kept only; children are placed where the host puts them.</summary>
-	public class GridLayoutGroup : LayoutGroup
+	public class GridLayoutGroup : UIBehaviour
 	{
 		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
-		public Vector2 spacing { get; set; }
 	}
 }

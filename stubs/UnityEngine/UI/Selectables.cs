@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 		public Image image
 		{
 			get { return (m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>()) as Image; }
-			set { m_TargetGraphic = value; }
 		}
 
 		public bool interactable
@@ -38,23 +37,9 @@ namespace UnityEngine.UI
 				m_TargetGraphic = GetComponent<Graphic>();
 		}
 
-		/// <summary>interactable, and no enabled CanvasGroup above turns interaction off.</summary>
 		public virtual bool IsInteractable()
 		{
-			if (!m_Interactable)
-				return false;
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				CanvasGroup g = t.GetComponent<CanvasGroup>();
-				if (g != null && g.enabled)
-				{
-					if (!g.interactable)
-						return false;
-					if (g.ignoreParentGroups)
-						break;
-				}
-			}
-			return true;
+			return m_Interactable;
 		}
 
 		public virtual void Select()
@@ -65,10 +50,10 @@ namespace UnityEngine.UI
 			es.SetSelectedGameObject(gameObject);
 		}
 
-		/// <summary>A left press selects the object when interactable.</summary>
+		/// <summary>A press selects the object when interactable.</summary>
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left && IsInteractable())
+			if (IsInteractable())
 				EventSystem.current.SetSelectedGameObject(gameObject, eventData);
 		}
 
@@ -83,7 +68,7 @@ namespace UnityEngine.UI
 
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
 		void Press()
 		{
@@ -94,8 +79,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				Press();
+			Press();
 		}
 	}
 
@@ -107,7 +91,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_IsOn;
 		[SerializeField] ToggleGroup m_Group;
 
-		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
 		public bool isOn { get { return m_IsOn; } set { Set(value); } }
@@ -146,7 +129,7 @@ namespace UnityEngine.UI
 			m_IsOn = value;
 			if (m_Group != null && IsActive())
 			{
-				if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+				if (m_IsOn || !m_Group.AnyTogglesOn())
 				{
 					m_IsOn = true;
 					m_Group.NotifyToggleOn(this);
@@ -164,17 +147,13 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				InternalToggle();
+			InternalToggle();
 		}
 	}
 
 	public class ToggleGroup : UIBehaviour
 	{
-		[SerializeField] bool m_AllowSwitchOff;
 		[NonSerialized] List<Toggle> m_Toggles;
-
-		public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
 
 		// Registered toggles still in this group (a copy made by Instantiate may carry stale entries).
 		List<Toggle> Toggles
@@ -216,8 +195,6 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
 	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
@@ -226,7 +203,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] float m_Value;
 
-		public Direction direction = Direction.LeftToRight;
 		public SliderEvent onValueChanged = new SliderEvent();
 
 		public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
@@ -237,12 +213,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
 			set { Set(value); }
-		}
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
 		}
 
 		float ClampValue(float input)
@@ -260,24 +230,20 @@ namespace UnityEngine.UI
 			onValueChanged.Invoke(v);
 		}
 
-		bool Reversed { get { return direction == Direction.RightToLeft || direction == Direction.TopToBottom; } }
-		int Axis { get { return direction == Direction.LeftToRight || direction == Direction.RightToLeft ? 0 : 1; } }
-
-		/// <summary>Dragging along the slider's own rectangle sets the value at the pointer.</summary>
+		/// <summary>Dragging along the slider's own rectangle (left to right) sets the value at the pointer.</summary>
 		void UpdateDrag(PointerEventData eventData)
 		{
 			RectTransform area = transform as RectTransform;
-			Vector2 local;
-			if (area == null || !RectTransformUtility.ScreenPointToLocalPointInRectangle(area, eventData.position, eventData.pressEventCamera, out local))
+			if (area == null)
 				return;
+			Vector2 local = RectTransformUtility.ScreenToLocal(area, eventData.position);
 			Rect r = area.rect;
-			float t = Axis == 0 ? (local.x - r.xMin) / r.width : (local.y - r.yMin) / r.height;
-			normalizedValue = Reversed ? 1f - Mathf.Clamp01(t) : Mathf.Clamp01(t);
+			value = Mathf.Lerp(m_MinValue, m_MaxValue, (local.x - r.xMin) / r.width);
 		}
 
 		public override void OnPointerDown(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+			if (!IsActive() || !IsInteractable())
 				return;
 			base.OnPointerDown(eventData);
 			UpdateDrag(eventData);
@@ -285,7 +251,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnDrag(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
+			if (IsActive() && IsInteractable())
 				UpdateDrag(eventData);
 		}
 
