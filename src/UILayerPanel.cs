@@ -167,10 +167,8 @@ public class UILayerPanel : MonoBehaviour
 		curSelectedfabric._path = newFabric._path;
 		curSelectedfabric._thumb_url = newFabric._thumb_url;
 		curSelectedfabric.isRemovable = newFabric.isRemovable;
-		layerfabricList[_curSelectedLayer] = curSelectedfabric;
-
-		// The thumbnail swap waits until layer thumbnails have finished loading.
-		StartCoroutine(waitForLayerLoad(curSelectedfabric._thumb_url));
+		// The fabric and its thumbnail wait for a chosen layer and the layer thumbnails.
+		StartCoroutine(waitForLayerLoad(curSelectedfabric));
 	}
 
 	public void OnClickResizeButton(bool newValue)
@@ -284,8 +282,8 @@ public class UILayerPanel : MonoBehaviour
 
 	public bool IsSimulatedFabricAt(int fabricID)
 	{
-		// Throws when no layer is selected (index -1).
-		return layerfabricList[_curSelectedLayer]._id == fabricID;
+		// With no layer chosen (index -1), no fabric is simulated there yet.
+		return _curSelectedLayer >= 0 && layerfabricList[_curSelectedLayer]._id == fabricID;
 	}
 
 	public void MessageReceiver(int msg)
@@ -414,8 +412,13 @@ public class UILayerPanel : MonoBehaviour
 		}
 	}
 
-	IEnumerator waitForLayerLoad(string url)
+	IEnumerator waitForLayerLoad(FABRIC fabric)
 	{
+		// A fabric pressed before any layer goes to the layer pressed next.
+		while (_curSelectedLayer < 0)
+			yield return null;
+		layerfabricList[_curSelectedLayer] = fabric;
+
 		// Each wait step holds until its precondition exists: the layer's image entry, its first
 		// sprite, then the end of the thumbnail batch.
 		while (_curSelectedLayer >= _image.Count)
@@ -429,7 +432,7 @@ public class UILayerPanel : MonoBehaviour
 
 		// A new fabric starts at the original size.
 		InitResizeRadioToggle();
-		StartCoroutine(LoadLayerImageURL(_image[_curSelectedLayer], url));
+		StartCoroutine(LoadLayerImageURL(_image[_curSelectedLayer], fabric._thumb_url));
 	}
 
 	IEnumerator LoadLayerImageURL(Image i_image, string i_url, bool layerOn = false)

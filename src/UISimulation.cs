@@ -155,6 +155,13 @@ public class UISimulation : MonoBehaviour
                     openPanelRightWithTutorial();
                 }
             }
+            else if (exString[0] == "ProductMore" && exString.Length > 1)
+            {
+                // The product pressed on Title, once the product list is built.
+                while (isLoadingProduct == true)
+                    yield return null;
+                _panelProduct.ClickProductButton(int.Parse(exString[1]));
+            }
 
             // The command is cleared so that a later OnEnable does not replay it.
             SceneChanger.Instance()._exString = "";

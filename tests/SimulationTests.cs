@@ -151,6 +151,16 @@ public class SimulationTests : AppTest
 	}
 
 	[Fact]
+	public void AFabricPressedBeforeAnyLayerGoesToTheLayerPressedNext()
+	{
+		Run("scene Simulation", "wait", "click " + Sim + "Settings/AutoSelectLayer", "call UISimulation.ClearSimulation", "scene Simulation", "wait");
+		string shown = Run("click " + Fabric + "[1]", "wait", "click " + Sim + "_panelRight/_panelLayer/scrollContent/LayerButton(Clone)0", "wait");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Equal(3102, Layer0._id);
+		Assert.True(Px(Sim + "ImageManager/Content/_mainView/_imageProduct") == FabricColour(1));
+	}
+
+	[Fact]
 	public void ProductPageIsBuiltOnlyOnceBothListsArriveInEitherOrder()
 	{
 		Run("scene Simulation", "wait");

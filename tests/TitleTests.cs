@@ -39,9 +39,12 @@ public class TitleTests : AppTest
 		Assert.Contains("message: \"시뮬레이션 하시겠습니까?\" [yes no cancel]", Title("click Product (2)|dump"));
 		Run("click MessageBox/messageBoxObject/noButton");
 		Assert.Equal("", SceneChanger.Instance()._exString);
-		Run("click Product (1)", "click MessageBox/messageBoxObject/yesButton", "wait", "frames 30", "wait");
+		Run("click Product (3)", "click MessageBox/messageBoxObject/yesButton", "wait", "frames 30", "wait");
 		Assert.Equal("Simulation", GameObject.FindGameObjectWithTag("Canvas").name);
-		Assert.Equal(1111, DataManager.Instance()._curProductID);
+		UISimulation sim = Object.FindObjectOfType<UISimulation>();
+		Assert.Equal(new[] { 1113, 1123 }, new[] { sim._curProductID, sim._curProductBackID });
+		Assert.Equal(new[] { 11131, 11132 }, DataManager.Instance().ListECTS.ConvertAll(e => e._id));
+		Assert.Equal(1113, DataManager.Instance()._curProductID);
 	}
 
 	[Fact]
