@@ -369,6 +369,8 @@ public class HostConsole
 		Vector2 at = new Vector2(float.Parse(args[1], CultureInfo.InvariantCulture), float.Parse(args[2], CultureInfo.InvariantCulture));
 		GameObject target = args.Count > 3 ? Resolve(args[3]) : null;
 		EventSystem es = EventSystem.current;
+		// what the pointer meets, before the frame moves anything
+		GameObject over = target ?? es.ObjectAt(at);
 		switch (args[0].ToLowerInvariant())
 		{
 			case "down":
@@ -388,7 +390,6 @@ public class HostConsole
 				return;
 		}
 		EngineHost.Frame();
-		GameObject over = target ?? es.ObjectAt(at);
 		Print("pointer " + args[0] + " " + at.x + "," + at.y + (over != null ? " on " + PathOf(over) : ""));
 	}
 

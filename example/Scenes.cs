@@ -20,23 +20,23 @@ public static class Scenes
 		Add("Loading", Loading);
 		Add("Title", Title);
 		Add("Simulation", Simulation);
-		Add("Camera", () => Screen("Camera", "UICameraNat", "debugImage"));
+		Add("Camera", () => Screen("Camera", "UICameraNat", "debugImage", "Next", "Back"));
 		Add("Viewer", Viewer);
 		Add("RepeatViewer", RepeatViewer);
 		Add("Stretch", Stretch);
 		Add("Editor", Editor);
 		Add("Gallery", () => Screen("Gallery", "UIGallery", "_texTestImage"));
 		Add("Login", Login);
-		Add("Join", () => End(MainBar(Begin("Join", "UIJoin"))));
-		Add("FindInfo", () => End(MainBar(Begin("FindInfo", "UIPopupMenu"))));
-		Add("UserPage", () => End(MainBar(ServerName(Begin("UserPage", "UIUserPage")))));
+		Add("Join", () => End(MainBar(Buttons(Begin("Join", "UIJoin"), "UIJoin", "Join", "GotoLogin", "Back"))));
+		Add("FindInfo", () => End(MainBar(SceneButtons(Begin("FindInfo", "UIPopupMenu")))));
+		Add("UserPage", () => End(MainBar(ServerName(Buttons(Begin("UserPage", "UIUserPage"), "UIUserPage", "Logout", "Back")))));
 		Add("ColorEditor", ColorEditor);
 		Add("PatternView", PatternView);
-		Add("SmartCamera", () => Screen("SmartCamera", "SmartCamera", "debugImage"));
+		Add("SmartCamera", () => Screen("SmartCamera", "SmartCamera", "debugImage", "Next", "Gallery", "Back"));
 		Add("SmartSimulation", SmartSimulation);
 		Add("Flat", Flat);
 		Add("Clip", Clip);
-		Add("ChooseServer", () => End(ServerName(Begin("ChooseServer", "UIChooseServer"))));
+		Add("ChooseServer", () => End(ServerName(Buttons(Begin("ChooseServer", "UIChooseServer"), "UIChooseServer", "ChooseServer", "ChooseDefaultServer"))));
 		Add("CameraEditor", CameraEditor);
 		Add("SketchMemo", SketchMemo);
 	}
@@ -79,10 +79,46 @@ public static class Scenes
 		return root.GetComponent(Kit.T(name));
 	}
 
-	/// <summary>A screen whose one script has a test-picture field standing for the device's shot or pick.</summary>
-	static void Screen(string name, string script, string pictureField)
+	/// <summary>Buttons wired to the named script of the screen's root.</summary>
+	static GameObject Buttons(GameObject root, string script, params string[] names)
 	{
-		GameObject root = Begin(name, script);
+		return Buttons(root, Script(root, script), names);
+	}
+
+	/// <summary>
+	/// The screen's own buttons, in a row along the top of parent, each named after its handler
+	/// without "OnClick" and wired to it on target, as the scene file would.
+	/// </summary>
+	static GameObject Buttons(GameObject parent, Component target, params string[] names)
+	{
+		for (int i = 0; i < names.Length; i++)
+		{
+			Row(Kit.Button(parent, names[i], target, names[i] == "FindInfo" ? "OnClicKFindInfo" : "OnClick" + names[i]), i);
+		}
+		return parent;
+	}
+
+	/// <summary>Places a button at index i of the row along the top of its parent.</summary>
+	static void Row(Button button, int i)
+	{
+		RectTransform parent = (RectTransform)button.transform.parent;
+		Kit.Rect(button.gameObject, -parent.sizeDelta.x / 2 + 80 + i * 150, parent.sizeDelta.y / 2 - 50, 140, 80);
+	}
+
+	/// <summary>One button per main-bar scene, calling the popup menu's scene switch with its name.</summary>
+	static GameObject SceneButtons(GameObject parent)
+	{
+		for (int i = 0; i < barScenes.Length; i++)
+		{
+			Row(Kit.Button(parent, barScenes[i], Script(parent, "UIPopupMenu"), "OnClickSceneButton", barScenes[i]), i);
+		}
+		return parent;
+	}
+
+	/// <summary>A screen whose one script has a test-picture field standing for the device's shot or pick.</summary>
+	static void Screen(string name, string script, string pictureField, params string[] buttons)
+	{
+		GameObject root = Buttons(Begin(name, script), script, buttons);
 		Kit.Set(Script(root, script), pictureField, Kit.TestPicture());
 		Kit.Fill(root);
 		foreach (string hidden in new[] { "shotCover", "iosResult" })
@@ -96,6 +132,8 @@ public static class Scenes
 		End(root);
 	}
 
+	static readonly string[] barScenes = { "TITLE", "CAMERA", "SIMULATION", "SMARTCAMERA", "LOGIN" };
+
 	/// <summary>
 	/// The bottom bar: Title, Camera, Simulation, SmartCamera and Login buttons, each with its icon
 	/// and its lit icon; Escape (the phone's back key) asks to quit wherever the bar is.
@@ -106,12 +144,11 @@ public static class Scenes
 		Kit.Rect(bar, 0, -900, 1080, 120);
 		Component main = Kit.Add(bar, "UIPanelMainBar");
 		Kit.Add(bar, "ExitScript");
-		string[] scenes = { "TITLE", "CAMERA", "SIMULATION", "SMARTCAMERA", "LOGIN" };
-		Button[] buttons = new Button[scenes.Length];
-		Texture[] lit = new Texture[scenes.Length];
-		for (int i = 0; i < scenes.Length; i++)
+		Button[] buttons = new Button[barScenes.Length];
+		Texture[] lit = new Texture[barScenes.Length];
+		for (int i = 0; i < barScenes.Length; i++)
 		{
-			buttons[i] = Kit.Button(bar, scenes[i], main, "OnClickSceneButton", scenes[i]);
+			buttons[i] = Kit.Button(bar, barScenes[i], main, "OnClickSceneButton", barScenes[i]);
 			Kit.Child(buttons[i].gameObject, "Icon", typeof(RawImage));
 			Kit.Child(buttons[i].gameObject, "On", typeof(RawImage)).SetActive(false);
 			lit[i] = Kit.Blank();
@@ -134,7 +171,7 @@ public static class Scenes
 		GameObject root = Begin("Loading", "UILoading", "UIChooseServer", "UILogin");
 		Kit.Set(Script(root, "UIChooseServer"), "isLoadingScene", true);
 		Kit.Set(Script(root, "UILogin"), "isLoadingScene", true);
-		End(root);
+		End(Buttons(root, "UILoading", "Ok"));
 	}
 
 	static void Login()
@@ -146,7 +183,7 @@ public static class Scenes
 		Kit.Set(login, "UserID", id.GetComponent<InputField>());
 		Kit.Set(login, "Password", pw.GetComponent<InputField>());
 		Kit.Set(login, "navFields", new[] { id, pw });
-		End(MainBar(ServerName(root)));
+		End(MainBar(ServerName(Buttons(root, "UILogin", "Login", "Join", "ChooseServer", "FindInfo", "Back"))));
 	}
 
 	static void Title()
@@ -175,10 +212,15 @@ public static class Scenes
 		Kit.Set(title, "_buttonFabric", fabrics);
 		Kit.Set(title, "_infoAds", ads);
 		Kit.Set(title, "_buttonAds", Kit.Button(root, "_buttonAds", title, "OnClickADS"));
-		Kit.Add(Kit.Child(root, "PopupMenu"), "UIPopupMenu");
-		GameObject effect = Kit.Child(root, "ButtonEffect");
-		Kit.Set(Kit.Add(effect, "TitleButtonEffect"), "target", new[] { Kit.Child(effect, "Left", typeof(RawImage)).GetComponent<RawImage>(), Kit.Child(effect, "Right", typeof(RawImage)).GetComponent<RawImage>() });
-		End(MainBar(root));
+		GameObject menu = Kit.Child(root, "PopupMenu");
+		Kit.Rect(menu, 0, 700, 1080, 100);
+		Kit.Add(menu, "UIPopupMenu");
+		SceneButtons(menu);
+		GameObject effect = Kit.Child(root, "ButtonEffect", typeof(Button));
+		Component effectScript = Kit.Add(effect, "TitleButtonEffect");
+		Kit.Wire(effect, effectScript, "OnClickButton", null);
+		Kit.Set(effectScript, "target", new[] { Kit.Child(effect, "Left", typeof(RawImage)).GetComponent<RawImage>(), Kit.Child(effect, "Right", typeof(RawImage)).GetComponent<RawImage>() });
+		End(MainBar(Buttons(root, "UITitle", "ProductMore", "FabricMore")));
 	}
 
 	// ------------------------------------------------------------------ simulation
@@ -318,6 +360,7 @@ public static class Scenes
 		Kit.Rect(list, 0, 0, 600, 1200);
 		Kit.Set(right.GetComponent(Kit.T("UIPatternPanel")), "_parentList", list);
 		Kit.Button(right, "AddFabric", right.GetComponent(Kit.T("UIPatternPanel")), "OnClickAddFabric");
+		Buttons(layer, layerPanel, "LayerMask");
 
 		// settings kept across runs, named after their keys
 		GameObject settings = Kit.Child(root, "Settings");
@@ -349,12 +392,16 @@ public static class Scenes
 		sim.categoryManager = (CategoryButtonManager)products;
 		sim.layermatchmodeBtn = Kit.Button(root, "layermatchmodeBtn", sim, "OnClickLayerMatchingMode");
 		sim.dpingsimulationBtn = Kit.Button(root, "dpingsimulationBtn", sim, "OnClickDPingSimulationMode");
+		Buttons(root, sim, "Back", "Refrash");
 
 		// save / share / search popup; the panels it hides while capturing
 		GameObject popup = Kit.Child(root, "Popup");
 		Component popupSimul = Kit.Add(popup, "UIPopupSimul");
 		Kit.Set(popupSimul, "_imageProduct", front);
 		Kit.Set(popupSimul, "popupButton", Kit.Button(popup, "popupButton", popupSimul, "OnClickTogglePopup").gameObject);
+		GameObject panel = Kit.Child(popup, "_popup");
+		Kit.Rect(panel, 0, -300, 1080, 100);
+		Kit.Set(popupSimul, "_popup", Buttons(panel, popupSimul, "Save", "Share", "ImageSearch", "Viewer"));
 		Kit.Set(popupSimul, "disableList", new[] { left, right });
 		return mainView;
 	}
@@ -473,14 +520,14 @@ public static class Scenes
 		Kit.Rect(picture, 0, 150, 900, 1200);
 		Kit.Set(viewer, "_imagePictureObj", picture);
 		Kit.Set(viewer, "_texOrigin", Kit.TestPicture());
-		End(root);
+		End(Buttons(root, viewer, "Back", "Edit", "ColorEdit", "View", "ImageSearch", "PatternSizeApply"));
 	}
 
 	static void Stretch()
 	{
 		GameObject root = Begin("Stretch", "UIStretch", "UIPatternStretch");
 		Kit.Set(Script(root, "UIPatternStretch"), "isStretchScene", true);
-		End(root);
+		End(Buttons(root, "UIStretch", "Save", "Back", "Reload"));
 	}
 
 	static void PatternView()
@@ -492,7 +539,7 @@ public static class Scenes
 		GameObject pattern = Kit.Child(scroll.GetComponent<ScrollRect>().content.gameObject, "_imagePatternObj", typeof(Image));
 		Kit.Set(Script(root, "UIPatternView"), "_imagePatternObj", pattern);
 		Kit.Set(Script(root, "UIPatternStretch"), "_imagePattern", pattern.GetComponent<Image>());
-		End(root);
+		End(Buttons(root, "UIPatternView", "Back"));
 	}
 
 	/// <summary>The repeat viewer's build slot: the pattern viewing helpers (quad and its size sync, sprite, scissor, cursor) on the picked picture.</summary>
@@ -531,7 +578,7 @@ public static class Scenes
 		GameObject square = Kit.Child(wheel, "SLSquare", typeof(Image));
 		Kit.Rect(square, 0, 0, 300, 300);
 		Kit.Add(square, "HSLArrowBehaviour");
-		End(root);
+		End(Buttons(root, "UIColorEditor", "Save", "Back"));
 	}
 
 	static void CameraEditor()
@@ -540,7 +587,7 @@ public static class Scenes
 		Kit.Set(Script(root, "UICamera"), "_texOrigin", Kit.TestPicture());
 		Kit.Fill(root);
 		((Component)Kit.Get(Script(root, "UICamera"), "iosResult")).gameObject.SetActive(false);
-		End(root);
+		End(Buttons(root, "UICamera", "Next", "Back"));
 	}
 
 	static void SketchMemo()
@@ -627,6 +674,12 @@ public static class Scenes
 		return guide;
 	}
 
+	/// <summary>The drag-mode switch after the step's three buttons: the grab view moves its whole frame.</summary>
+	static void DragState(GameObject root, GrabView view)
+	{
+		Row(Kit.Button(root, "DragState", view, "ChangeDragState"), 3);
+	}
+
 	static void Flat()
 	{
 		GameObject root = Begin("Flat", "FlatPattern");
@@ -634,6 +687,7 @@ public static class Scenes
 		GrabView view = GrabRig("_objFlatPattern", 1, null);
 		flat._objFlatPattern = view.transform.parent.gameObject;
 		flat._grabViewFlat = view;
+		DragState(Buttons(root, flat, "Next", "Back", "ImageSearch"), view);
 		for (int i = 0; i < 4; i++)
 		{
 			Kit.Add<UIGrabPoint>(view._grabPoint[i]);
@@ -652,6 +706,7 @@ public static class Scenes
 		GrabView view = GrabRig("_objClipPattern", 2, null);
 		clip._objClipPattern = view.transform.parent.gameObject;
 		clip._grabViewClip = view;
+		DragState(Buttons(root, clip, "Next", "Back", "ImageSearch"), view);
 		clip.ClipGuide = ClipGuide(root, view);
 		End(root, clip._objClipPattern);
 	}
@@ -668,6 +723,6 @@ public static class Scenes
 		editor._objFlatPattern = editor._grabViewFlat.transform.parent.gameObject;
 		editor._objClipPattern = editor._grabViewClip.transform.parent.gameObject;
 		editor.ClipGuide = ClipGuide(root, editor._grabViewClip);
-		End(root, editor._objFlatPattern, editor._objClipPattern);
+		End(Buttons(root, editor, "Next", "Back", "ImageSearch"), editor._objFlatPattern, editor._objClipPattern);
 	}
 }

@@ -10,7 +10,7 @@ public class AccountTests : AppTest
 
 	string Login(string id, string pw)
 	{
-		return Run("scene Title", "wait", "click MainBar/LOGIN", "type UserID " + id, "type Password " + pw, "call UILogin.OnClickLogin", "wait", "dump MessageBox");
+		return Run("scene Title", "wait", "click MainBar/LOGIN", "type UserID " + id, "type Password " + pw, "click Login/Login", "wait", "dump MessageBox");
 	}
 
 	[Fact]
@@ -38,7 +38,7 @@ public class AccountTests : AppTest
 	[Fact]
 	public void ChooseServerSetsServerSavesCodeAndGoesBack()
 	{
-		string shown = Run("scene Login", "call UILogin.OnClickChooseServer", "type serverCode test", "call UIChooseServer.OnClickChooseServer", "wait", "frames 60", "dump");
+		string shown = Run("scene Login", "click Login/ChooseServer", "type serverCode test", "click ChooseServer/ChooseServer", "wait", "frames 60", "dump");
 		Assert.Contains("message: \"테스트서버 접속 성공!\"", shown);
 		Assert.Contains("접속중인 서버 : 테스트", shown);
 		Assert.Equal("test", Data.CurrentServerCode);
@@ -50,10 +50,10 @@ public class AccountTests : AppTest
 	[Fact]
 	public void ChooseServerIgnoresEmptyRefusesUnknownAndDefaultReturnsToMain()
 	{
-		Assert.DoesNotContain("message:", Run("scene ChooseServer", "type serverCode \"\"", "call UIChooseServer.OnClickChooseServer", "wait", "dump"));
-		Assert.Contains("message: \"서버 접속 실패!", Run("type serverCode nope", "call UIChooseServer.OnClickChooseServer", "wait", "dump"));
+		Assert.DoesNotContain("message:", Run("scene ChooseServer", "type serverCode \"\"", "click ChooseServer/ChooseServer", "wait", "dump"));
+		Assert.Contains("message: \"서버 접속 실패!", Run("type serverCode nope", "click ChooseServer/ChooseServer", "wait", "dump"));
 		DataManager.BaseURL = "http://other";
-		Assert.Contains("기본 서버 접속 성공!", Run("call UIChooseServer.OnClickChooseDefaultServer", "dump"));
+		Assert.Contains("기본 서버 접속 성공!", Run("click ChooseServer/ChooseDefaultServer", "dump"));
 		Assert.Equal(DataManager.MainURL, DataManager.BaseURL);
 		Assert.Equal("기본서버", Data.BaseServerName);
 	}
@@ -61,11 +61,11 @@ public class AccountTests : AppTest
 	[Fact]
 	public void JoinRegistersThenLoginGoesBackThreeScenes()
 	{
-		string shown = Run("scene Title", "wait", "click MainBar/LOGIN", "call UILogin.OnClickJoin", "type UserID kim", "type Password pw1", "type PasswordCheck pw1",
-			"type Nickname 김", "type Email kim@example.com", "call UIJoin.OnClickJoin", "wait", "dump MessageBox", Ok);
+		string shown = Run("scene Title", "wait", "click MainBar/LOGIN", "click Login/Join", "type UserID kim", "type Password pw1", "type PasswordCheck pw1",
+			"type Nickname 김", "type Email kim@example.com", "click Join/Join", "wait", "dump MessageBox", Ok);
 		Assert.Contains("회원님의 사용자 아이디는 kim 입니다.", shown);
 		Assert.Equal("Login", GameObject.FindGameObjectWithTag("Canvas").name);
-		Run("type UserID kim", "type Password pw1", "call UILogin.OnClickLogin", "wait", Ok);
+		Run("type UserID kim", "type Password pw1", "click Login/Login", "wait", Ok);
 		Assert.Equal("Title", GameObject.FindGameObjectWithTag("Canvas").name);
 	}
 
@@ -80,7 +80,7 @@ public class AccountTests : AppTest
 	public void JoinRefusesEachBadFieldAndATakenName(string id, string pw, string check, string name, string mail, string message)
 	{
 		string shown = Run("scene Join", "type UserID \"" + id + "\"", "type Password \"" + pw + "\"", "type PasswordCheck \"" + check + "\"",
-			"type Nickname \"" + name + "\"", "type Email \"" + mail + "\"", "call UIJoin.OnClickJoin", "wait", "dump MessageBox");
+			"type Nickname \"" + name + "\"", "type Email \"" + mail + "\"", "click Join/Join", "wait", "dump MessageBox");
 		Assert.Contains(message, shown);
 		Assert.Equal(id == "test", shown.Contains("OnHttpRequest"));
 	}
@@ -129,9 +129,9 @@ public class AccountTests : AppTest
 		Assert.Contains("\"관리자\"", page);
 		string cookie = Data.SessionCookie["Cookie"];
 		Data.SessionCookie["Cookie"] = "sessionid=gone";
-		Assert.Contains("로그아웃 실패.", Run("call UIUserPage.OnClickLogout", "wait", "dump MessageBox"));
+		Assert.Contains("로그아웃 실패.", Run("click UserPage/Logout", "wait", "dump MessageBox"));
 		Data.SessionCookie["Cookie"] = cookie;
-		Assert.Contains("정상적으로 로그아웃 되었습니다.", Run("call UIUserPage.OnClickLogout", "wait", "dump MessageBox", Ok));
+		Assert.Contains("정상적으로 로그아웃 되었습니다.", Run("click UserPage/Logout", "wait", "dump MessageBox", Ok));
 		Assert.Equal("Login", GameObject.FindGameObjectWithTag("Canvas").name);
 		Assert.False(Data.SessionCookieIsSet);
 		Assert.Equal("", Data.UserID + PlayerPrefs.GetString("userid"));

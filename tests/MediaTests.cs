@@ -44,32 +44,32 @@ public class MediaTests : AppTest
 	[Fact]
 	public void PopupSavesSharesAndSearchesTheSimulation()
 	{
-		Run("scene Simulation", "call UIPopupSimul.OnClickTogglePopup");
+		Run("scene Simulation", "click Simulation/Popup/popupButton");
 		GameObject popup = host.Resolve("Simulation/Popup/_popup");
 		Assert.True(popup.activeSelf);
 		Run("pointer down 100 100", "pointer up 100 100");
 		Assert.False(popup.activeSelf);
 
-		string shown = Run("call UIPopupSimul.OnClickSave", "frames 1");
+		string shown = Run("click Simulation/Popup/popupButton", "click Simulation/Popup/_popup/Save", "frames 1");
 		Assert.Single(Saved("DPingSimulation"));
 		Assert.Contains("Alert [이미지가 저장되었습니다.] /DPing/DPingSimulation/DPingSim_", shown);
 		Assert.Equal(1509, Load(Saved("DPingSimulation")[0]).height);
 
 		string share = Path.Combine(EngineHost.DataPath, "tempProduct.png");
-		Assert.Contains("Share text=\"DPing Image\" file=" + share, Run("call UIPopupSimul.OnClickShare", "frames 1"));
+		Assert.Contains("Share text=\"DPing Image\" file=" + share, Run("click Simulation/Popup/popupButton", "click Simulation/Popup/_popup/Share", "frames 1"));
 		Assert.Equal(1080, Load(share).width);
 
-		Assert.Contains("OpenURL https://images.google.com/searchbyimage?image_url=" + System.Uri.EscapeDataString(url + "/media/temp-"), Run("call UIPopupSimul.OnClickImageSearch", "wait"));
+		Assert.Contains("OpenURL https://images.google.com/searchbyimage?image_url=" + System.Uri.EscapeDataString(url + "/media/temp-"), Run("click Simulation/Popup/popupButton", "click Simulation/Popup/_popup/ImageSearch", "wait"));
 
-		Run("call UIPopupSimul.OnClickViewer", "frames 2");
+		Run("click Simulation/Popup/_popup/Viewer", "frames 2");
 		Assert.Equal("Viewer", Scene);
 	}
 
 	[Fact]
 	public void DirtyMemoAsksAndNoHidesTheTouchAreaDuringTheCapture()
 	{
-		Run("scene Simulation", "wait", "call Memo.ToggleMemo", "pointer down 500 900 Simulation/ImageManager/Content/Memo/TouchArea", "pointer drag 600 1000", "pointer up 600 1000");
-		Assert.Contains("message: \"메모를 함께 저장하시겠습니까?\"", Run("call UIPopupSimul.OnClickSave", "dump Simulation/Popup"));
+		Run("scene Simulation", "wait", "click Simulation/MemoButton", "pointer down 500 900 Simulation/ImageManager/Content/Memo/TouchArea", "pointer drag 600 1000", "pointer up 600 1000");
+		Assert.Contains("message: \"메모를 함께 저장하시겠습니까?\"", Run("click Simulation/Popup/popupButton", "click Simulation/Popup/_popup/Save", "dump Simulation/Popup"));
 		GameObject touch = host.Resolve("Simulation/ImageManager/Content/Memo/TouchArea");
 		GameObject left = host.Resolve("Simulation/_panelLeft");
 
@@ -80,7 +80,7 @@ public class MediaTests : AppTest
 		Assert.True(touch.activeSelf && left.activeSelf);
 		Assert.Single(Saved("DPingSimulation"));
 
-		Run("call UIPopupSimul.OnClickSave");
+		Run("click Simulation/Popup/popupButton", "click Simulation/Popup/_popup/Save");
 		host.Resolve("Simulation/MessageBox/messageBoxObject/yesButton").GetComponent<Button>().onClick.Invoke();
 		Assert.True(touch.activeSelf);
 		Assert.False(left.activeSelf);
@@ -98,11 +98,11 @@ public class MediaTests : AppTest
 		Run("touch 540 960 270 480 0 0");
 		Assert.Equal(new Vector2(0.25f, 0.25f), NatCam.Camera.FocusPoint);
 		DataManager.Instance()._textureShot = null;
-		Run("call UICameraNat.OnClickNext", "frames 1");
+		Run("click Camera/Next", "frames 1");
 		Assert.Equal("Flat", Scene);
 		Assert.Equal(160, DataManager.Instance()._textureShot.height);
 
-		Run("scene SmartCamera", "frames 2", "call SmartCamera.OnClickGallery", "frames 1");
+		Run("scene SmartCamera", "frames 2", "click SmartCamera/Gallery", "frames 1");
 		Assert.Equal("SmartSimulation", Scene);
 		Texture2D portrait = DataManager.Instance().smartCameraBackgroundImage;
 		Assert.Equal(new Vector2(160, 320), new Vector2(portrait.width, portrait.height));
@@ -134,15 +134,15 @@ public class MediaTests : AppTest
 		RectTransform box = (RectTransform)host.Resolve("Viewer/_imagePictureObj").transform;
 		Assert.Equal(new Vector2(900, 450), box.sizeDelta);
 
-		Run("type Viewer/PatternSizeWidth 4", "type Viewer/PatternSizeHeight 2", "call UIViewer.OnClickPatternSizeApply");
+		Run("type Viewer/PatternSizeWidth 4", "type Viewer/PatternSizeHeight 2", "click Viewer/PatternSizeApply");
 		Texture2D shot = DataManager.Instance()._textureShot;
 		Assert.Equal(new Vector2(4, 2), new Vector2(shot.width, shot.height));
 		Assert.Equal(new Color[] { Color.red, Color.red, Color.blue, Color.blue }, shot.GetPixels(0, 0, 4, 1));
 		Assert.Contains("PatternSizeText \"0.06 X 0.03\"", Run("dump Viewer"));
 		Assert.Equal(4, host.Resolve("Viewer/_imagePictureObj").GetComponent<Image>().sprite.texture.width);
 
-		Assert.Contains("OpenURL https://images.google.com/", Run("call UIViewer.OnClickImageSearch", "wait"));
-		Run("call UIViewer.OnClickColorEdit", "frames 1");
+		Assert.Contains("OpenURL https://images.google.com/", Run("click Viewer/ImageSearch", "wait"));
+		Run("click Viewer/ColorEdit", "frames 1");
 		Assert.Equal("ColorEditor", Scene);
 	}
 
@@ -166,7 +166,7 @@ public class MediaTests : AppTest
 		Near(UIColorEditor.HSLToRGB(90, editor.arrow.saturation, editor.arrow.lightness), picked);
 		Near(left + picked - editor.averageColor, preview.GetPixel(0, 0));
 
-		string shown = Run("call UIColorEditor.OnClickSave");
+		string shown = Run("click ColorEditor/Save");
 		Assert.Contains("Alert [이미지가 저장되었습니다.] /DPing/DPingPattern/DPingPattern_", shown);
 		Texture2D saved = Load(Saved("DPingPattern")[0]);
 		Assert.Equal(320, saved.width);

@@ -126,12 +126,12 @@ public class MemoTests : AppTest
 	{
 		Memo memo = Open();
 		Stroke(300, 800, 400, 900);
-		Run("click " + Bar + "undo", "call UISimulation.OnClickProduct 0 false /p.png 1 2");
+		Run("click " + Bar + "undo", "click Simulation/_panelLeft/_parentList/ProductButton[1]");
 		Assert.DoesNotContain("메모가 지워집니다", Run("dump"));
 
 		Run("click " + Bar + "redo");
 		GameObject box = TypedBox("메모");
-		Run("call UISimulation.OnClickProduct 0 false /p.png 1 2");
+		Run("click Simulation/_panelLeft/_parentList/ProductButton[1]");
 		Assert.Contains("message: \"메모가 지워집니다. 이동하시겠습니까?\"", Run("dump"));
 		Run("click Simulation/MessageBox/messageBoxObject/yesButton", "wait");
 		Assert.Equal(0, Lines());

@@ -30,7 +30,7 @@ public class NavigationTests : AppTest
 
 	void LogInToSimulation()
 	{
-		Run("scene Login", "call UILogin.OnClickLogin test test1234", "wait", "scene Simulation", "wait");
+		Run("scene Login", "type UserID test", "type Password test1234", "click Login/Login", "wait", "scene Simulation", "wait");
 	}
 
 	static Color32 Pixel(string file, int x, int y)
@@ -79,8 +79,8 @@ public class NavigationTests : AppTest
 	[Fact]
 	public void MainBarChangesSceneAndLightsItAndBackSkipsCamera()
 	{
-		Run("scene Title", "click MainBar/SIMULATION", "wait", "click MainBar/CAMERA", "call UICameraNat.OnClickNext",
-			"call FlatPattern.OnClickBack", "wait");
+		Run("scene Title", "click MainBar/SIMULATION", "wait", "click MainBar/CAMERA", "click Camera/Next",
+			"click Flat/Back", "wait");
 		Assert.Equal(SceneChanger.SCENE.SIMULATION, SceneChanger._curScene);
 		Assert.True(At("Simulation/MainBar/SIMULATION/On").gameObject.activeSelf);
 		Assert.False(At("Simulation/MainBar/CAMERA/On").gameObject.activeSelf);
@@ -89,19 +89,19 @@ public class NavigationTests : AppTest
 	[Fact]
 	public void CurrentSceneButtonStaysAndPopupMenuGoesByNameAndBack()
 	{
-		Run("scene Title", "click MainBar/TITLE", "call UIPopupMenu.OnClickSceneButton PATTERNVIEW");
-		Assert.Equal(SceneChanger.SCENE.PATTERNVIEW, SceneChanger._curScene);
+		Run("scene Title", "click MainBar/TITLE", "click Title/PopupMenu/TITLE", "click Title/PopupMenu/SIMULATION", "wait");
+		Assert.Equal(SceneChanger.SCENE.SIMULATION, SceneChanger._curScene);
 		Assert.Equal(new[] { SceneChanger.SCENE.TITLE }, SceneChanger.Instance()._stackPrevScene.ToArray());
-		Run("call UIPatternView.OnClickBack");
+		Run("click Simulation/Back");
 		Assert.Equal("Title", GameObject.FindGameObjectWithTag("Canvas").name);
 	}
 
 	[Fact]
 	public void BackIsOffUnderWebViewAndKeepsCameraWithNothingBelow()
 	{
-		Run("scene Camera", "call UICameraNat.OnClickNext", "call ImageSearchModule.ShowWebView http://127.0.0.1/x", "call FlatPattern.OnClickBack");
+		Run("scene Camera", "click Camera/Next", "call ImageSearchModule.ShowWebView http://127.0.0.1/x", "click Flat/Back");
 		Assert.Equal(SceneChanger.SCENE.FLAT, SceneChanger._curScene);
-		Run("call ImageSearchModule.OnClickClose", "call FlatPattern.OnClickBack");
+		Run("call ImageSearchModule.OnClickClose", "click Flat/Back");
 		Assert.Equal(SceneChanger.SCENE.CAMERA, SceneChanger._curScene);
 	}
 
@@ -182,7 +182,7 @@ public class NavigationTests : AppTest
 	[Fact]
 	public void TitleButtonEffectDimsItsImages()
 	{
-		Run("scene Title", "call TitleButtonEffect.OnClickButton");
+		Run("scene Title", "click Title/ButtonEffect");
 		Assert.Equal(0.5f, At("Title/ButtonEffect/Left").GetComponent<RawImage>().color.a);
 		Assert.Equal(0.5f, At("Title/ButtonEffect/Right").GetComponent<RawImage>().color.a);
 	}

@@ -55,7 +55,7 @@ public class PatternTests : AppTest
 	void OpenClip()
 	{
 		PickTiles();
-		Run("scene Camera", "call UICameraNat.OnClickNext", "frames 1", "call FlatPattern.OnClickNext", "frames 1");
+		Run("scene Camera", "click Camera/Next", "frames 1", "click Flat/Next", "frames 1");
 		Assert.Equal("Clip", Scene);
 	}
 
@@ -63,7 +63,7 @@ public class PatternTests : AppTest
 	public void FlatCapsThePictureFlattensTheQuadUnderTheHandlesAndKeepsThem()
 	{
 		Pick(2400, 1200, (x, y) => new Color32((byte)(x * 255 / 2399), (byte)(y * 255 / 1199), 0, 255));
-		Run("scene Camera", "call UICameraNat.OnClickNext", "frames 1");
+		Run("scene Camera", "click Camera/Next", "frames 1");
 		Assert.Contains("Quad @(0, 0, 0) [renderer 2048x1024]", Run("dump _objFlatPattern"));
 		Near(new Vector3(-2.39f, 1.195f), P(0));
 		Near(new Vector3(2.39f, -1.195f), P(3));
@@ -73,7 +73,7 @@ public class PatternTests : AppTest
 		Near(new Vector3(-1.25f, 0.729f), p0);
 		float width = (Vector3.Distance(p0, P(1)) + 4.78f) / 2 / 4.78f * 2048;
 		float height = (Vector3.Distance(p0, P(2)) + 2.39f) / 2 / 2.39f * 1024;
-		Run("call FlatPattern.OnClickNext", "frames 1");
+		Run("click Flat/Next", "frames 1");
 
 		Assert.Equal("Clip", Scene);
 		Texture2D flat = DataManager.Instance().FlatedTexture;
@@ -86,7 +86,7 @@ public class PatternTests : AppTest
 		Assert.InRange(top.g, (p0.y + 1.195f) / 2.39f - 0.02f, (p0.y + 1.195f) / 2.39f + 0.02f);
 		Assert.True(bottom.r > 0.97f && bottom.g < 0.03f, bottom.ToString());
 
-		Run("call ClipPattern.OnClickBack", "frames 1");
+		Run("click Clip/Back", "frames 1");
 		Assert.Equal("Flat", Scene);
 		Near(p0, P(0), 0.001f);
 	}
@@ -95,7 +95,7 @@ public class PatternTests : AppTest
 	public void HandleStaysInsideItsRectAndOnItsSideOfItsNeighbours()
 	{
 		PickTiles();
-		Run("scene Camera", "call UICameraNat.OnClickNext", "frames 1");
+		Run("scene Camera", "click Camera/Next", "frames 1");
 		Drag(P(1), "1200 1900");
 		Near(new Vector3(2.39f, 3.187f), P(1));
 		Drag(P(2), "-50 -50");
@@ -146,7 +146,7 @@ public class PatternTests : AppTest
 		OpenClip();
 		Drag(P(0), "300 1300");
 		Drag(P(3), "800 700");
-		Run("call GrabView.ChangeDragState");
+		Run("click Clip/DragState");
 		Vector3[] before = Enumerable.Range(0, 4).Select(P).ToArray();
 		Near(new Vector3(P(3).x, P(0).y), P(1), 0.001f);
 
@@ -158,13 +158,13 @@ public class PatternTests : AppTest
 		Assert.Equal(P(3).x - P(0).x, before[3].x - before[0].x, 3);
 
 		Vector3[] clip = Enumerable.Range(0, 4).Select(P).ToArray();
-		Run("call ClipPattern.OnClickNext", "frames 1");
+		Run("click Clip/Next", "frames 1");
 		Assert.Equal("Stretch", Scene);
 		Texture2D cut = DataManager.Instance().ClipedTexture;
 		Assert.Equal((int)((clip[1].x - clip[0].x) / 4.78f * 600), cut.width);
 		Assert.InRange(cut.height - (clip[0].y - clip[2].y) / 6.373f * 800, -1.5f, 1.5f);
 
-		Run("call UIStretch.OnClickBack", "frames 1");
+		Run("click Stretch/Back", "frames 1");
 		Assert.Equal("Clip", Scene);
 		for (int i = 0; i < 4; i++)
 			Near(clip[i], P(i), 0.001f);
@@ -173,12 +173,12 @@ public class PatternTests : AppTest
 	[Fact]
 	public void StretchSavesUploadsAndOpensSimulationOnTheFabrics()
 	{
-		Run("scene Login", "type UserID test", "type Password test1234", "call UILogin.OnClickLogin", "wait");
+		Run("scene Login", "type UserID test", "type Password test1234", "click Login/Login", "wait");
 		OpenClip();
-		Run("call ClipPattern.OnClickNext", "frames 1");
+		Run("click Clip/Next", "frames 1");
 		Assert.Contains("PatternSizeText \"9.52 X 12.70\"", Run("dump"));
 
-		string saved = Run("call UIStretch.OnClickSave");
+		string saved = Run("click Stretch/Save");
 		Assert.Contains("Alert [이미지가 저장되었습니다.] /IxteVex/IxteVexPattern/IxteVexPattern_", saved);
 		Assert.Single(Directory.GetFiles(Path.Combine(NativeToolkit.GalleryPath, "IxteVex", "IxteVexPattern")));
 		Assert.Contains("message: \"원단을 서버에 업로드 하시겠습니까?\"", Run("dump"));
@@ -196,14 +196,14 @@ public class PatternTests : AppTest
 	public void StretchWithoutPatternOrLoginOnlyAlertsOrAsksAndReloadOpensCamera()
 	{
 		Run("scene Stretch");
-		Assert.Contains("Alert [에러] 패턴 이미지가 없음", Run("call UIStretch.OnClickSave"));
+		Assert.Contains("Alert [에러] 패턴 이미지가 없음", Run("click Stretch/Save"));
 
 		OpenClip();
-		Run("call ClipPattern.OnClickNext", "frames 1", "call UIStretch.OnClickSave");
+		Run("click Clip/Next", "frames 1", "click Stretch/Save");
 		Assert.Contains("message: \"시뮬레이션창으로 바로 이동하시겠습니까?\"", Run("dump"));
 		Run("click MessageBox/messageBoxObject/noButton", "frames 1");
 		Assert.Equal("Stretch", Scene);
-		Run("call UIStretch.OnClickReload", "frames 1");
+		Run("click Stretch/Reload", "frames 1");
 		Assert.Equal("Camera", Scene);
 	}
 
@@ -217,12 +217,12 @@ public class PatternTests : AppTest
 		Drag(P(0), "200 1400");
 		Vector3 flat0 = P(0);
 
-		Assert.Contains("ModeText \"원리핏 추출\"", Run("call UIEditor.OnClickNext", "dump Editor"));
+		Assert.Contains("ModeText \"원리핏 추출\"", Run("click Editor/Next", "dump Editor"));
 		Texture2D flat = DataManager.Instance().FlatedTexture;
 		Assert.Equal(new Vector2(567, 746), new Vector2(flat.width, flat.height));
 		Assert.Contains("Quad @(0, 0, 0) [renderer 567x746]", Run("dump _objClipPattern"));
 
-		Run("call UIEditor.OnClickBack", "call UIEditor.OnClickNext");
+		Run("click Editor/Back", "click Editor/Next");
 		flat = DataManager.Instance().FlatedTexture;
 		Assert.Equal(new Vector2(567, 746), new Vector2(flat.width, flat.height));
 
@@ -231,16 +231,16 @@ public class PatternTests : AppTest
 		Vector3 clip0 = P(0);
 		float width = (Vector3.Distance(P(0), P(1)) + Vector3.Distance(P(2), P(3))) / 2 / 4.78f * 567;
 		float height = (Vector3.Distance(P(0), P(2)) + Vector3.Distance(P(1), P(3))) / 2 / 4.78f * 567;
-		Run("call UIEditor.OnClickNext", "frames 1");
+		Run("click Editor/Next", "frames 1");
 		Assert.Equal("Stretch", Scene);
 		Assert.Equal((int)width, DataManager.Instance().ClipedTexture.width);
 		Assert.InRange(DataManager.Instance().ClipedTexture.height - height, -1.5f, 1.5f);
 
-		Run("call UIStretch.OnClickBack", "frames 1");
+		Run("click Stretch/Back", "frames 1");
 		Assert.Equal("Editor", Scene);
 		Assert.Contains("Quad @(0, 0, 0) [renderer 567x746]", Run("dump _objClipPattern"));
 		Near(clip0, P(0), 0.001f);
-		Run("call UIEditor.OnClickBack");
+		Run("click Editor/Back");
 		Near(flat0, P(0), 0.001f);
 	}
 }

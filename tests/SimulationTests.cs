@@ -66,10 +66,10 @@ public class SimulationTests : AppTest
 	[Fact]
 	public void SideTapsOpenOnePanelAndCloseTheOther()
 	{
-		Run("scene Simulation", "wait", "pointer down 10 960 " + Sim + "SideLeft", "frames 30");
+		Run("scene Simulation", "wait", "pointer down 10 960", "pointer up 10 960", "frames 30");
 		UISimulation sim = Find<UISimulation>();
 		Assert.True(sim._panelLeft._isOpen);
-		Run("pointer down 1070 960 " + Sim + "SideRight", "frames 30");
+		Run("pointer down 1040 960", "pointer up 1040 960", "frames 30");
 		Assert.False(sim._panelLeft._isOpen);
 		Assert.True(sim._panelRight._isOpen);
 	}
@@ -98,12 +98,12 @@ public class SimulationTests : AppTest
 		Assert.True(Px(view + "_imageProductBack") == FabricColour(2));
 
 		// the flip leaves the back's mask unloaded: the first press loads and shows it
-		Run("call UILayerPanel.OnClickLayerMask", "wait");
+		Run("click " + Sim + "_panelRight/_panelLayer/LayerMask", "wait");
 		Assert.True(host.Resolve(view + "_imageMaskBack").activeSelf);
 		Assert.NotEqual("clear", host.Resolve(view + "_imageMaskBack").GetComponent<Image>().sprite.name);
-		Run("call UILayerPanel.OnClickLayerMask");
+		Run("click " + Sim + "_panelRight/_panelLayer/LayerMask");
 		Assert.False(host.Resolve(view + "_imageMaskBack").activeSelf);
-		Run("call UILayerPanel.OnClickLayerMask");
+		Run("click " + Sim + "_panelRight/_panelLayer/LayerMask");
 		Assert.True(host.Resolve(view + "_imageMaskBack").activeSelf);
 	}
 
@@ -127,7 +127,7 @@ public class SimulationTests : AppTest
 		string png = System.IO.Path.Combine(EngineHost.DataPath, "own.png");
 		System.IO.Directory.CreateDirectory(EngineHost.DataPath);
 		System.IO.File.WriteAllBytes(png, Kit.Blank(32, 32, Color.red).EncodeToPNG());
-		Run("scene Login", "call UILogin.OnClickLogin test test1234", "wait", "scene Simulation", "wait",
+		Run("scene Login", "type UserID test", "type Password test1234", "click Login/Login", "wait", "scene Simulation", "wait",
 			"pick " + png, "click " + Sim + "_panelRight/AddFabric", "wait", "click Simulation/MessageBox/messageBoxObject/okButton");
 
 		string shown = Run("click " + Fabric + "[0]", "wait", "click " + Fabric + "[0]/Delete", "dump");

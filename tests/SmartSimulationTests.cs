@@ -19,7 +19,7 @@ public class SmartSimulationTests : AppTest
 		string file = Path.Combine(EngineHost.DataPath, "photo.png");
 		Directory.CreateDirectory(EngineHost.DataPath);
 		File.WriteAllBytes(file, photo.EncodeToPNG());
-		Run("pick " + file, "scene SmartCamera", "call SmartCamera.OnClickGallery", "wait", "frames 5", "wait");
+		Run("pick " + file, "scene SmartCamera", "click SmartCamera/Gallery", "wait", "frames 5", "wait");
 		controler = Object.FindObjectOfType<ImageControler>();
 		cloth = controler.imageUnit.cloth;
 	}
