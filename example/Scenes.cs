@@ -674,9 +674,10 @@ public static class Scenes
 		return guide;
 	}
 
-	/// <summary>The drag-mode switch after the step's three buttons: the grab view moves its whole frame.</summary>
-	static void DragState(GameObject root, GrabView view)
+	/// <summary>A pattern step's Next, Back and ImageSearch, then its grab view's drag-mode switch (the whole frame moves).</summary>
+	static void StepButtons(GameObject root, Component step, GrabView view)
 	{
+		Buttons(root, step, "Next", "Back", "ImageSearch");
 		Row(Kit.Button(root, "DragState", view, "ChangeDragState"), 3);
 	}
 
@@ -687,7 +688,7 @@ public static class Scenes
 		GrabView view = GrabRig("_objFlatPattern", 1, null);
 		flat._objFlatPattern = view.transform.parent.gameObject;
 		flat._grabViewFlat = view;
-		DragState(Buttons(root, flat, "Next", "Back", "ImageSearch"), view);
+		StepButtons(root, flat, view);
 		for (int i = 0; i < 4; i++)
 		{
 			Kit.Add<UIGrabPoint>(view._grabPoint[i]);
@@ -706,7 +707,7 @@ public static class Scenes
 		GrabView view = GrabRig("_objClipPattern", 2, null);
 		clip._objClipPattern = view.transform.parent.gameObject;
 		clip._grabViewClip = view;
-		DragState(Buttons(root, clip, "Next", "Back", "ImageSearch"), view);
+		StepButtons(root, clip, view);
 		clip.ClipGuide = ClipGuide(root, view);
 		End(root, clip._objClipPattern);
 	}
