@@ -161,6 +161,7 @@ public class UISimulation : MonoBehaviour
                 while (isLoadingProduct == true)
                     yield return null;
                 _panelProduct.ClickProductButton(int.Parse(exString[1]));
+                _panelProduct.ProductLoaded = true;
             }
 
             // The command is cleared so that a later OnEnable does not replay it.

@@ -45,6 +45,9 @@ public class TitleTests : AppTest
 		Assert.Equal(new[] { 1113, 1123 }, new[] { sim._curProductID, sim._curProductBackID });
 		Assert.Equal(new[] { 11131, 11132 }, DataManager.Instance().ListECTS.ConvertAll(e => e._id));
 		Assert.Equal(1113, DataManager.Instance()._curProductID);
+		Run("click MainBar/TITLE", "click Fabric (3)", "click MessageBox/messageBoxObject/yesButton", "wait", "frames 30", "wait");
+		Assert.Equal(1113, Object.FindObjectOfType<UISimulation>()._curProductID);
+		Assert.Contains("-> True", Run("call UILayerPanel.IsSimulatedFabricAt 3103"));
 	}
 
 	[Fact]
