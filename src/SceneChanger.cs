@@ -85,6 +85,9 @@ public class SceneChanger : MonoBehaviour
 				enableBackingFromSmartSimulation = false;
 			}, () => {
 				enableBackingFromSmartSimulation = false;
+				// Going back popped the entry already; cancelling puts it back.
+				if (!i_isNext)
+					_stackPrevScene.Push (i_nextScene);
 			});
 			return;
 		}
@@ -234,14 +237,15 @@ public class SceneChanger : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Goes back three entries; with fewer than three on the stack the extra Pop throws.
+	/// Goes back three entries; with fewer than three on the stack (Join was left by its back
+	/// button) it goes back one, as ChangeSceneToBack does.
 	/// </summary>
 	public void ChangeSceneToBack3()
 	{
 		if (isEnableChangeSceneToBack == false)
 			return;
 
-		if (_stackPrevScene.Count > 0)
+		if (_stackPrevScene.Count > 2)
 		{
 			_stackPrevScene.Pop();
 			_stackPrevScene.Pop();
@@ -250,6 +254,7 @@ public class SceneChanger : MonoBehaviour
 			ChangeScene(i_nextScene, false);
 			return;
 		}
+		ChangeSceneToBack();
 	} 
 
 	void Update()

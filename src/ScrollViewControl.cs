@@ -20,8 +20,6 @@ public class ScrollViewControl : MonoBehaviour {
     {
         _keyboardHeight = GetKeyboardSize();
 
-        _keyboardHeight = 1000; // 임시로 키보드 사이즈를 강제적으롣 키움.
-
         if (TouchScreenKeyboard.visible)
         {
             Debug.Log( string.Format( "Keyboard Hieght : {0}\nTextBoxPos : {1}", _keyboardHeight, _textBoxPos ) );
@@ -57,7 +55,9 @@ public class ScrollViewControl : MonoBehaviour {
         {
             using( AndroidJavaClass Player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                AndroidJavaObject View = Player.GetStatic<AndroidJavaObject>("currentActivity").Get<AndroidJavaObject>("mUnityPlayer").Call<AndroidJavaObject>("getView");
+                using (AndroidJavaObject Activity = Player.GetStatic<AndroidJavaObject>("currentActivity"))
+                using (AndroidJavaObject UnityPlayer = Activity.Get<AndroidJavaObject>("mUnityPlayer"))
+                using (AndroidJavaObject View = UnityPlayer.Call<AndroidJavaObject>("getView"))
                 using (AndroidJavaObject Rct = new AndroidJavaObject("android.graphics.Rect"))
                 {
                     View.Call("getWindowVisibleDisplayFrame", Rct);

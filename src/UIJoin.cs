@@ -39,8 +39,6 @@ public class UIJoin : MonoBehaviour {
 
 	public void OnClickJoin()
 	{
-		WWWHelper.Instance.OnHttpRequest += OnHttpRequest;
-
 		string uid = UserID.text;
 
 		if(uid == "")
@@ -97,6 +95,7 @@ public class UIJoin : MonoBehaviour {
 		reqParams.Add ("userType", 1.ToString());
 		reqParams.Add ("cgid", 0.ToString());
 
+		WWWHelper.Instance.OnHttpRequest += OnHttpRequest;
 		WWWHelper.Instance.postHeader (8282, DataManager.BaseURL + "/manager/user/create", reqParams, DataManager.Instance().SessionCookie, null, null);
 	}
 

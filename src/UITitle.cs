@@ -38,9 +38,9 @@ public class UITitle : MonoBehaviour
 		}
 		
 		_time = 0.0f;
-		// The start index is drawn from 0 to 3, while rotation in Update wraps at 5; SetAdInfo
-		// ignores indices past _infoAds.
-		_curAds = Random.Range(0, 4);
+		// The start index is drawn from 0 to 3 (fewer with fewer ads); rotation in Update wraps at
+		// the number of ads.
+		_curAds = Random.Range(0, Mathf.Min(4, _infoAds.Length));
 		SetAdInfo(_curAds);
 	}
 	
@@ -63,14 +63,15 @@ public class UITitle : MonoBehaviour
 			// Images load one at a time; each waits for its download before the next starts.
 			yield return www;
 			
-			image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+			Texture2D tex = www.texture;
+			image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
 			Transform	trLodingPhoto = image.transform.Find("Loading");
 			if(trLodingPhoto != null)
 				GameObject.Destroy(trLodingPhoto.gameObject);
 
-			// The downloaded texture is destroyed right after the sprite is made from it, then
-			// unused assets are unloaded.
+			// www.texture makes a new copy at each read: the one destroyed here is not the sprite's.
+			// Then unused assets are unloaded.
 			GameObject.DestroyImmediate(www.texture);
 			www.Dispose();
 			Resources.UnloadUnusedAssets();
@@ -93,7 +94,8 @@ public class UITitle : MonoBehaviour
 			WWW	www = new WWW(DataManager.BaseURL + fabric._thumb_url);
 			yield return www;
 
-            image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D tex = www.texture;
+            image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
 			Transform	trLodingPhoto = image.transform.Find("Loading");
 			if(trLodingPhoto != null)
@@ -169,7 +171,7 @@ public class UITitle : MonoBehaviour
 		{
 			_time = 0;
 			_curAds++;
-			if (_curAds >= 5) _curAds = 0;
+			if (_curAds >= _infoAds.Length) _curAds = 0;
 			SetAdInfo(_curAds);
 		}
 	}

@@ -35,11 +35,14 @@ public class UIUserPage : MonoBehaviour
 
 	private	void	OnHttpRequest(int i_id, WWW i_www)
 	{
-		// Unsubscribes on the first response of any id, so only one reply is handled per click.
+		// Other requests' replies are left to their own handlers; the logout reply unsubscribes.
+		if (i_id != 999)
+			return;
 		WWWHelper.Instance.OnHttpRequest -= OnHttpRequest;
 
 		if (i_www.error != null)
 		{
+			MessageBox.Instance.Show ("네트워크에 연결되어 있지 않거나 네트워크의 상태가 좋지 않습니다.");
 			return ;
 		}
 		

@@ -69,6 +69,23 @@ public class AccountTests : AppTest
 		Assert.Equal("Title", GameObject.FindGameObjectWithTag("Canvas").name);
 	}
 
+	[Fact]
+	public void LoginAfterLeavingJoinByBackGoesBackOnce()
+	{
+		Run("scene Title", "wait", "click MainBar/LOGIN", "click Login/Join", "click Join/Back");
+		string shown = Run("type UserID test", "type Password test1234", "click Login/Login", "wait", Ok);
+		Assert.DoesNotContain("error:", shown);
+		Assert.Equal("Title", GameObject.FindGameObjectWithTag("Canvas").name);
+	}
+
+	[Fact]
+	public void JoinRefusedThenSentHandlesItsReplyOnce()
+	{
+		string shown = Run("scene Join", "click Join/Join", "type UserID test", "type Password p", "type PasswordCheck p",
+			"type Nickname n", "type Email a@b.kr", "click Join/Join", "wait");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "OnHttpRequest : 8282"));
+	}
+
 	[Theory]
 	[InlineData("", "p", "p", "n", "a@b.kr", "사용자 아이디를 입력해 주세요.")]
 	[InlineData("u", "", "", "n", "a@b.kr", "비밀번호를 입력해 주세요.")]
