@@ -60,8 +60,11 @@ internal class SimulationTouchEventHandler : MonoBehaviour {
 			if (Input.GetMouseButtonUp (0) && setPinch)
 				setPinch = false;
 		}
-		else
+		else {
+			// A pinch keeps its release from counting as a swipe.
+			setPinch = true;
 			MultiTouch ();
+		}
 		
 	}
 

@@ -134,7 +134,7 @@ public class UILayerPanel : MonoBehaviour
 		else
 		{
 			_imageMaskBack.color = Color.clear;
-			if (_curSelectedBack._mask != null)
+			if (_curSelectedBack != null && _curSelectedBack._mask != null)
 			{
 				StartCoroutine(LoadLayerImageURL(_imageMaskBack, _curSelectedBack._mask, layerOn));
 			}
@@ -208,8 +208,9 @@ public class UILayerPanel : MonoBehaviour
 	}
 	public void OnClickResize(ResizeRate rate)
 	{
-		// Only layers given a fabric through SetFabricContain may be resized.
-		if (!IsFabricContain[_curSelectedLayer])
+		// Only layers given a fabric through SetFabricContain may be resized; with no layer chosen
+		// (-1) none is.
+		if (_curSelectedLayer < 0 || !IsFabricContain[_curSelectedLayer])
 		{
 			MessageBox.Instance.Show("원단 크기 확대 축소 하기전에 원단을 선택해야 합니다.", () => { return; });
 			return;
@@ -376,8 +377,8 @@ public class UILayerPanel : MonoBehaviour
 
 		ECTS front = DataManager.Instance().ListECTS[index];
 		ECTS back = null;
-		// The back list may be shorter; such layers get a null back, and selecting one while
-		// viewing the back throws in LoadLayerMask.
+		// The back list may be shorter; such layers get a null back, which LoadLayerMask treats as
+		// a mask that failed to load.
 		if (DataManager.Instance().ListECTSBack.Count > index)
 			back = DataManager.Instance().ListECTSBack[index];
 		button.onClick.AddListener(() => OnClickLayer(index, front, back));
@@ -468,9 +469,9 @@ public class UILayerPanel : MonoBehaviour
 			www.Dispose();
 			Resources.UnloadUnusedAssets();
 
-			// Every finished download while loading counts, mask loads included, toward the
-			// ListECTS count.
-			if (isLoadingEcts)
+			// Every finished thumbnail download while loading counts toward the ListECTS count;
+			// mask loads (layerOn) do not.
+			if (isLoadingEcts && !layerOn)
 			{
 				ectsLoadCount++;
 				if (ectsLoadCount >= DataManager.Instance().ListECTS.Count)

@@ -148,16 +148,20 @@ public class NavigationTests : AppTest
 	public void SimulationZoomsBetweenOneAndFourAndSwipesOpenPanels()
 	{
 		Run("scene Simulation", "wait");
-		string zoomed = Run("touch 300 900 5000 900 4690 0", "dump Simulation");
+		// a pinch: the first finger goes down, the second spreads, then they lift
+		string zoomed = Run("pointer down 300 900", "touch 300 900 5000 900 4690 0", "dump Simulation").Split("touch")[1];
 		Assert.Contains("zoomScaleText \"4.00x\"", zoomed);
 		Assert.DoesNotContain("ImageCover", zoomed);
-		Assert.Contains("ImageCover", Run("touch 300 900 700 900 -5000 0", "dump Simulation"));
+		Assert.Contains("ImageCover", Run("touch 300 900 700 900 -5000 0", "pointer up 300 900", "dump Simulation"));
 		UISimulation sim = UISimulation.control;
 		string cover = " Simulation/ImageManager/Content/ImageCover";
 		Run("pointer down 800 960" + cover, "pointer up 200 960");
 		Assert.True(sim._panelRight._isOpen);
 		Run("pointer down 200 960" + cover, "pointer up 800 960", "pointer down 200 960" + cover, "pointer up 800 960");
 		Assert.False(sim._panelRight._isOpen);
+		Assert.True(sim._panelLeft._isOpen);
+		// a pinch begun on the picture is no swipe when the fingers lift
+		Run("pointer down 800 960" + cover, "touch 300 900 700 900 100 0", "pointer up 200 960");
 		Assert.True(sim._panelLeft._isOpen);
 	}
 

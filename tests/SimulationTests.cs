@@ -148,6 +148,8 @@ public class SimulationTests : AppTest
 		Assert.Equal(-1, Find<UILayerPanel>()._curSelectedLayer);
 		Assert.Equal(-1, Find<UISimulation>()._curLayer);
 		Assert.False(host.Resolve(Sim + "_panelRight/_panelLayer/scrollContent/_cursorObj").activeSelf);
+		// with no layer chosen a resize is refused with its message
+		Assert.Contains("원단 크기 확대 축소 하기전에 원단을 선택해야 합니다.", Run("click " + Sim + "_panelRight/_panelLayer/Small", "dump"));
 	}
 
 	[Fact]
