@@ -184,6 +184,8 @@ public class CategoryButtonManager : MonoBehaviour
         foreach (LayerMatchModelWrap model in modelButtons)
         {
             Destroy(model.button.gameObject);
+            if (model.spriteImage != null)
+                Destroy(model.spriteImage.texture);
             Destroy(model.spriteImage);
         }
 
@@ -270,8 +272,8 @@ public class CategoryButtonManager : MonoBehaviour
 
         int index = 0;
 
-        // Models are looked up by the selected group's own name, so a group with no entry gets no
-        // model buttons and the strip shrinks to zero width.
+        // Models are looked up by the name of the group above the selected set, so a group with no
+        // entry gets no model buttons and the strip shrinks to zero width.
         if (DataManager.Instance().layermatchModelsWithCategory.ContainsKey(RecentUpperCategory.UpperCategory.CategoryInfo.categoryName))
         {
             foreach (LayerMatchModel model in DataManager.Instance().layermatchModelsWithCategory[RecentUpperCategory.UpperCategory.CategoryInfo.categoryName])
@@ -282,11 +284,11 @@ public class CategoryButtonManager : MonoBehaviour
                 temp.button.transform.localScale = Vector3.one;
 
                 // The download coroutine first yields on the request, so temp is added to
-                // modelButtons below before LoadImage reads modelButtons[index].
-                StartCoroutine(LoadImage(DataManager.BaseURL + model.image, index, temp.spriteImage));
+                // modelButtons below before LoadImage looks for it there.
+                StartCoroutine(LoadImage(DataManager.BaseURL + model.image, index, temp));
 
-                // index counts created buttons; it is both the position LoadImage uses in
-                // modelButtons and the cell count for the strip width.
+                // index counts created buttons; it is both the position of temp in modelButtons
+                // and the cell count for the strip width.
                 index = index + 1;
 
                 modelButtons.Add(temp);
@@ -302,22 +304,30 @@ public class CategoryButtonManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Downloads one model picture, applies it to the button at index and makes that button set the
-    /// simulation background when clicked.
+    /// Downloads one model picture, applies it to the model's button and makes that button set the
+    /// simulation background when clicked; a model cleared meanwhile by a group change is skipped.
     /// </summary>
-    IEnumerator LoadImage(string i_url, int index, Sprite _sprite)
+    IEnumerator LoadImage(string i_url, int index, LayerMatchModelWrap model)
     {
         WWW wform = new WWW(i_url);
 
         yield return wform;
         print("레이어 매칭용 모델 Load 완료 : " + i_url);
 
-        _sprite = Sprite.Create(wform.texture, new Rect(0, 0, wform.texture.width, wform.texture.height), new Vector2(0.5f, 0.5f));
-        modelButtons[index].button.GetComponent<Image>().preserveAspect = true;
-        modelButtons[index].button.GetComponent<Image>().sprite = _sprite;
+        Texture2D texture = wform.texture;
+        wform.Dispose();
+        if (!modelButtons.Contains(model))
+        {
+            Destroy(texture);
+            yield break;
+        }
+
+        Sprite _sprite = model.spriteImage = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+        model.button.GetComponent<Image>().preserveAspect = true;
+        model.button.GetComponent<Image>().sprite = _sprite;
 
 
-        modelButtons[index].button.onClick.AddListener(() => 
+        model.button.onClick.AddListener(() => 
         {
             if(_sprite != null)
             {

@@ -116,15 +116,17 @@ public class UIBodyPanel : MonoBehaviour
 				WWW www = new WWW(DataManager.BaseURL + p._thumb_url);
 				yield return www;
 				
-				// The child is looked up again after the download because the list may have
-				// changed during the yield.
-				trans = _parentList.transform.GetChild(i);
+				// A list rebuilt during the download has destroyed this button; its thumbnail is
+				// dropped.
+				if (trans == null)
+					yield break;
 				Transform child = trans.GetChild(0);
 				Image image = child.GetComponent<Image>();
 				
 				if (image != null)
 				{
-					image.sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0.5f, 0.5f));
+					Texture2D texture = www.texture;
+					image.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
 				}
 				
 				Transform childTr = null;
@@ -158,13 +160,17 @@ public class UIBodyPanel : MonoBehaviour
 				WWW www = new WWW (DataManager.BaseURL + p._thumb_url);
 				yield return www;
 				
-				trans = _parentList.transform.GetChild (ia);
+				// A list rebuilt during the download has destroyed this button; its thumbnail is
+				// dropped.
+				if (trans == null)
+					yield break;
 				Transform childTr = trans.GetChild (0);
 				
 				Image image = childTr.GetComponent<Image> ();
 				
 				if (image != null) {
-					image.sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0.5f, 0.5f));
+					Texture2D texture = www.texture;
+					image.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
 				}
 				
 				Transform child = null;

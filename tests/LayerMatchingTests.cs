@@ -93,6 +93,12 @@ public class LayerMatchingTests : AppTest
 		Assert.Equal(2, host.Resolve(Left + "modelButtonScroll/modelButtonKeeper").transform.childCount);
 		Assert.NotEqual(before, background.sprite.texture.GetPixel(153, 252));
 		Assert.Equal(2111, DataManager.Instance()._curProductID);
+
+		// back to the first set, and out of the mode before its model pictures arrive
+		shown = Run("frames 90", "click " + Left + "presentation/categoryOnOff", "click " + Left + "categoryPanel/여성", "click " + Left + "categoryPanel/    블라우스 코디", "click " + Left + "categoryPanel/            블라우스",
+			"frames 1", "click Simulation/dpingsimulationBtn", "wait", "frames 10", "wait", "dump Simulation");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Contains("_backgroundMatching [image 4x4]", shown);
 	}
 
 	[Fact]

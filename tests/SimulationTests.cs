@@ -61,6 +61,11 @@ public class SimulationTests : AppTest
 		Assert.Equal(2, host.Resolve(Sim + "_panelLeft/_parentList").GetComponentsInChildren<Button>().Length);
 		Run(toggle, "click " + Tree + "여성");
 		Assert.Equal(2 * 144, panel.sizeDelta.y);
+
+		// a leaf of fewer products pressed before the first leaf's thumbnails arrive
+		string shown = Run("click " + Tree + "여성", "click " + Tree + "        블라우스", toggle, "click " + Tree + "        원피스", "wait", "frames 5", "wait");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Equal(2, dm.ListProduct.Count);
 	}
 
 	[Fact]
