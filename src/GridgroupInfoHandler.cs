@@ -20,7 +20,8 @@ class GridgroupInfoHandler : ResponseHandler
 		dataManager.ListFID.Clear();
 		dataManager.ListECTS.Clear();
 		
-		string[] datas = layerList.Split(new char[] {','});
+		// An empty list "[]" gives no entries.
+		string[] datas = layerList.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
 
 		for (int i=0; i<datas.Length; i++)
 		{

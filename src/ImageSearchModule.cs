@@ -106,7 +106,7 @@ public class ImageSearchModule : MonoBehaviour {
 	}
 
 	void CloseWebView() {
-		Destroy(_wvo);
+		Destroy(_wvo.gameObject);
 		webViewPanel.SetActive(false);
 	}
 

@@ -101,8 +101,8 @@ public class Memo : MonoBehaviour, SMObserver {
 	}
 
 	public void ClearMemo(){
-		// Assigns the start mode directly, so neither OnMemoDisable nor OnMemoEnable is called.
-		_currentMemoType = _startMemoType;
+		// Goes back to the start mode through ChangeMemoType, so the active mode is disabled first.
+		ChangeMemoType (_startMemoType);
 		_commandHistory.Clear ();
 		_memoToggleControl.Clear ();
 		MemoOnOff (false);

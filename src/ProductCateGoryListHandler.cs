@@ -11,9 +11,9 @@ class ProductCateGoryListHandler : ResponseHandler
 		xmlDoc.LoadXml(i_www.text);
 		
 		XmlNode record = xmlDoc.SelectSingleNode("Result/Records");
-		// The flat list is cleared here, but the tree list is only appended to, so repeated
-		// replies add duplicate roots to it.
+		// Both lists are cleared, so a repeated reply does not add its roots twice.
 		dataManager.ListProductCategory.Clear();
+		dataManager.ListProductAllCategories.Clear();
 		XmlNodeList recordList = record.SelectNodes("Record");
 		foreach (XmlNode node in recordList)
 		{

@@ -273,7 +273,8 @@ public class UIPatternPanel : MonoBehaviour {
 
 			yield return www;
 
-			if(image != null)
+			// A failed request keeps the button's picture rather than showing the error texture.
+			if(image != null && string.IsNullOrEmpty(www.error))
 			{
 				image.color = Color.white;
 				image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));

@@ -154,11 +154,12 @@ public class UIPopupSimul : MonoBehaviour {
 	private Texture2D MakeScreenTexture()
 	{
 		Texture2D picture;
-		// Layout assumes a 1920-high reference; the capture is 9:16 wide (0.5625 of height) and
-		// centred horizontally. At 1080x1920: 1080 wide, 1509 high, starting 201 up.
+		// Layout assumes a 1920-high reference; the capture is 9:16 wide (0.5625 of height), at most
+		// the screen's width, and centred horizontally. At 1080x1920: 1080 wide, 1509 high, starting
+		// 201 up.
 		float widthSpaceWeight = (float)Screen.height / (float)1920;
 		float widthScaleFactor = 0.5625f;
-		float newWidth = (float)Screen.height * widthScaleFactor;
+		float newWidth = Mathf.Min((float)Screen.height * widthScaleFactor, (float)Screen.width);
 		float newWidthSpace = ((float)Screen.width - newWidth) / 2;
 
 		picture = new Texture2D((int)newWidth, (int)((float)Screen.height - 410 * widthSpaceWeight - 1), TextureFormat.RGB24, false);
@@ -236,6 +237,7 @@ public class UIPopupSimul : MonoBehaviour {
         Texture2D picture = MakeScreenTexture();
         Debug.Log ("Share Start");
         _imageSearchModule.RequestTempImageSearch(picture);
+        Destroy(picture);
     }
     
 	IEnumerator SaveImage()
@@ -253,13 +255,14 @@ public class UIPopupSimul : MonoBehaviour {
 	    
 		// NativeToolkit Controller
         DataManager.CheckFolder(DataManager.Instance().filePath + "/DPing");
-        DataManager.CheckFolder(DataManager.Instance().filePath + "/DPing/Simulation");
+        DataManager.CheckFolder(DataManager.Instance().filePath + "/DPing/DPingSimulation");
         
 		// Subscribed per save and removed in OnImageSaved so each save alerts once.
 		NativeToolkit.OnImageSaved += OnImageSaved;
 		Debug.Log("gallery path = " + DataManager.Instance().filePath);
 
 		NativeToolkit.SaveImage(picture, "DPing/DPingSimulation/DPingSim_" + fullPath + imgname, "png");
+		Destroy(picture);
 	}
 
 	IEnumerator ShareImage()
@@ -287,6 +290,7 @@ public class UIPopupSimul : MonoBehaviour {
 			Debug.Log("write bytes");
 			// Written to a fixed file, so every share overwrites the previous image.
 			System.IO.File.WriteAllBytes(imagePath, rawImage); //Image Data 읽어올 때,url 형식으로
+			Destroy(picture);
 			Debug.Log("ShareImage : " + imagePath);
 			
 			_nativeShare.Share("DPing Image", imagePath, "","");

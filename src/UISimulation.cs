@@ -603,6 +603,7 @@ public class UISimulation : MonoBehaviour
 			return t;
 
 		t = Instantiate(LoadingPrefab).transform;
+		t.name = "Loading";
 
 		t.SetParent(parent.transform);
 

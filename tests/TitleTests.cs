@@ -22,6 +22,13 @@ public class TitleTests : AppTest
 	}
 
 	[Fact]
+	public void TitleOpenedAgainBeforeItsCategoryReplyKeepsEachCategoryOnce()
+	{
+		Run("scene Title", "scene Title", "wait");
+		Assert.Equal(4, DataManager.Instance().ListProductAllCategories.Count);
+	}
+
+	[Fact]
 	public void AdTurnsEveryTenSeconds()
 	{
 		Run("scene Title");
