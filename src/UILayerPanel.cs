@@ -443,10 +443,18 @@ public class UILayerPanel : MonoBehaviour
 			WWW www = new WWW(DataManager.BaseURL + i_url);
 			yield return www;
 
+			// A mask that failed to load stays hidden; the next mask press loads it again.
+			if (layerOn && !string.IsNullOrEmpty(www.error))
+			{
+				FailToLoadMask();
+				yield break;
+			}
+
 			if (i_image != null)
 			{
 				i_image.color = Color.white;
-				// A texture is made from the download regardless of whether the request succeeded.
+				// A thumbnail's texture is made from the download whether or not the request
+				// succeeded.
 				i_image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
 			}
 			if (layerOn)
