@@ -47,14 +47,20 @@ public class FileUploader : MonoBehaviour
 			return;
 		}
 
+#if UNITY_EDITOR
 		string path = UnityEditor.EditorUtility.OpenFilePanel("Select image file", "", "");
 		if (path.Length > 0) 
 		{
-			WWW www = new WWW("file:///" + path);
 			resultTexture = new Texture2D(512, 512);
-			www.LoadImageIntoTexture(resultTexture);
+			resultTexture.LoadImage(File.ReadAllBytes(path));
 			OnImagePicked(resultTexture, path);
 		}
+#else
+		// The editor's file dialog is not in a player; the gallery picker hands its picture to
+		// OnImagePicked.
+		NativeToolkit.OnImagePicked += OnImagePicked;
+		NativeToolkit.PickImage();
+#endif
 	}
 
 	void OnImagePicked(Texture2D i_tex, string i_path) 
@@ -66,9 +72,10 @@ public class FileUploader : MonoBehaviour
 		// the name.
 		fileName = i_path.Substring(i_path.LastIndexOf("/")+1);
 		string ext = fileName.Substring(fileName.LastIndexOf(".")+1);
-		// Removes the extension and its dot: "C:/pics/rose.jpg" becomes "rose". With no dot in the
-		// name, LastIndexOf gives -1, ext is the whole name, and the name becomes empty.
-		fileName = fileName.Substring(0, fileName.Length-ext.Length-1);
+		// Removes the extension and its dot: "C:/pics/rose.jpg" becomes "rose". A name with no dot
+		// is kept whole.
+		if (fileName.Contains("."))
+			fileName = fileName.Substring(0, fileName.Length-ext.Length-1);
 
 		NameValueCollection nvc = new NameValueCollection();
 		nvc.Add("CID", "12");
@@ -196,8 +203,9 @@ public class FileUploader : MonoBehaviour
 		}
 		catch(Exception e)
 		{
-			// Network and JSON errors are only logged, so the user sees no message for them.
+			// Network and JSON errors are logged and shown as a failed upload.
 			Debug.Log("Error uploading file: " + e);
+			MessageBox.Instance.Show("파일 전송 실패. ");
 			if(response != null)
 			{
 				response.Close();
@@ -206,6 +214,8 @@ public class FileUploader : MonoBehaviour
 		}
 		finally
 		{
+			if(response != null)
+				response.Close();
 			webrequest = null;
 		}
 	}
@@ -259,6 +269,8 @@ public class FileUploader : MonoBehaviour
 		}
 		finally
 		{
+			if (response != null)
+				response.Close();
 			webrequest = null;
 		}        
 	} 
