@@ -59,6 +59,14 @@ public class SmartSimulation : UISimulation
         WWW www = new WWW(Url);
         yield return www;
 
+        // A failed download builds no module: the user is told and the loading goes.
+        if (www.error != null)
+        {
+            MessageBox.Instance.Show("시뮬레이션 이미지를 불러오지 못했습니다.");
+            DeleteLoading();
+            yield break;
+        }
+
         imageControl.InitImageModule(www.texture, DataManager.Instance().left, DataManager.Instance().right, DataManager.Instance().top, DataManager.Instance().bottom);
         // The downloaded texture is destroyed right after the call, so the module must not keep a
         // reference to it.

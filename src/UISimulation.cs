@@ -558,6 +558,15 @@ public class UISimulation : MonoBehaviour
         WWW www = new WWW(i_url);
         yield return www;
 
+        // A failed download keeps the picture shown: the user is told and the loading goes.
+        if (www.error != null)
+        {
+            MessageBox.Instance.Show("시뮬레이션 이미지를 불러오지 못했습니다.");
+            DeleteLoading();
+            isLoadingImage = false;
+            yield break;
+        }
+
         // The pivot (.5, .5) centres the sprite. The rect covers the whole texture, so a 512x256
         // download becomes a 512x256 sprite.
         _image.sprite = Sprite.Create(

@@ -80,6 +80,21 @@ public class SimulationTests : AppTest
 	}
 
 	[Fact]
+	public void AFailedSimulationDownloadKeepsThePictureAndSaysSo()
+	{
+		Run("scene Simulation", "wait");
+		Sprite shown = host.Resolve(Sim + "ImageManager/Content/_mainView/_imageProduct").GetComponent<Image>().sprite;
+		Run("click " + Fabric + "[1]");
+		// the simulation's reply is in, then the server goes before its picture is fetched
+		while (WWW.PendingCount > 0)
+			System.Threading.Thread.Sleep(1);
+		server.StopAsync().Wait();
+		Assert.Contains("시뮬레이션 이미지를 불러오지 못했습니다.", Run("frames 5", "dump"));
+		Assert.Same(shown, host.Resolve(Sim + "ImageManager/Content/_mainView/_imageProduct").GetComponent<Image>().sprite);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Loading"));
+	}
+
+	[Fact]
 	public void FabricPressSimulatesShownSideOnceAndSearchOpensServerUrl()
 	{
 		Run("scene Simulation", "wait", "click " + Fabric + "[1]", "wait");

@@ -151,6 +151,21 @@ public class SmartSimulationTests : AppTest
 	}
 
 	[Fact]
+	public void AFailedGarmentDownloadKeepsTheGarmentAndSaysSo()
+	{
+		Open();
+		Texture2D garment = cloth.GetTexture2D();
+		Run("click SmartSimulation/_panelRight/_parentList/FabricButton[1]");
+		// the simulation's reply is in, then the server goes before the garment picture is fetched
+		while (WWW.PendingCount > 0)
+			System.Threading.Thread.Sleep(1);
+		server.StopAsync().Wait();
+		Assert.Contains("시뮬레이션 이미지를 불러오지 못했습니다.", Run("frames 5", "dump"));
+		Assert.Equal(garment.width, cloth.GetTexture2D().width);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Loading"));
+	}
+
+	[Fact]
 	public void LeavingAsksFirst()
 	{
 		Open();
