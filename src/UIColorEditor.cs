@@ -94,26 +94,26 @@ public class UIColorEditor : MonoBehaviour {
 			}
 		}
 
-		int avgR = 0;
-		int avgG = 0;
-		int avgB = 0;
+		long avgR = 0;
+		long avgG = 0;
+		long avgB = 0;
 
 		for (int x = 0; x < 256; x++) 
         {
 			if (histogram [0, x] > 0) {
-				avgR += x * histogram [0, x];
+				avgR += (long)x * histogram [0, x];
 			}
 
 			if (histogram [1, x] > 0) {
-				avgG += x * histogram [1, x];
+				avgG += (long)x * histogram [1, x];
 			}
 
 			if (histogram [2, x] > 0) {
-				avgB += x * histogram [2, x];
+				avgB += (long)x * histogram [2, x];
 			}
 		}
 
-		Color result = new Color( avgR / totalEffectivePixel / 255f, avgG / totalEffectivePixel / 255f, avgB / totalEffectivePixel / 255f );
+		Color result = new Color( (float)avgR / totalEffectivePixel / 255f, (float)avgG / totalEffectivePixel / 255f, (float)avgB / totalEffectivePixel / 255f );
 
 		return result;
 	}

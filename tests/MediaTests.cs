@@ -174,6 +174,15 @@ public class MediaTests : AppTest
 	}
 
 	[Fact]
+	public void ColorEditorAveragesAFullSizePhoto()
+	{
+		Color light = new Color(0.9f, 0.9f, 0.8f);
+		Pick(4000, 2400, light, light);
+		Run("scene ColorEditor", "frames 1");
+		Near(light, Object.FindObjectOfType<UIColorEditor>().averageColor);
+	}
+
+	[Fact]
 	public void HslRoundTripsOnEachHueSector()
 	{
 		foreach (float hue in new[] { 30f, 90f, 150f, 210f, 270f, 330f })
