@@ -131,9 +131,8 @@ public class GrabPoint : MonoBehaviour {
     // aX + bY + c = 0
     private Vector3 Line(Vector3 a, Vector3 b)
     {
-        // Vertical line stored as (1, 0, x); its c term keeps the sign of x rather than the -x of
-        // the general form.
-        if (a.x == b.x) return new Vector3(1, 0, a.x);
+        // Vertical line x = a.x stored as (1, 0, -a.x), the general form's terms.
+        if (a.x == b.x) return new Vector3(1, 0, -a.x);
         return new Vector3(a.y - b.y, b.x - a.x, a.x * b.y - a.y * b.x);
     }
 

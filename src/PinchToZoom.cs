@@ -13,7 +13,7 @@ public class PinchToZoom : MonoBehaviour
 
     public float minScale = 0.1f;
 
-    static float damping = Screen.width / 10;
+    static float damping;
 
     float zoomScale = 1;
 
@@ -23,6 +23,7 @@ public class PinchToZoom : MonoBehaviour
     {
         scroll = GetComponent<ScrollRect>();
         content = scroll.content;
+        damping = Screen.width / 10;
     }
 
     void Update()

@@ -74,8 +74,8 @@ public class UICameraNat : MonoBehaviour
     void OnPhoto(Texture2D photo, Orientation orientation)
     {
         this.photo = photo;
-        // Only a transpose is applied here, with no flip as in UICamera.Rotate90Degree. Width and
-        // height swap, and the image is mirrored across its diagonal.
+        // A transpose and a horizontal flip, as in UICamera.Rotate90Degree: a 90 degree clockwise
+        // turn, with width and height swapped.
         Texture2D roatePhoto = Rotate90Degree(photo);
         preview.texture = roatePhoto;
         // Set before the dialog so that a Yes answer writes the photo to the gallery.
@@ -123,6 +123,7 @@ public class UICameraNat : MonoBehaviour
         Mat tempMat = new Mat(texture.height, texture.width, CvType.CV_8UC3);
         Utils.texture2DToMat(texture, tempMat);
         Core.transpose(tempMat, tempMat);
+        Core.flip(tempMat, tempMat, 1);
         Texture2D result = new Texture2D(texture.height, texture.width);
         Utils.matToTexture2D(tempMat, result);
         

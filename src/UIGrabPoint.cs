@@ -26,10 +26,12 @@ public class UIGrabPoint : MonoBehaviour
 
     void DrawLine(Vector3 i_point1, Vector3 i_point2, Material i_lineMat)
     {
+        // The pass is set before Begin; GL takes no material change between Begin and End.
+        if (i_lineMat != null)
+            i_lineMat.SetPass(0);
         GL.Begin(GL.LINES);
         if (i_lineMat != null)
         {
-            i_lineMat.SetPass(0);
             GL.Color(new Color(lineMat.color.r, lineMat.color.g, lineMat.color.b, lineMat.color.a));
         }
 

@@ -38,11 +38,13 @@ public class UIViewer : MonoBehaviour
 
 		Image	image = _imagePictureObj.GetComponent<Image>();
 
-		if(tex2d != null)
-			image.sprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));
+		// With no picture stored there is nothing to show or measure.
+		if(tex2d == null)
+			return;
 
-		// Label uses 160 pixels per inch, e.g. 320 px reads 5.08; this line and the fields also
-		// read tex2d outside the null check above.
+		image.sprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));
+
+		// Label uses 160 pixels per inch, e.g. 320 px reads 5.08.
 		PatternSizeText.text = PixelToCm(tex2d.width) + " X " + PixelToCm(tex2d.height);
 		PatternSizeWidth.text = tex2d.width.ToString();
 		PatternSizeHeight.text = tex2d.height.ToString();
@@ -88,9 +90,9 @@ public class UIViewer : MonoBehaviour
 		Utils.texture2DToMat(tex2d, imgMat);
 
 		int w, h;
-		// int.Parse throws on empty or non-numeric field text.
-		w = int.Parse(PatternSizeWidth.text);
-		h = int.Parse(PatternSizeHeight.text);
+		// Empty, non-numeric or non-positive field text leaves the picture as it is.
+		if(!int.TryParse(PatternSizeWidth.text, out w) || !int.TryParse(PatternSizeHeight.text, out h) || w <= 0 || h <= 0)
+			return;
 
 		// Nearest-neighbour resize keeps pixel edges of the pattern sharp.
 		Imgproc.resize(imgMat, imgMat, new Size(w, h), 0, 0, Imgproc.INTER_NEAREST);
