@@ -455,7 +455,8 @@ public class UILayerPanel : MonoBehaviour
 				i_image.color = Color.white;
 				// A thumbnail's texture is made from the download whether or not the request
 				// succeeded.
-				i_image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+				Texture2D tex = www.texture;
+				i_image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 			}
 			if (layerOn)
 			{
@@ -472,7 +473,7 @@ public class UILayerPanel : MonoBehaviour
 				}
 			}
 
-			// The texture is destroyed right after becoming the sprite's source.
+			// www.texture makes a new copy at each read: the one destroyed here is not the sprite's.
 			DestroyImmediate(www.texture);
 			www.Dispose();
 			Resources.UnloadUnusedAssets();

@@ -277,7 +277,8 @@ public class UIPatternPanel : MonoBehaviour {
 			if(image != null && string.IsNullOrEmpty(www.error))
 			{
 				image.color = Color.white;
-				image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+				Texture2D tex = www.texture;
+				image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 				image.type = Image.Type.Simple;
 				image.preserveAspect = true;
 			}

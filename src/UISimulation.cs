@@ -569,9 +569,10 @@ public class UISimulation : MonoBehaviour
 
         // The pivot (.5, .5) centres the sprite. The rect covers the whole texture, so a 512x256
         // download becomes a 512x256 sprite.
+        Texture2D tex = www.texture;
         _image.sprite = Sprite.Create(
-            www.texture,
-            new Rect(0f, 0f, www.texture.width, www.texture.height),
+            tex,
+            new Rect(0f, 0f, tex.width, tex.height),
             new Vector2(.5f, .5f)
 
         );
