@@ -107,8 +107,7 @@ namespace UnityEngine
 
 		internal override Object InstantiateCopy()
 		{
-			Mesh m = new Mesh { verts = verts, uvs = uvs, tris = tris, norms = norms, bounds = bounds };
-			return m;
+			return new Mesh { verts = verts, uvs = uvs, tris = tris, norms = norms, bounds = bounds };
 		}
 	}
 
@@ -116,7 +115,7 @@ namespace UnityEngine
 	{
 		Mesh meshField;
 
-		// As in Unity, reading mesh gives this filter its own copy of a shared one.
+		// As in Unity, reading mesh when none is set gives this filter a new, empty one.
 		public Mesh mesh
 		{
 			get
@@ -136,7 +135,7 @@ namespace UnityEngine
 	{
 		public const int LINES = 1;
 
-		public static void Begin(int m) { }
+		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Color(UnityEngine.Color c) { }
 		public static void Vertex3(float x, float y, float z) { }
