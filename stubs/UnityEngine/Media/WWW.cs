@@ -28,7 +28,7 @@ namespace UnityEngine
 		string err;
 		Dictionary<string, string> m_headers = new Dictionary<string, string>();
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
+		public WWW(string url) : this(url, null, null) { }
 
 		// postData null: GET; else POST (application/x-www-form-urlencoded unless the headers say otherwise).
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
