@@ -13,7 +13,7 @@ namespace UnityEngine
 		public static string PickedFile;
 		public static Action<string> Log = Console.WriteLine;
 
-		// Called by Reset, so other parts of the stand-in (UI selection...) can clear their state.
+		// Raised by Reset, so other parts of the stand-in can clear their state.
 		internal static event Action Resetting;
 
 		internal static void Write(string line)
