@@ -132,7 +132,7 @@ public class CategoryButtonManager : MonoBehaviour
     private void CreateLayerMatchButton(Layer layer, TerminalCategoryButton category)
     {
         layer.directButton = Instantiate(layerMatchingButtonPrefab);
-        layer.directButton.transform.SetParent((Transform)buttonKeeper);
+        layer.directButton.transform.SetParent(buttonKeeper);
         layer.directButton.transform.localScale = Vector3.one;
 
         layer.directButton.onClick.AddListener(() =>
@@ -278,20 +278,20 @@ public class CategoryButtonManager : MonoBehaviour
         {
             foreach (LayerMatchModel model in DataManager.Instance().layermatchModelsWithCategory[RecentUpperCategory.UpperCategory.CategoryInfo.categoryName])
             {
-                LayerMatchModelWrap temp = new LayerMatchModelWrap();
-                temp.button = Instantiate(layerMatchingModelButtonPrefab);
-                temp.button.transform.SetParent(modelButtonKeeper);
-                temp.button.transform.localScale = Vector3.one;
+                LayerMatchModelWrap modelButton = new LayerMatchModelWrap();
+                modelButton.button = Instantiate(layerMatchingModelButtonPrefab);
+                modelButton.button.transform.SetParent(modelButtonKeeper);
+                modelButton.button.transform.localScale = Vector3.one;
 
-                // The download coroutine first yields on the request, so temp is added to
+                // The download coroutine first yields on the request, so modelButton is added to
                 // modelButtons below before LoadImage looks for it there.
-                StartCoroutine(LoadImage(DataManager.BaseURL + model.image, index, temp));
+                StartCoroutine(LoadImage(DataManager.BaseURL + model.image, index, modelButton));
 
-                // index counts created buttons; it is both the position of temp in modelButtons
+                // index counts created buttons; it is both the position of modelButton in modelButtons
                 // and the cell count for the strip width.
                 index = index + 1;
 
-                modelButtons.Add(temp);
+                modelButtons.Add(modelButton);
             }
         }
 
