@@ -109,8 +109,8 @@ public class DraggableInputField : MonoBehaviour, IDragHandler,IPointerUpHandler
 	/// True when the point lies within the rightmost 2 × SENSITIVITY = 60 units of the box and
 	/// inside its height. Positions are measured from rt.position.
 	/// </summary>
-	private bool IsRightOver(Vector2 motherBasePosition){
-		Vector2 localInputFieldPosition = motherBasePosition - new Vector2 (rt.position.x, rt.position.y);
+	private bool IsRightOver(Vector2 pointerPosition){
+		Vector2 localInputFieldPosition = pointerPosition - new Vector2 (rt.position.x, rt.position.y);
 		if (localInputFieldPosition.y < 0 || localInputFieldPosition.y > rt.sizeDelta.y) {
 			return false;
 		}

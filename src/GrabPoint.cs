@@ -53,13 +53,13 @@ public class GrabPoint : MonoBehaviour {
         }
 
         // Touch radius scales with screen width: 70 pixels at 1024 wide, 105 at 1536.
-        float dist = Screen.width / 1024.0f;
-        float distance = 70.0f * dist;
+        float screenScale = Screen.width / 1024.0f;
+        float distance = 70.0f * screenScale;
 
         Vector3 currentPosition = Input.mousePosition;
         _screenPoint = Camera.main.WorldToScreenPoint(this.gameObject.transform.position);
 
-        // Only one handle may be captured at a time; the shared _grabId stays -1 until release.
+        // Only one handle may be captured at a time; the shared _grabId holds its id until release.
         if( (_screenPoint - currentPosition).magnitude < distance ){
             _isCaptured = true;
             _grabView._grabId = _id;
