@@ -178,8 +178,7 @@ public class FileUploader : MonoBehaviour
 			Stream stream = response.GetResponseStream();
 			StreamReader reader = new StreamReader(stream);
 			
-			string str = reader.ReadToEnd();
-			Dictionary<string, object> dicJson = MyJson.Read(str);
+			Dictionary<string, object> dicJson = MyJson.Read(reader.ReadToEnd());
 
 			bool success = false;
 			// A reply with no "success" key counts as a failure.
