@@ -44,14 +44,12 @@ public class SmartSimulation : UISimulation
     protected override string MakeSimulURL(bool isPng = false)
     {
         // Returns the same URL whatever isPng is.
-        string myURL = DataManager.BaseURL + DataManager.Instance().SimulOnlyColthURL;
-        return myURL;
+        return DataManager.BaseURL + DataManager.Instance().SimulOnlyColthURL;
     }
 
     protected override void SimulationComplete(bool isFront)
     {
-        string myURL = MakeSimulURL();
-        StartCoroutine(MakeImageModule(myURL));
+        StartCoroutine(MakeImageModule(MakeSimulURL()));
     }
 
     IEnumerator MakeImageModule(string Url)

@@ -40,8 +40,7 @@ public class TwoImageWarpModule : MonoBehaviour {
 
 	public Texture2D GetTexture2D ()
 	{
-		Texture2D result = cloth.GetTexture2D ();
-		return result;
+		return cloth.GetTexture2D ();
 	}
 
 	public void SetImageInteract (bool interact)

@@ -53,7 +53,7 @@ public class UIEditor : MonoBehaviour
         if (tex != null)
         {
             byte[] bytes = tex.EncodeToPNG();
-            bool isOn = _texOrig.LoadImage(bytes);
+            _texOrig.LoadImage(bytes);
             _texOrig.Apply();
         }
 
