@@ -151,12 +151,12 @@ public class UIBodyPanel : MonoBehaviour
 		}
 	}
 
-	IEnumerator LoadProductLikeAsync (int ia)
+	IEnumerator LoadProductLikeAsync (int i_index)
 	{
-		if (ia < _parentList.transform.childCount) {
-			Transform trans = _parentList.transform.GetChild (ia);
+		if (i_index < _parentList.transform.childCount) {
+			Transform trans = _parentList.transform.GetChild (i_index);
 			if (trans != null && trans.childCount > 0) {
-				PRODUCT p = DataManager.Instance ().ListProduct [ia];
+				PRODUCT p = DataManager.Instance ().ListProduct [i_index];
 				WWW www = new WWW (DataManager.BaseURL + p._thumb_url);
 				yield return www;
 				
@@ -211,8 +211,8 @@ public class UIBodyPanel : MonoBehaviour
 		// -1 reloads the current ProductPictureIndex; any other index is ignored when it is the
 		// selected tag or a product is still loading.
 		if (i_index != -1) {
-			GameObject con = _parentTagButton.transform.GetChild (i_index).gameObject;
-			if (prevTagButton != con) {
+			GameObject tagButton = _parentTagButton.transform.GetChild (i_index).gameObject;
+			if (prevTagButton != tagButton) {
 				if (_uiSimulation.isProductLoaded) {
 					_uiSimulation.IsLoadingProduct = true;
 				}
