@@ -51,19 +51,18 @@ public class UICamera : MonoBehaviour
             _texCam.Stop();
             if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                // For a landscape buffer, tmp is the short side and width is the long side. The
-                // target height is width * 12.5 / 16, e.g. 1920 gives 1500.
+                // The target height is longSide * 12.5 / 16, e.g. 1920 gives 1500.
                 bool is_horizontal = inputTexture.width > inputTexture.height ? true : false;
-                int tmp = is_horizontal ? inputTexture.height : inputTexture.width;
-                int width = !is_horizontal ? inputTexture.height : inputTexture.width;
-                int height = (int)(width / 16.0f * 12.5f);
+                int shortSide = is_horizontal ? inputTexture.height : inputTexture.width;
+                int longSide = !is_horizontal ? inputTexture.height : inputTexture.width;
+                int height = (int)(longSide / 16.0f * 12.5f);
 
                 Color[] pixels = inputTexture.GetPixels(0, 0, inputTexture.width, inputTexture.height);
-                Texture2D tempTexture = new Texture2D(tmp, width);
+                Texture2D tempTexture = new Texture2D(shortSide, longSide);
                 if(is_horizontal)
                 {
                     // Transpose followed by a flip around the y axis turns the image 90 degrees
-                    // clockwise, giving a portrait tmp x width texture.
+                    // clockwise, giving a portrait shortSide x longSide texture.
                     Mat tempMat = new Mat(inputTexture.height, inputTexture.width, CvType.CV_8UC3);
                     Utils.texture2DToMat(inputTexture, tempMat);
                     Core.transpose(tempMat, tempMat);
@@ -76,13 +75,13 @@ public class UICamera : MonoBehaviour
                     tempTexture.Apply();
                 }
                 
-                // Resize sets the size to tmp x height, and its pixels are undefined until the
+                // Resize sets the size to shortSide x height, and its pixels are undefined until the
                 // cropped band is written.
-                inputTexture.Resize(tmp, height);
+                inputTexture.Resize(shortSide, height);
                 // Centers the band vertically, e.g. (1920 - 1500) / 2 = 210 rows are dropped at
                 // both top and bottom.
-                int start = (width - height) / 2;
-                Color[] cropPixels = tempTexture.GetPixels(0, start, tmp, height);
+                int start = (longSide - height) / 2;
+                Color[] cropPixels = tempTexture.GetPixels(0, start, shortSide, height);
                 inputTexture.SetPixels(cropPixels);
                 inputTexture.Apply();
 
