@@ -78,11 +78,11 @@ public class SmartCamera : MonoBehaviour
     {
         this.photo = photo;
         // The transposed copy, not the original, is both shown and saved.
-        var rotatePhoto = Rotate90Degree(photo);
-        preview.texture = rotatePhoto;
+        var transposedPhoto = TransposeImage(photo);
+        preview.texture = transposedPhoto;
 
         MessageBox.Instance.Show("사진을 저장하시겠습니까?", null, () => {
-            this.SaveImage(rotatePhoto);
+            this.SaveImage(transposedPhoto);
         } , () =>
         {
             
@@ -109,7 +109,7 @@ public class SmartCamera : MonoBehaviour
         SavePNGImage(texture);
     }
 
-    Texture2D Rotate90Degree(Texture2D texture)
+    Texture2D TransposeImage(Texture2D texture)
     {
         // The Mat has height rows and width columns. Transposing swaps them, so a 1280x720 texture
         // comes back 720x1280. A transpose alone also mirrors the image.
@@ -175,7 +175,7 @@ public class SmartCamera : MonoBehaviour
         {
             // A transpose followed by a left-right mirror is a quarter turn, so landscape images
             // become portrait without mirroring.
-            image = Rotate90Degree(image);
+            image = TransposeImage(image);
             image = FlipImage(image);
         }
 
