@@ -12,7 +12,7 @@ class TextMemoCommand : MemoCommand
         _textMemo = tm;
         _prevOne = prev;
         _postOne = post;
-        // Settled once at construction; prev must not be null, since Equals is called on it.
+        // Settled once at construction.
         _undoable = !prev.Equals(post);
     }
 

@@ -44,7 +44,7 @@ public class UIEditor : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Warming-up WWWLoader
+        // Warming-up WWWHelper
         DataManager.Instance().SignupToWWWHelper();
 
         // Copies the shot into _texOrig through a PNG round trip. LoadImage also resizes _texOrig
