@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 9 (layer matching), the leaf click of TerminalCategoryButton, and UITutorial.</summary>
+/// <summary>Layer matching, the leaf click of TerminalCategoryButton, and UITutorial.</summary>
 public class LayerMatchingTests : AppTest
 {
 	const string Left = "Simulation/_panelLeft/ProductCategory/";

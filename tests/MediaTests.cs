@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 12, 13, 14 and 18: the simulation popup, camera and gallery screens, viewer, colour editor.</summary>
+/// <summary>The simulation popup, camera and gallery screens, viewer, colour editor.</summary>
 public class MediaTests : AppTest
 {
 	/// <summary>Writes a w x h PNG, left half a, right half b, into the test's folder and picks it.</summary>

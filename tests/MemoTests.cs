@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The simulation memo (job 10), its history rules, and the sketch memo (job 11).</summary>
+/// <summary>The simulation memo, its history rules, and the sketch memo.</summary>
 public class MemoTests : AppTest
 {
 	const string M = "Simulation/ImageManager/Content/Memo/";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 20-22: fabric upload from a file, navigation, the viewing helpers.</summary>
+/// <summary>Fabric upload from a file, navigation, the viewing helpers.</summary>
 public class NavigationTests : AppTest
 {
 	const string Upload = "click _panelRight/AddFabric";
@@ -40,7 +40,7 @@ public class NavigationTests : AppTest
 		return tex.GetPixels32()[y * tex.width + x];
 	}
 
-	// ------------------------------------------------------------------ job 20: upload
+	// ------------------------------------------------------------------ upload
 
 	[Fact]
 	public void AddFabricUploadsPickedFileScaledAndRefreshesList()
@@ -74,7 +74,7 @@ public class NavigationTests : AppTest
 		Assert.Equal(3, DataManager.Instance().ListFabricManaged.Count(f => f.isRemovable));
 	}
 
-	// ------------------------------------------------------------------ job 21: navigation
+	// ------------------------------------------------------------------ navigation
 
 	[Fact]
 	public void MainBarChangesSceneAndLightsItAndBackSkipsCamera()
@@ -132,7 +132,7 @@ public class NavigationTests : AppTest
 		Assert.Same(handle.offImage, handle.GetComponent<Image>().sprite);
 	}
 
-	// ------------------------------------------------------------------ job 22: viewing helpers
+	// ------------------------------------------------------------------ viewing helpers
 
 	[Fact]
 	public void PinchZoomsPatternBetweenItsBounds()

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Jobs 15, 16 and 17: flattening, clipping, repeat detection, the editor and Stretch.</summary>
+/// <summary>Flattening, clipping, repeat detection, the editor and Stretch.</summary>
 public class PatternTests : AppTest
 {
 	/// <summary>Writes a w x h picture, colour at(x, y), and picks it as the shot.</summary>

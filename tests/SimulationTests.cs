@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 7 and 8 (Simulation: products, layers, fabrics) and the flip button of issue 8.</summary>
+/// <summary>Simulation: products, layers, fabrics, and the flip button.</summary>
 public class SimulationTests : AppTest
 {
 	const string Sim = "Simulation/", Tree = Sim + "_panelLeft/ProductCategory/categoryPanel/", Fabric = Sim + "_panelRight/_parentList/FabricButton";

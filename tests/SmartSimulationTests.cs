@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 19 (smart simulation): SmartSimulation, ImageControler, PanelControl, TwoImageWarpModule, MakeTwoRawImageWarp, MidSet, GuideLine, PointController.</summary>
+/// <summary>Smart simulation: SmartSimulation, ImageControler, PanelControl, TwoImageWarpModule, MakeTwoRawImageWarp, MidSet, GuideLine, PointController.</summary>
 public class SmartSimulationTests : AppTest
 {
 	const string Control = "SmartSimulation/imageControl/";
