@@ -6,9 +6,9 @@ using Xunit;
 /// <summary>The simulation memo, its history rules, and the sketch memo.</summary>
 public class MemoTests : AppTest
 {
-	const string M = "Simulation/ImageManager/Content/Memo/";
+	const string MemoPath = "Simulation/ImageManager/Content/Memo/";
 	const string Bar = "Simulation/memoButtons/";
-	const string Box = M + "TextMemo/MemoBox";
+	const string Box = MemoPath + "TextMemo/MemoBox";
 
 	/// <summary>The Simulation scene with the memo switched on by its button.</summary>
 	Memo Open()
@@ -25,7 +25,7 @@ public class MemoTests : AppTest
 	/// <summary>The strokes shown.</summary>
 	int Lines()
 	{
-		return Regex.Matches(Run("dump " + M + "DrawManager"), "Line \\[line").Count;
+		return Regex.Matches(Run("dump " + MemoPath + "DrawManager"), "Line \\[line").Count;
 	}
 
 	/// <summary>Text mode, a tap at 500,700 makes a box there, then text is typed into it.</summary>
@@ -144,7 +144,7 @@ public class MemoTests : AppTest
 	[Fact]
 	public void SketchMemoDrawsErasesAndEditsBoxes()
 	{
-		const string B = "SketchMemo/SketchArea/memoContent/MemoTextBox";
+		const string SketchBox = "SketchMemo/SketchArea/memoContent/MemoTextBox";
 		Run("scene SketchMemo", "click SketchMemo/openButton");
 		Texture2D tex = host.Resolve("SketchMemo/SketchArea/memoImage").GetComponent<Image>().sprite.texture;
 		// screen 400,850 is memo pixel 133,357 from the top
@@ -155,19 +155,19 @@ public class MemoTests : AppTest
 		Assert.Equal(0, tex.GetPixel(133, 593 - 357).a);
 
 		Run("click SketchMemo/ButtonMenu/CreateMemoBox");
-		RectTransform rt = (RectTransform)host.Resolve(B).transform;
+		RectTransform rt = (RectTransform)host.Resolve(SketchBox).transform;
 		Assert.Equal("텍스트박스", rt.GetComponent<InputField>().text);
 		// move mode: the box follows the pointer, which holds it by its middle
 		Run("pointer down 500 50", "pointer drag 500 300", "pointer drag 600 400", "pointer up 600 400");
 		Assert.Equal(new Vector3(450, 400, 0), rt.position);
-		Run("click SketchMemo/ButtonMenu/SetMemoBoxEdit", "pointer down 500 390", "pointer up 500 390", "type " + B + " 안녕");
+		Run("click SketchMemo/ButtonMenu/SetMemoBoxEdit", "pointer down 500 390", "pointer up 500 390", "type " + SketchBox + " 안녕");
 		Assert.Equal("안녕", rt.GetComponent<InputField>().text);
 		Run("pointer down 750 380", "pointer drag 700 380", "pointer drag 800 380", "pointer up 800 380");
 		Assert.Equal(350, rt.sizeDelta.x);
 		Run("pointer down 800 380", "pointer drag 500 380", "pointer up 500 380");
 		Assert.Equal(100, rt.sizeDelta.x);
 
-		Run("click " + B + "/closeButton", "click SketchMemo/ButtonMenu/CreateMemoBox", "click SketchMemo/ButtonMenu/CreateMemoBox");
+		Run("click " + SketchBox + "/closeButton", "click SketchMemo/ButtonMenu/CreateMemoBox", "click SketchMemo/ButtonMenu/CreateMemoBox");
 		Assert.True(rt == null);
 		Assert.Equal(2, Regex.Matches(Run("dump SketchMemo/SketchArea/memoContent"), "MemoTextBox").Count);
 		Run("click SketchMemo/ButtonMenu/ClearMemoBox");

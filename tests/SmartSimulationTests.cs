@@ -49,15 +49,15 @@ public class SmartSimulationTests : AppTest
 		Assert.Contains("LayerButton", Run("dump SmartSimulation/_panelRight"));
 
 		// the garment is the cloth-only picture between its bounds, fitted to the 640x640 box
-		DataManager d = DataManager.Instance();
+		DataManager dm = DataManager.Instance();
 		Texture2D full = new Texture2D(2, 2);
-		full.LoadImage(new System.Net.Http.HttpClient().GetByteArrayAsync(url + d.SimulOnlyColthURL).Result);
+		full.LoadImage(new System.Net.Http.HttpClient().GetByteArrayAsync(url + dm.SimulOnlyColthURL).Result);
 		Texture2D garment = cloth.GetTexture2D();
-		Assert.Equal(new Vector2(d.right - d.left + 1, d.bottom - d.top + 1), new Vector2(garment.width, garment.height));
+		Assert.Equal(new Vector2(dm.right - dm.left + 1, dm.bottom - dm.top + 1), new Vector2(garment.width, garment.height));
 		Assert.Equal(640, ((RectTransform)cloth.transform).sizeDelta.x);
 		for (int y = 0; y < garment.height; y += 37)
 			for (int x = 0; x < garment.width; x += 29)
-				Assert.Equal(full.GetPixel(d.left + x, full.height - 1 - d.bottom + y), garment.GetPixel(x, y));
+				Assert.Equal(full.GetPixel(dm.left + x, full.height - 1 - dm.bottom + y), garment.GetPixel(x, y));
 		Assert.NotNull(cloth.upperImage.texture);
 		Assert.NotNull(cloth.lowerImage.texture);
 	}
