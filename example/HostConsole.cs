@@ -397,9 +397,9 @@ public class HostConsole
 	void Touch(List<string> args)
 	{
 		float[] v = args.ConvertAll(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
-		UnityEngine.Touch a = new UnityEngine.Touch { fingerId = 0, position = new Vector2(v[0], v[1]), phase = TouchPhase.Stationary };
-		UnityEngine.Touch b = new UnityEngine.Touch { fingerId = 1, position = new Vector2(v[2], v[3]), deltaPosition = new Vector2(v[4], v[5]), phase = TouchPhase.Moved };
-		Input.SetTouches(a, b);
+		UnityEngine.Touch held = new UnityEngine.Touch { fingerId = 0, position = new Vector2(v[0], v[1]), phase = TouchPhase.Stationary };
+		UnityEngine.Touch moved = new UnityEngine.Touch { fingerId = 1, position = new Vector2(v[2], v[3]), deltaPosition = new Vector2(v[4], v[5]), phase = TouchPhase.Moved };
+		Input.SetTouches(held, moved);
 		EngineHost.Frame();
 		Input.SetTouches();
 		Print("touch " + string.Join(" ", args));
