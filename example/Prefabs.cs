@@ -87,7 +87,7 @@ public static class Prefabs
 		return EngineHost.AsPrefab(go);
 	}
 
-	/// <summary>A list button: its thumbnail as child 0 (an Image), its label, and a spinner child.</summary>
+	/// <summary>A list button: its thumbnail as child 0 (an Image), then its label or, when one is named, a spinner child in its place.</summary>
 	static GameObject Item(string name, string spinner)
 	{
 		GameObject go = Kit.Child(null, name, typeof(Button));
