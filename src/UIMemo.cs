@@ -155,7 +155,7 @@ public class UIMemo : MonoBehaviour, IPointerDownHandler
 
 	public void CreateMemoBox()
 	{
-		GameObject memoText = (GameObject)Instantiate(memoBoxPrefab);
+		GameObject memoText = Instantiate(memoBoxPrefab);
 		memoText.transform.SetParent(memoContent.transform);
 		memoText.transform.localScale = Vector3.one;
 		memoText.transform.localPosition = new Vector3(-150, -900);

@@ -47,7 +47,7 @@ public class UIPatternPanel : MonoBehaviour {
     }
 
 	private void CreateFabricButton(int i_index) {
-		GameObject fabricButtonObj = Instantiate(_prefPatternButton) as GameObject;
+		GameObject fabricButtonObj = Instantiate(_prefPatternButton);
 		fabricButtonObj.transform.SetParent(_parentList.transform);
 		fabricButtonObj.transform.localScale = Vector3.one;
 		PatternArray[i_index] = fabricButtonObj;
@@ -312,7 +312,7 @@ public class UIPatternPanel : MonoBehaviour {
 
 	private void CreateTagButton(int i_index, string i_name)
 	{
-        GameObject TagButtonObj = Instantiate(_prefTagButton) as GameObject;
+        GameObject TagButtonObj = Instantiate(_prefTagButton);
         TagButtonObj.transform.SetParent(_parentTagButton.transform);
         TagButtonObj.transform.localScale = Vector3.one;
 		// Tags stack downward at 120 units apiece, matching the child index used by OnClickTag.
@@ -362,7 +362,7 @@ public class UIPatternPanel : MonoBehaviour {
 		// list arrives.
 		if (tr == null)
 		{
-			tr = (Instantiate(LoadingPrefab) as GameObject).transform;
+			tr = Instantiate(LoadingPrefab).transform;
 			tr.name = "Loading";
 			tr.SetParent(transform);
 			tr.localScale = Vector3.one;

@@ -25,13 +25,13 @@ public class UIPatternStretch : MonoBehaviour
 		{
 			if (DataManager.Instance().ClipedTexture != null)
 			{
-				tex2d = Object.Instantiate(DataManager.Instance().ClipedTexture) as Texture2D;
+				tex2d = Object.Instantiate(DataManager.Instance().ClipedTexture);
 			}
 		}
 		else 
 		{
 			if(DataManager.Instance()._textureShot != null)
-				tex2d = Object.Instantiate(DataManager.Instance()._textureShot) as Texture2D;
+				tex2d = Object.Instantiate(DataManager.Instance()._textureShot);
 		}
 		if(tex2d == null)
 			tex2d = _texInit;
@@ -82,7 +82,7 @@ public class UIPatternStretch : MonoBehaviour
         }
         // Scaling a copy leaves tex2d unchanged, so PatternExpaned can run again from the same
         // source.
-        tex = Object.Instantiate(tex2d) as Texture2D;
+        tex = Object.Instantiate(tex2d);
 		TextureScale.Bilinear(tex, w, h);
         rt = new Rect(0, 0, w, h);
 		_imagePattern.sprite = Sprite.Create(tex, rt, pivot);
