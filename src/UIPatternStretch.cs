@@ -97,9 +97,8 @@ public class UIPatternStretch : MonoBehaviour
 	string PixelToCm(int pixel)
 	{
 		// Treats 160 pixels as one inch, e.g. 320 px gives 5.08.
-		float flipixel = ((float)pixel/160.0f) * 2.54f;
-		string result = flipixel.ToString("F");
-		return result;
+		float cm = ((float)pixel/160.0f) * 2.54f;
+		return cm.ToString("F");
 
 	}
 }

@@ -111,9 +111,8 @@ public class UIViewer : MonoBehaviour
 
 	string PixelToCm(int pixel)
 	{
-		float flipixel = ((float)pixel/160.0f) * 2.54f;
-		string result = flipixel.ToString("F");
-		return result;
+		float cm = ((float)pixel/160.0f) * 2.54f;
+		return cm.ToString("F");
 		
 	}
 }
