@@ -15,7 +15,7 @@ public class UILoading : MonoBehaviour {
 
 	public float waitTime = 5;
 
-	private float appearTimeAb;
+	private float appearDuration;
 	public float appearTime = 3;
 
 
@@ -47,12 +47,12 @@ public class UILoading : MonoBehaviour {
 		}
 
 		waitTime += Time.time;
-		appearTimeAb = appearTime;
+		appearDuration = appearTime;
 		appearTime += Time.time;
 	}
 
 	void Update () {
-		float ratio = (appearTime - Time.time) / appearTimeAb;
+		float ratio = (appearTime - Time.time) / appearDuration;
 		ratio = Mathf.Clamp (ratio, 0f, 1f);
 		ratio = 1f - ratio;
 		warningImage.color = new Color (warningImage.color.r, warningImage.color.g, warningImage.color.b, ratio);

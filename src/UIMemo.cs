@@ -155,32 +155,32 @@ public class UIMemo : MonoBehaviour, IPointerDownHandler
 
 	public void CreateMemoBox()
 	{
-		GameObject memoText = Instantiate(memoBoxPrefab);
-		memoText.transform.SetParent(memoContent.transform);
-		memoText.transform.localScale = Vector3.one;
-		memoText.transform.localPosition = new Vector3(-150, -900);
+		GameObject memoBox = Instantiate(memoBoxPrefab);
+		memoBox.transform.SetParent(memoContent.transform);
+		memoBox.transform.localScale = Vector3.one;
+		memoBox.transform.localPosition = new Vector3(-150, -900);
 
-		memoText.GetComponent<UIMemoTextBox>().SetParent(gameObject);
+		memoBox.GetComponent<UIMemoTextBox>().SetParent(gameObject);
 
-		memoBoxList.Add(memoText);
+		memoBoxList.Add(memoBox);
 
 		SetMemoBoxMove();
 	}
 
 	public void SetMemoBoxMove()
 	{
-		foreach (GameObject memoText in memoBoxList)
+		foreach (GameObject memoBox in memoBoxList)
 		{
-			UIMemoTextBox textBox = memoText.GetComponent<UIMemoTextBox>();
+			UIMemoTextBox textBox = memoBox.GetComponent<UIMemoTextBox>();
 			textBox.setMoveMode();
 		}
 	}
 
 	public void SetMemoBoxEdit()
 	{
-		foreach (GameObject memoText in memoBoxList)
+		foreach (GameObject memoBox in memoBoxList)
 		{
-			UIMemoTextBox textBox = memoText.GetComponent<UIMemoTextBox>();
+			UIMemoTextBox textBox = memoBox.GetComponent<UIMemoTextBox>();
 			textBox.setEditMode();
 		}
 	}
@@ -193,19 +193,19 @@ public class UIMemo : MonoBehaviour, IPointerDownHandler
 
 	public void ClearMemoBox()
 	{
-		foreach (GameObject memoText in memoBoxList)
+		foreach (GameObject memoBox in memoBoxList)
 		{
-			Destroy(memoText);
+			Destroy(memoBox);
 		}
 		memoBoxList.Clear();
 	}
 
 	public void setMemoBoxButtonVisible(bool isOn)
 	{
-		foreach (GameObject memoText in memoBoxList)
+		foreach (GameObject memoBox in memoBoxList)
 		{
-			memoText.GetComponent<UIMemoTextBox>().resizeButton.SetActive(isOn);
-			memoText.GetComponent<UIMemoTextBox>().closeButton.SetActive(isOn);
+			memoBox.GetComponent<UIMemoTextBox>().resizeButton.SetActive(isOn);
+			memoBox.GetComponent<UIMemoTextBox>().closeButton.SetActive(isOn);
 		}
 	}
 
