@@ -78,8 +78,8 @@ public class UIPanelMainBar : MonoBehaviour
 	{
 		SceneChanger	changer = SceneChanger.Instance();
 		// Enum.Parse throws if the string does not name a SceneChanger.SCENE member exactly.
-		SceneChanger.SCENE	curScene = (SceneChanger.SCENE)System.Enum.Parse(typeof(SceneChanger.SCENE), scene);
-		if(SceneChanger._curScene != curScene)
-			changer.ChangeScene(curScene);
+		SceneChanger.SCENE	targetScene = (SceneChanger.SCENE)System.Enum.Parse(typeof(SceneChanger.SCENE), scene);
+		if(SceneChanger._curScene != targetScene)
+			changer.ChangeScene(targetScene);
 	}
 }

@@ -9,8 +9,8 @@ public class UIPopupMenu : MonoBehaviour
 	public void OnClickSceneButton(string scene)
 	{
 		SceneChanger	changer = SceneChanger.Instance();
-		SceneChanger.SCENE	curScene = (SceneChanger.SCENE)System.Enum.Parse(typeof(SceneChanger.SCENE), scene);
-		if(SceneChanger._curScene != curScene)
-			changer.ChangeScene(curScene);
+		SceneChanger.SCENE	targetScene = (SceneChanger.SCENE)System.Enum.Parse(typeof(SceneChanger.SCENE), scene);
+		if(SceneChanger._curScene != targetScene)
+			changer.ChangeScene(targetScene);
 	}
 }
