@@ -385,9 +385,9 @@ public class UIPatternPanel : MonoBehaviour {
 		}
 
 		// The label follows DataManager's FabricPictureIndex rather than i_index directly.
-		GameObject tempgameobj = _parentTagButton.transform.GetChild(DataManager.Instance().FabricPictureIndex).gameObject;
-		Category.Label.text = tempgameobj.GetComponentInChildren<Text>().text;
-		prevTagButton=tempgameobj;
+		GameObject currentTagButton = _parentTagButton.transform.GetChild(DataManager.Instance().FabricPictureIndex).gameObject;
+		Category.Label.text = currentTagButton.GetComponentInChildren<Text>().text;
+		prevTagButton=currentTagButton;
 
 		Category.ScrollView.Close();
 

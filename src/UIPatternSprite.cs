@@ -20,11 +20,11 @@ public class UIPatternSprite : MonoBehaviour
     {
 	    if(_rendSprite.sprite != null)
         {
-            Texture2D text = _rendSprite.sprite.texture;
+            Texture2D tex = _rendSprite.sprite.texture;
             // Scales the sprite to a fixed box whatever its texture size, e.g. a 1800 px wide
             // texture gives 900 / 1800 * 0.55 = 0.275.
-            float ratioScaleX = _defWidth / text.width * _scaleX_Def;
-            float ratioScaleY = _defHeight / text.height * _scaleY_Def;
+            float ratioScaleX = _defWidth / tex.width * _scaleX_Def;
+            float ratioScaleY = _defHeight / tex.height * _scaleY_Def;
 
             transform.localScale = new Vector3(ratioScaleX, ratioScaleY, 1.0f);
         }
