@@ -134,18 +134,18 @@ public class UIPopupSimul : MonoBehaviour {
 		// A sprite covering only part of its texture is copied into a new texture of its own rect;
 		// a sprite spanning the full width returns the original texture.
 		if(sprite.rect.width != sprite.texture.width){
-			Texture2D newText = new Texture2D((int)sprite.rect.width,(int)sprite.rect.height, TextureFormat.RGB24, false);
+			Texture2D newTexture = new Texture2D((int)sprite.rect.width,(int)sprite.rect.height, TextureFormat.RGB24, false);
 			Color[] newColors = sprite.texture.GetPixels((int)sprite.textureRect.x,
 				(int)sprite.textureRect.y,
 				(int)sprite.textureRect.width,
 				(int)sprite.textureRect.height);
-			newText.SetPixels(newColors);
-			newText.Apply();
+			newTexture.SetPixels(newColors);
+			newTexture.Apply();
 			
-			byte[] textureByte = newText.GetRawTextureData();
-			newText.LoadImage(textureByte);
+			byte[] textureByte = newTexture.GetRawTextureData();
+			newTexture.LoadImage(textureByte);
 			
-			return newText;
+			return newTexture;
 		}else
 			return sprite.texture;
 	}
@@ -251,7 +251,7 @@ public class UIPopupSimul : MonoBehaviour {
 		// The file name is built from the current date and 12-hour time.
 		string imgname = DateTime.Now.ToString("hhmmss");
 		
-		string fullPath = DateTime.Now.ToString("yyyyMMdd_");
+		string datePrefix = DateTime.Now.ToString("yyyyMMdd_");
 	    
 		// NativeToolkit Controller
         DataManager.CheckFolder(DataManager.Instance().filePath + "/DPing");
@@ -261,7 +261,7 @@ public class UIPopupSimul : MonoBehaviour {
 		NativeToolkit.OnImageSaved += OnImageSaved;
 		Debug.Log("gallery path = " + DataManager.Instance().filePath);
 
-		NativeToolkit.SaveImage(picture, "DPing/DPingSimulation/DPingSim_" + fullPath + imgname, "png");
+		NativeToolkit.SaveImage(picture, "DPing/DPingSimulation/DPingSim_" + datePrefix + imgname, "png");
 		Destroy(picture);
 	}
 
@@ -286,10 +286,10 @@ public class UIPopupSimul : MonoBehaviour {
 			string imagePath = Application.persistentDataPath + "/tempProduct.png";
 			
 			Debug.Log("encode texture");
-			var rawImage = picture.EncodeToPNG();
+			var pngData = picture.EncodeToPNG();
 			Debug.Log("write bytes");
 			// Written to a fixed file, so every share overwrites the previous image.
-			System.IO.File.WriteAllBytes(imagePath, rawImage); //Image Data 읽어올 때,url 형식으로
+			System.IO.File.WriteAllBytes(imagePath, pngData); //Image Data 읽어올 때,url 형식으로
 			Destroy(picture);
 			Debug.Log("ShareImage : " + imagePath);
 			
