@@ -389,12 +389,12 @@ public class UISimulation : MonoBehaviour
         {
             case 500:
                 _idTarget = null;
-                int i;
-                i = DataManager.Instance().ListFID.Count;
-                if (i > 0)
+                int fidCount;
+                fidCount = DataManager.Instance().ListFID.Count;
+                if (fidCount > 0)
                 {
-                    _idTarget = new int[i];
-                    for (int j = 0; j < i; j++)
+                    _idTarget = new int[fidCount];
+                    for (int j = 0; j < fidCount; j++)
                     {
                         _idTarget[j] = -1;
                     }
@@ -782,7 +782,7 @@ public class UISimulation : MonoBehaviour
 
     //---------------------layerMatching-----------------------------
     public Layer CurrentMatchingLayer { get { return _currentMatchingLayer; } set { _currentMatchingLayer = value; } }
-    public void setImageBackLoaded(bool bol) { imageBackLoaded = bol; }
-    public void setImageFrontLoaded(bool bol) { imageFrontLoaded = bol; }
+    public void setImageBackLoaded(bool loaded) { imageBackLoaded = loaded; }
+    public void setImageFrontLoaded(bool loaded) { imageFrontLoaded = loaded; }
     //-----------------------
 }
