@@ -40,9 +40,9 @@ public class UIStretch : MonoBehaviour
 	{
 		NativeToolkit.OnImageSaved -= OnImageSaved;
 		
-		string isPath = DataManager.StringTrimmerForFileAndFolder (i_path, "/IxteVex");
+		string relativeFilePath = DataManager.StringTrimmerForFileAndFolder (i_path, "/IxteVex");
 		
-		NativeToolkit.ShowAlert("이미지가 저장되었습니다.", isPath, null, "Ok");
+		NativeToolkit.ShowAlert("이미지가 저장되었습니다.", relativeFilePath, null, "Ok");
 
 		// Upload is only offered when a session cookie exists; either answer continues to the
 		// simulation prompt.

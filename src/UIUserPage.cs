@@ -28,9 +28,9 @@ public class UIUserPage : MonoBehaviour
 	{
 		WWWHelper.Instance.OnHttpRequest += OnHttpRequest;
 
-		Dictionary<string, string> informHeader = new Dictionary<string, string>();
-		informHeader.Add("ixtevex", "ixtevex");
-		WWWHelper.Instance.postHeader(999, DataManager.BaseURL + "/logout", informHeader, DataManager.Instance().SessionCookie);
+		Dictionary<string, string> formFields = new Dictionary<string, string>();
+		formFields.Add("ixtevex", "ixtevex");
+		WWWHelper.Instance.postHeader(999, DataManager.BaseURL + "/logout", formFields, DataManager.Instance().SessionCookie);
 	}
 
 	private	void	OnHttpRequest(int i_id, WWW i_www)
