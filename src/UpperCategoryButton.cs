@@ -45,9 +45,9 @@ public class UpperCategoryButton : MonoBehaviour {
 		}
 		// When closing, open descendants are closed first so their own height change is subtracted
 		// before this level's.
-		foreach (var childrenButton in childrenButton) {	//2
-			childrenButton.gameObject.SetActive(open);
-			UpperCategoryButton ub = childrenButton.GetComponent<UpperCategoryButton>();
+		foreach (var childButton in childrenButton) {	//2
+			childButton.gameObject.SetActive(open);
+			UpperCategoryButton ub = childButton.GetComponent<UpperCategoryButton>();
 			if(ub != null && open == false && ub.IsOpen == true)
 				ub.Close();								//3
 		} 
