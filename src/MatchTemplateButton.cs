@@ -38,11 +38,11 @@ public class MatchTemplateButton : MonoBehaviour {
 		loading.SetParent(transform);
 		loading.localScale = Vector3.one;
 
-		RectTransform rTxform = loading.GetComponent<RectTransform>();
-		rTxform.offsetMin = Vector2.zero;
-		rTxform.offsetMax = Vector2.zero;
+		RectTransform loadingRect = loading.GetComponent<RectTransform>();
+		loadingRect.offsetMin = Vector2.zero;
+		loadingRect.offsetMax = Vector2.zero;
 
-		input = (Texture2D)DataManager.Instance().FlatedTexture;
+		input = DataManager.Instance().FlatedTexture;
 
 		StartCoroutine (FindTemplateCoroutine ());
 	}
@@ -52,17 +52,17 @@ public class MatchTemplateButton : MonoBehaviour {
 		// The patch side is a tenth of the shorter image side, taken SIZE/4 in from the first
 		// pixel. For a 1000x800 image, SIZE is 80 and the patch covers pixels 20..99 on both axes.
 		SIZE = Mathf.Min(input.width, input.height) / 10;
-		Color32[]  pix1 = input.GetPixels32();
-		Color32[]  pix2 = new Color32[SIZE*SIZE];
+		Color32[]  inputPixels = input.GetPixels32();
+		Color32[]  patchPixels = new Color32[SIZE*SIZE];
 		for(int y=0; y<SIZE; y++)
 		{
 			for(int x=0; x<SIZE; x++)
 			{
-				pix2[y*SIZE +x] = pix1[(y+SIZE/4)*input.width +(x+SIZE/4)];
+				patchPixels[y*SIZE +x] = inputPixels[(y+SIZE/4)*input.width +(x+SIZE/4)];
 			}
 		}
 		Texture2D tex = new Texture2D(SIZE, SIZE);
-		tex.SetPixels32(pix2);
+		tex.SetPixels32(patchPixels);
 		tex.Apply();
 
 		Rect rect = new Rect(0, 0, SIZE, SIZE);
@@ -84,11 +84,11 @@ public class MatchTemplateButton : MonoBehaviour {
 		for(int i = 0 ; i < found.Count ; ++i){
 			// Maps a 0..1 hit position to quad-local units centred on 0. For example, 0.5 maps to
 			// 0 and 1 maps to half the quad scale. The y axis is flipped.
-			Vector2 tmpVec = (found[i]-Vector2.one/2)*2.0f;
-			tmpVec.x *= grabView._objQuad.transform.localScale.x/2;
-			tmpVec.y *= -grabView._objQuad.transform.localScale.y/2;
-			Debug.Log(tmpVec);
-			found[i] = tmpVec;
+			Vector2 quadPoint = (found[i]-Vector2.one/2)*2.0f;
+			quadPoint.x *= grabView._objQuad.transform.localScale.x/2;
+			quadPoint.y *= -grabView._objQuad.transform.localScale.y/2;
+			Debug.Log(quadPoint);
+			found[i] = quadPoint;
 		}
 
 		// A value of -1 marks "no boxes", so ChangeRepeatBox ignores the slider.
@@ -148,17 +148,17 @@ public class MatchTemplateButton : MonoBehaviour {
 			// see if values added make sense for final algo
 			if (boxSimilarity + fraction + rightAndAngle > 2) {
 
-				repeatBox temp = new repeatBox ();
-				temp.similarity = boxSimilarity;
-				temp.boxSimilarity = fraction;
+				repeatBox box = new repeatBox ();
+				box.similarity = boxSimilarity;
+				box.boxSimilarity = fraction;
 				// Within each side pair, the point with the larger y goes first.
-				bool check = (points [0].y < points [1].y) ? false : true;
-				temp.point [0] = (check) ? points [0] : points [1];
-				temp.point [2] = (check) ? points [1] : points [0];
-				check = (points [2].y < points [3].y) ? false : true;
-				temp.point [1] = (check) ? points [2] : points [3];
-				temp.point [3] = (check) ? points [3] : points [2];
-				repeatBoxs.Add (temp);
+				bool firstIsHigher = (points [0].y < points [1].y) ? false : true;
+				box.point [0] = (firstIsHigher) ? points [0] : points [1];
+				box.point [2] = (firstIsHigher) ? points [1] : points [0];
+				firstIsHigher = (points [2].y < points [3].y) ? false : true;
+				box.point [1] = (firstIsHigher) ? points [2] : points [3];
+				box.point [3] = (firstIsHigher) ? points [3] : points [2];
+				repeatBoxs.Add (box);
 			
 			}
 		}
@@ -194,14 +194,12 @@ public class MatchTemplateButton : MonoBehaviour {
 	}
 	private class xListComp : IComparer<Vector2> {
 		public int Compare(Vector2 a, Vector2 b) {
-			int diff = (a.x.CompareTo(b.x));
-			return diff;
+			return a.x.CompareTo(b.x);
 		}
 	} 
 	private class yListComp : IComparer<Vector2> {
 		public int Compare(Vector2 a, Vector2 b) {
-			int diff = (a.y.CompareTo(b.y));
-			return diff;
+			return a.y.CompareTo(b.y);
 		}
 	} 
 	public void ChangeRepeatBox()
