@@ -151,12 +151,12 @@ public class ImageControler : MonoBehaviour , IDragHandler
     {        
         // Horizontal drag scales x and vertical drag scales y independently. 300 pixels of drag
         // add 1.0 to the scale.
-        var tempscale = imageUnit.transform.localScale + (Vector3)eventData.delta / 300.0f;
+        var newScale = imageUnit.transform.localScale + (Vector3)eventData.delta / 300.0f;
         // The whole step is dropped if either axis would reach 0.3 or less, so the scale never
         // gets smaller or flips sign.
-        if(tempscale.x > 0.3 && tempscale.y > 0.3)
+        if(newScale.x > 0.3 && newScale.y > 0.3)
         {
-            imageUnit.transform.localScale = tempscale;
+            imageUnit.transform.localScale = newScale;
         }
     }
 

@@ -66,26 +66,26 @@ public class PinchToZoom : MonoBehaviour
 
 
         //前フレームの位置
-        Vector2 ft1 = t1.position - t1.deltaPosition;
-        Vector2 ft2 = t2.position - t2.deltaPosition;
+        Vector2 previousPosition1 = t1.position - t1.deltaPosition;
+        Vector2 previousPosition2 = t2.position - t2.deltaPosition;
 
         //それぞれの距離
-        float f1 = (ft1 - ft2).magnitude;
-        float f2 = (t1.position - t2.position).magnitude;
+        float previousDistance = (previousPosition1 - previousPosition2).magnitude;
+        float currentDistance = (t1.position - t2.position).magnitude;
 
         // Positive when the fingers spread, negative when they close. With damping 108, spreading
         // 54 pixels in one frame adds 0.5 to the scale.
-        float lastTouchDistance = f2 - f1;
+        float distanceChange = currentDistance - previousDistance;
 
-        lastTouchDistance /= damping;
-
-
-        float ls = zoomScale;
-
-        ls += lastTouchDistance;
+        distanceChange /= damping;
 
 
-        setZoomScale(ls);
+        float newScale = zoomScale;
+
+        newScale += distanceChange;
+
+
+        setZoomScale(newScale);
     }
 
     void setZoomScale(float value)
