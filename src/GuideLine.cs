@@ -8,7 +8,7 @@ public class GuideLine : MonoBehaviour, IDragHandler
 	public int MinY = -1073;
 		
 	public int MaxY = 0;
-	private Vector3 deltaVector = Vector3.zero;
+	private Vector3 dragPosition = Vector3.zero;
 	public int speed = 1;
 	// Use this for initialization
 	void Start ()
@@ -19,18 +19,15 @@ public class GuideLine : MonoBehaviour, IDragHandler
 	public void OnDrag(PointerEventData eventData)
 	{
 		
-		var clampedY = Mathf.Clamp(((int)rectTransform.localPosition.y + ((int)eventData.delta.y * speed)), MinY, MaxY);
-		deltaVector.y = clampedY;
+		dragPosition.y = Mathf.Clamp(((int)rectTransform.localPosition.y + ((int)eventData.delta.y * speed)), MinY, MaxY);
 		// Only y is ever set on this vector, so each drag also puts x and z at zero.
-		rectTransform.localPosition = deltaVector;
+		rectTransform.localPosition = dragPosition;
 	}
 	
 	public float AspectPosition()
 	{
 		var position = rectTransform.localPosition;
 		// With MinY -1073, y -536.5 gives 0.5 and y 0 gives 0.
-		float aspectY = (position.y / MinY);
-
-		return aspectY;
+		return (position.y / MinY);
 	}
 }

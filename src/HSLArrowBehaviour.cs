@@ -90,8 +90,7 @@ public class HSLArrowBehaviour : MonoBehaviour, IPointerDownHandler, IDragHandle
                 lightValue = minLightness;
         }
 
-        float calculatedColorHue = colorWheel.hue; 
-        resultColor = UIColorEditor.HSLToRGB(calculatedColorHue, saturation, lightValue);
+        resultColor = UIColorEditor.HSLToRGB(colorWheel.hue, saturation, lightValue);
 
         // update
         handle.color = resultColor;

@@ -77,8 +77,7 @@ class LayerInfoHandler : ResponseHandler
 			if ( isFront )
 			{
 				GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
-				UISimulation uis = canvas.GetComponent<UISimulation>();
-				uis.MessageReceiver(messageIndex);
+				canvas.GetComponent<UISimulation>().MessageReceiver(messageIndex);
 			}
 		}
 	}
