@@ -50,24 +50,24 @@ public class GrabView : MonoBehaviour {
         if (aspect * maxScaleY >= maxScaleX)
         {
             trans.localScale = new Vector3(maxScaleX, maxScaleX / aspect, trans.localScale.z); 
-            Rect rect2 = _grabPoint[0].GetComponent<GrabPoint>()._rectOut;
-            rect2.y += (maxScaleY - trans.localScale.y) / 2 * rect2.height / maxScaleY;
-            rect2.height = rect2.height * trans.localScale.y / maxScaleY;
+            Rect rectOut = _grabPoint[0].GetComponent<GrabPoint>()._rectOut;
+            rectOut.y += (maxScaleY - trans.localScale.y) / 2 * rectOut.height / maxScaleY;
+            rectOut.height = rectOut.height * trans.localScale.y / maxScaleY;
             foreach(GameObject grPoint in _grabPoint)
             {                
-                grPoint.GetComponent<GrabPoint>().SetRectOut(rect2);
+                grPoint.GetComponent<GrabPoint>().SetRectOut(rectOut);
             }
             Debug.Log("aspect * maxScaleY >= maxScaleX");
         }
         else
         {
             trans.localScale = new Vector3(aspect * maxScaleY, maxScaleY, trans.localScale.z);
-            Rect rect2 = _grabPoint[0].GetComponent<GrabPoint>()._rectOut;
-            rect2.x += (maxScaleX - trans.localScale.x) / 2 * rect2.width / maxScaleX;
-            rect2.width = rect2.width * trans.localScale.x / maxScaleX;
+            Rect rectOut = _grabPoint[0].GetComponent<GrabPoint>()._rectOut;
+            rectOut.x += (maxScaleX - trans.localScale.x) / 2 * rectOut.width / maxScaleX;
+            rectOut.width = rectOut.width * trans.localScale.x / maxScaleX;
             foreach (GameObject grPoint in _grabPoint)
             {
-                grPoint.GetComponent<GrabPoint>().SetRectOut(rect2);
+                grPoint.GetComponent<GrabPoint>().SetRectOut(rectOut);
             }
             Debug.Log("aspect * maxScaleY < maxScaleX");
         }
@@ -361,25 +361,25 @@ public class GrabView : MonoBehaviour {
 
 	Vector3 ClipDeltaByRect( Rect rect, Vector3 delta ){
 
-        Rect rectTemp = _grabPoint[0].GetComponent<GrabPoint>()._rectOut;
+        Rect clampRect = _grabPoint[0].GetComponent<GrabPoint>()._rectOut;
         // Converts the 1080x1920 layout rect into world units.
-        rectTemp.x -= 540; rectTemp.y -= 960;
+        clampRect.x -= 540; clampRect.y -= 960;
 
-        rectTemp.x *= 0.005185185f;
-        rectTemp.width *= 0.005185185f;
-        rectTemp.y *= 0.0052083335f;
-        rectTemp.height *= 0.0052083335f;
+        clampRect.x *= 0.005185185f;
+        clampRect.width *= 0.005185185f;
+        clampRect.y *= 0.0052083335f;
+        clampRect.height *= 0.0052083335f;
 
-        if (rect.xMin + delta.x <= rectTemp.xMin)
-            delta.x = rectTemp.xMin - rect.xMin;
-        else if (rect.xMax + delta.x >= rectTemp.xMax)
-            delta.x = rectTemp.xMax - rect.xMax;
+        if (rect.xMin + delta.x <= clampRect.xMin)
+            delta.x = clampRect.xMin - rect.xMin;
+        else if (rect.xMax + delta.x >= clampRect.xMax)
+            delta.x = clampRect.xMax - rect.xMax;
         // The rect from handle 0 to 3 has negative height, so yMax is its bottom edge and yMin its
         // top.
-        if (rect.yMax + delta.y <= rectTemp.yMin)
-            delta.y = rectTemp.yMin - rect.yMax;
-        else if (rect.yMin + delta.y >= rectTemp.yMax)
-            delta.y = rectTemp.yMax - rect.yMin;
+        if (rect.yMax + delta.y <= clampRect.yMin)
+            delta.y = clampRect.yMin - rect.yMax;
+        else if (rect.yMin + delta.y >= clampRect.yMax)
+            delta.y = clampRect.yMax - rect.yMin;
 		
 		return delta;
 	}

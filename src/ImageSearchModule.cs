@@ -67,9 +67,9 @@ public class ImageSearchModule : MonoBehaviour {
 			string[] exts = new string[]{ ".jpg", ".html" };
 			foreach (string ext in exts) 
 			{
-				string url2 = url.Replace(".html", ext);
-				string src = System.IO.Path.Combine(Application.streamingAssetsPath, url2);
-				string dst = System.IO.Path.Combine(Application.persistentDataPath, url2);
+				string fileName = url.Replace(".html", ext);
+				string src = System.IO.Path.Combine(Application.streamingAssetsPath, fileName);
+				string dst = System.IO.Path.Combine(Application.persistentDataPath, fileName);
 				byte[] result = null;
 				// On Android the streaming assets sit inside the package and can only be read
 				// through WWW, not File.
