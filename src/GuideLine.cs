@@ -28,6 +28,6 @@ public class GuideLine : MonoBehaviour, IDragHandler
 	{
 		var position = rectTransform.localPosition;
 		// With MinY -1073, y -536.5 gives 0.5 and y 0 gives 0.
-		return (position.y / MinY);
+		return position.y / MinY;
 	}
 }
