@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.WWW and WWWForm (engine not available here): real HTTP through one HttpClient
-// (no cookie container: headers go as given) and file:// reads; response header names upper-cased as Unity does.
+// (no cookie container: headers go as given; one connection per server, so replies come in the order asked)
+// and file:// reads; response header names upper-cased as Unity does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +15,7 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false, AllowAutoRedirect = true }) { Timeout = TimeSpan.FromSeconds(30) };
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false, AllowAutoRedirect = true, MaxConnectionsPerServer = 1 }) { Timeout = TimeSpan.FromSeconds(30) };
 		static int pending;
 
 		// Requests in flight (for the host's `wait` command).
